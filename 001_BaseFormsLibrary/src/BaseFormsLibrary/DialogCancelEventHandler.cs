@@ -1,0 +1,6 @@
+namespace MelriNo.Forms
+{
+
+    public delegate void DialogCancelEventHandler(DialogClass sender, DialogCancelEventArgs e);
+
+}

@@ -1,0 +1,6 @@
+namespace MelriNo.Forms
+{
+
+    public delegate void FooterEventHandler(FooterClass sender, FooterEventArgs e);
+
+}

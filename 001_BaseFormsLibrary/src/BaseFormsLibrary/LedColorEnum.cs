@@ -1,0 +1,12 @@
+namespace MelriNo.Forms
+{
+
+    public enum LedColorEnum
+    {
+        Green,
+        Red,
+        Yellow,
+        Blue
+    }
+
+}

@@ -1,0 +1,6 @@
+namespace MelriNo.Forms
+{
+
+    public delegate void PageBoxCancelEventHandler(PageBoxClass sender, PageBoxCancelEventArgs e);
+
+}

@@ -1,0 +1,6 @@
+namespace MelriNo.Forms
+{
+
+    public delegate void PageBoxEventHandler(PageBoxClass sender, PageBoxEventArgs e);
+
+}

@@ -1,0 +1,6 @@
+namespace MelriNo.Forms
+{
+
+    public delegate void PageEventHandler(PageClass sender, PageEventArgs e);
+
+}

@@ -1,0 +1,6 @@
+namespace MelriNo.Forms
+{
+
+    public delegate void PagePaintEventHandler(PageClass sender, PagePaintEventArgs e);
+
+}

@@ -1,0 +1,6 @@
+namespace MelriNo.Forms
+{
+
+    public delegate void ProgressEventHandler(object sender, ProgressEventArgs e);
+
+}

@@ -1,0 +1,11 @@
+namespace MelriNo.Forms
+{
+
+    public enum ProgressSequenceEnum
+    {
+        Sequence,
+        DirectAnimation,
+        DirectProgress
+    }
+
+}

@@ -1,0 +1,10 @@
+namespace MelriNo {
+	public enum ChannelDataTypeEnum {
+		SByte,
+		Int16,
+		Int32,
+		Int64,
+		Single,
+		Double
+	}
+}

@@ -1,0 +1,37 @@
+using MelriNo.Dranerel.Connection;
+using MelriNo.Dranerel.Device;
+using MelriNo.Io;
+
+namespace MelriNo.Dranerel.Jobs
+{
+    public class ReceiveInternalIdJobClass : JobClass
+    {
+        public ReceiveInternalIdJobClass(DeviceClass device)
+            : base(device)
+        {
+        }
+
+        public override void ExecuteEmbeddedBp(BpConnectionClass connection)
+        {
+            progressValue = 0.0F;
+            progressText = Texts.ReadingInternalId;
+
+            connection.Prepare(device, MessageNumberEnum.DeviceId);
+            connection.Writer.WriteByte(0x69);
+            connection.Transfer(16);
+            var id = new IdClass();
+            string str = connection.Reader.ReadString(StringStreamingEnum.Guess, 16);
+            var result = id.Parse(str);
+            if (!result)
+            {
+                throw new UserException(result);
+            }
+
+            progressValue = 1.0F;
+            progressText = Texts.FinishedReadingInternalId;
+
+            device.InternalId = id;
+        }
+    }
+
+}

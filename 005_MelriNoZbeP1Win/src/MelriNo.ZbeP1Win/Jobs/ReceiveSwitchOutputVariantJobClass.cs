@@ -1,0 +1,40 @@
+using MelriNo.Dranerel.Connection;
+using MelriNo.Dranerel.Device;
+using MelriNo.Dranerel.Jobs;
+
+namespace MelriNo.ZbeP1Win.Jobs.LorsaRo
+{
+    public class ReceiveSwitchOutputVariantJobClass : MultiJobClass
+    {
+        private byte i2cAddress;
+        private Eds4kDeviceClass eds4kDevice;
+
+        public ReceiveSwitchOutputVariantJobClass(DeviceClass device, byte i2cAddress, Eds4kDeviceClass eds4kDevice) : base(device)
+        {
+            this.i2cAddress = i2cAddress;
+            this.eds4kDevice = eds4kDevice; 
+        }
+
+        public override void ExecuteEmbeddedBp(BpConnectionClass connection)
+        {
+            progressText = Texts.StartReceiveSwitchOutputVariant;
+            progressValue = 0;
+
+            embeddedJob = new ReceiveEepromWordJobClass(device, i2cAddress, EepromAddresses.SwitchOutputVariant);
+
+            try
+            {
+                embeddedJob.ExecuteEmbeddedBp(connection);
+                eds4kDevice.InternalCalibrationData.SwitchOutputVariant =
+                    (byte)(embeddedJob as ReceiveEepromWordJobClass).ReceivedDataSwapped;
+            }
+            catch
+            {
+                throw new UserException(Texts.ErrorReceiveSwitchOutputVariant);
+            }
+
+            progressValue = 1;
+            progressText = Texts.FinishReceiveSwitchOutputVariant;
+        }
+    }
+}

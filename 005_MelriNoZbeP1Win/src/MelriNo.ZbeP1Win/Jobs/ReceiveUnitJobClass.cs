@@ -1,0 +1,39 @@
+using MelriNo.Dranerel.Connection;
+using MelriNo.Dranerel.Device;
+using MelriNo.Dranerel.Jobs;
+
+namespace MelriNo.ZbeP1Win.Jobs.LorsaRo
+{
+    public class ReceiveUnitJobClass : MultiJobClass
+    {
+        private byte i2cAddress;
+        private Eds4kDeviceClass eds4kDevice;
+
+        public ReceiveUnitJobClass(DeviceClass device, byte i2cAddress, Eds4kDeviceClass eds4kDevice) : base(device)
+        {
+            this.i2cAddress = i2cAddress;
+            this.eds4kDevice = eds4kDevice;
+        }
+
+        public override void ExecuteEmbeddedBp(BpConnectionClass connection)
+        {
+            progressText = Texts.StartReceiveUnit;
+            progressValue = 0;
+
+            embeddedJob = new ReceiveEepromWordJobClass(device, i2cAddress, EepromAddresses.Unit);
+
+            try
+            {
+                embeddedJob.ExecuteEmbeddedBp(connection);
+                eds4kDevice.InternalCalibrationData.Unit = (byte)(embeddedJob as ReceiveEepromWordJobClass).ReceivedData;
+            }
+            catch
+            {
+                throw new UserException(Texts.ErrorReceiveUnit);
+            }
+
+            progressValue = 1;
+            progressText = Texts.FinishReceiveUnit;
+        }
+    }
+}
