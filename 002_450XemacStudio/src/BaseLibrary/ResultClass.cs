@@ -1,6 +1,7 @@
 namespace MelriNo
 {
     using System;
+    using Texts = MelriNo.Io.Texts;
 
     /// <summary>
     /// carries the result of a function, stores error messages in case of failures
@@ -313,6 +314,26 @@ namespace MelriNo
         public static implicit operator ResultClass(bool value)
         {
             return new ResultClass(value);
+        }
+
+        /// <summary>
+        /// true operator, lets two results be combined with &&
+        /// </summary>
+        /// <param name="value">result type to test</param>
+        /// <returns>true for success</returns>
+        public static bool operator true(ResultClass value)
+        {
+            return value.GetAsBool();
+        }
+
+        /// <summary>
+        /// false operator, lets two results be combined with &&
+        /// </summary>
+        /// <param name="value">result type to test</param>
+        /// <returns>true for a failure</returns>
+        public static bool operator false(ResultClass value)
+        {
+            return !value.GetAsBool();
         }
 
         #endregion

@@ -2,7 +2,7 @@ using System;
 using System.IO.Ports;
 using System.Net;
 using System.Text;
-using MelriNo.Io.ApplicationSettings;
+using static MelriNo.Io.ApplicationSettings;
 namespace MelriNo.Ports
 {
 
@@ -16,7 +16,9 @@ namespace MelriNo.Ports
 			None = 0,
 			Com = 1,
 			TcpIp = 2,
-			HartModem = 3
+			HartModem = 3,
+			Serial = Com,
+			SerialHart = HartModem
 		}
 
 		#endregion

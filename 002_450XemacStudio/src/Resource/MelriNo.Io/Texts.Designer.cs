@@ -694,5 +694,140 @@ namespace MelriNo.Io {
                 return ResourceManager.GetString("XmlTextSaveToStreamNonSpecificError", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to An error has occurred..
+        /// </summary>
+        internal static string ResultClassError {
+            get {
+                return ResourceManager.GetString("ResultClassError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to An unexpected error has occurred..
+        /// </summary>
+        internal static string ResultStandardExceptionMessage {
+            get {
+                return ResourceManager.GetString("ResultStandardExceptionMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unknown format.
+        /// </summary>
+        internal static string UnknownFormat {
+            get {
+                return ResourceManager.GetString("UnknownFormat", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to '{0}' is not a valid number..
+        /// </summary>
+        internal static string ValidatorNoNumber {
+            get {
+                return ResourceManager.GetString("ValidatorNoNumber", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The value must lie between {0} and {1}..
+        /// </summary>
+        internal static string ValidatorOutOfRange {
+            get {
+                return ResourceManager.GetString("ValidatorOutOfRange", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to '{0}' is not a valid hexadecimal number..
+        /// </summary>
+        internal static string ValidatorNoHexNumber {
+            get {
+                return ResourceManager.GetString("ValidatorNoHexNumber", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to At most {0} hexadecimal digits are allowed..
+        /// </summary>
+        internal static string ValidatorTooManyDigits {
+            get {
+                return ResourceManager.GetString("ValidatorTooManyDigits", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to At least {0} characters are required..
+        /// </summary>
+        internal static string ValidatorTooShort {
+            get {
+                return ResourceManager.GetString("ValidatorTooShort", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to At most {0} characters are allowed..
+        /// </summary>
+        internal static string ValidatorTooLong {
+            get {
+                return ResourceManager.GetString("ValidatorTooLong", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The bus address must be a single printable character..
+        /// </summary>
+        internal static string ValidatorInvalidBusAddress {
+            get {
+                return ResourceManager.GetString("ValidatorInvalidBusAddress", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to '{0}' is not a valid name..
+        /// </summary>
+        internal static string ValidatorInvalidName {
+            get {
+                return ResourceManager.GetString("ValidatorInvalidName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to '{0}' is not a valid file name..
+        /// </summary>
+        internal static string ValidatorInvalidFileName {
+            get {
+                return ResourceManager.GetString("ValidatorInvalidFileName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to '{0}' is not a valid time..
+        /// </summary>
+        internal static string ValidatorInvalidTime {
+            get {
+                return ResourceManager.GetString("ValidatorInvalidTime", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to '{0}' is not a valid date..
+        /// </summary>
+        internal static string ValidatorInvalidDate {
+            get {
+                return ResourceManager.GetString("ValidatorInvalidDate", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to '{0}' is not a valid date and time..
+        /// </summary>
+        internal static string ValidatorInvalidDateTime {
+            get {
+                return ResourceManager.GetString("ValidatorInvalidDateTime", resourceCulture);
+            }
+        }
     }
 }

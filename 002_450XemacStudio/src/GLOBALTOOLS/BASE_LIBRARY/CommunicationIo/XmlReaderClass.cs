@@ -149,7 +149,7 @@ namespace MelriNo.Io
 
     #region Methods
 
-    static ResultClass GetLoadFromFileExceptionResult(Exception e, PathClass filePath)
+    internal static ResultClass GetLoadFromFileExceptionResult(Exception e, PathClass filePath)
     {
       ResultClass result = true;
 

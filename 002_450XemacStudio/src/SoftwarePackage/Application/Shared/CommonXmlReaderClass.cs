@@ -527,6 +527,11 @@ namespace MelriNo.Io
 		#endregion public ReadDateAttribut
 
 		#region public ReadIntAttribut
+		public int ReadIntAttribute(string name)
+		{
+			return ReadIntAttribute(name, 0);
+		}
+
 		public int ReadIntAttribute(string name, int defaultValue)
 		{
 			if(name == null)
@@ -752,7 +757,7 @@ namespace MelriNo.Io
 		{
 			ResultClass result = true;
 
-			if (e is MelriNo.Application.UserException)
+			if (e is UserException)
 			{
 				result.AssignException(e.Message, e);
 			}

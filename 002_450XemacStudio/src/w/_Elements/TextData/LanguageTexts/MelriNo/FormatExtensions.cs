@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Text;
 using System.Xml;
+using Texts = MelriNo.Io.Texts;
 
 namespace MelriNo
 {
