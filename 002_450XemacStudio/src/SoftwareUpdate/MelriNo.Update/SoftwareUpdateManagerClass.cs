@@ -51,6 +51,8 @@ namespace MelriNo.Update
 
 		private wyDay.Controls.AutomaticUpdaterBackend automaticUpdater;
 
+		private bool finishUpdate;
+
 		public SuccessEventHandler UpdateSuccessful;
 		public UpdateFailedEventHandler UpdateFailed;
 		public System.EventHandler CloseApplicationNow;
@@ -103,6 +105,8 @@ namespace MelriNo.Update
 
 		private void OnCloseApplicationNow(object sender, EventArgs e)
 		{
+			// the update is installed when the backend asks the application to close
+			this.finishUpdate = true;
 			if (CloseApplicationNow != null) CloseApplicationNow(this, e);
 		}
 
@@ -165,6 +169,7 @@ namespace MelriNo.Update
 		{
 			get
 			{
+				if (this.finishUpdate) return UpdateStepEnum.FinishUpdate;
 				switch (automaticUpdater.UpdateStepOn)
 				{
 					case wyDay.Controls.UpdateStepOn.Nothing: return UpdateStepEnum.Nothing;
