@@ -55,6 +55,6 @@ namespace MelriNo.Forms
          return ColorTable[(int)ledColor];
       }
 
-      static Color[] ColorTable = new Color[]{Color.Chartreuse, Color.Tomato, Color.Gold, Color.DeepSkyBlue};
+      static Color[] ColorTable = new Color[]{Color.Chartreuse, Color.Tomato, Color.Gold, Color.DeepSkyBlue, Color.White};
    }
 }

@@ -46,7 +46,9 @@ namespace MelriNo.Forms
       {
          Auto,
          Never,
-         Always
+         Always,
+         Visible = Always,
+         None = Never
       }
 
       public Panel Panel

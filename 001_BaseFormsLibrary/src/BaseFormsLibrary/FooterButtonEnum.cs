@@ -25,7 +25,27 @@ namespace MelriNo.Forms
         Receive,
         Start,
         Stop,
-        ApplicationSpecific
+        ApplicationSpecific,
+        OkCancel,
+        Convert,
+        SaveAs,
+        Application1,
+        Application2,
+        Application3,
+        Application4,
+        User4,
+        User5,
+        User6,
+        OK = Ok,
+        OkButton = Ok,
+        CancelButton = Cancel,
+        CloseButton = Close,
+        Exit = Close,
+        Previous = Back,
+        ReadFromDevice = Receive,
+        SaveToFile = Save,
+        Standard1 = Refresh,
+        ApplicationSpecific1 = Application1
     }
 
 }

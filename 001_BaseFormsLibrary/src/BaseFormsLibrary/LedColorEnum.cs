@@ -6,7 +6,8 @@ namespace MelriNo.Forms
         Green,
         Red,
         Yellow,
-        Blue
+        Blue,
+        White
     }
 
 }

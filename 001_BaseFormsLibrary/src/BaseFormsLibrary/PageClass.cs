@@ -115,6 +115,17 @@ namespace MelriNo.Forms
         }
 
         /// <summary>
+        /// Construktor for PageClass with a page width
+        /// </summary>
+        /// <param name="name">Name of the page</param>
+        /// <param name="text">Text of the page</param>
+        /// <param name="size">Page width, giving the number of Columns in Layout</param>
+        public PageClass(string name, string text, PageSizeEnum size)
+            : this(name, text, (int)size)
+        {
+        }
+
+        /// <summary>
         /// Minimal Width Setting
         /// </summary>
         /// <value>Value or minimal width</value>
@@ -876,6 +887,22 @@ namespace MelriNo.Forms
             }
 
             return listBoxClass;
+        }
+
+        /// <summary>
+        /// Inserts an empty single-select LisBox.
+        /// </summary>
+        public ListBoxClass InsertListBox<T>(string name, int widthInChars, int lineCount)
+        {
+            return InsertListBox<T>(name, widthInChars, lineCount, null, false);
+        }
+
+        /// <summary>
+        /// Inserts a single-select LisBox.
+        /// </summary>
+        public ListBoxClass InsertListBox<T>(string name, int widthInChars, int lineCount, IList<T>? items)
+        {
+            return InsertListBox(name, widthInChars, lineCount, items, false);
         }
 
         /// <summary>

@@ -17,6 +17,12 @@ namespace MelriNo.Forms
         }
 
 
+        public static MessageResultEnum ShowMessage(MessageIconEnum messageIcon, string caption, string text)
+        {
+            return ShowMessage(messageIcon, caption, text, MessageButtonsEnum.Ok);
+        }
+
+
         public static MessageResultEnum ShowMessage(MessageIconEnum messageIcon, string caption,
             string text, MessageButtonsEnum messageButtons)
         {

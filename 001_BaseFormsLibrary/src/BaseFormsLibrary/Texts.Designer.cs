@@ -360,5 +360,23 @@ namespace MelriNo.Forms {
                 return ResourceManager.GetString("UpDownBoxValue", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Convert.
+        /// </summary>
+        internal static string ButtonConvert {
+            get {
+                return ResourceManager.GetString("ButtonConvert", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Save as....
+        /// </summary>
+        internal static string ButtonSaveAs {
+            get {
+                return ResourceManager.GetString("ButtonSaveAs", resourceCulture);
+            }
+        }
     }
 }

@@ -14,5 +14,9 @@ namespace MelriNo.Document
 		void Close();
 
 		ResultClass CanClose();
+
+		ResultClass LoadFromFile();
+
+		ResultClass SaveToFile();
 	}
 }

@@ -1,4 +1,0 @@
-namespace MelriNo.Forms
-{
-   public delegate void PageBoxCancelEventHandler(object sender, PageBoxCancelEventArgs e);
-}
