@@ -1,11 +1,10 @@
 using System;
 using System.IO;
-using System.Windows.Forms;
 
 namespace MelriNo.Io.Forms
 {
 	/// <summary>
-	/// The application settings, kept in an ini file in the user's application-data folder.
+	/// The application settings, kept in an ini file in the program's folder in the user's application-data folder.
 	/// </summary>
 	public abstract class FormsApplicationSettings : ApplicationSettings
 	{
@@ -15,7 +14,7 @@ namespace MelriNo.Io.Forms
 		public static void LoadFromFile()
 		{
 			IniFileClass file = new IniFileClass();
-			file.FilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Application.ProductName, "Settings.ini");
+			file.FilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), typeof(FormsApplicationSettings).Assembly.GetName().Name, "Settings.ini");
 			file.LoadFromFile();
 			ini = file;
 		}
