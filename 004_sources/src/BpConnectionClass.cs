@@ -652,7 +652,7 @@ exitReceive:
 
 
 
-	public void Transfer(int minReceiveSize)
+	public void Transfer(int length)
 	{
 		this.PrepareTransfer();
 
@@ -662,7 +662,7 @@ exitReceive:
 
 		if(this.transmitError==ErrorEnum.None)
 		{
-		    this.ReceiveMessage(this.receiveBuffer.Writer, minReceiveSize);
+		    this.ReceiveMessage(this.receiveBuffer.Writer, length);
 		}
 
 		this.progressValue=1;

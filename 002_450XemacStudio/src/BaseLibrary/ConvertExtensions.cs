@@ -931,5 +931,43 @@ namespace MelriNo
 
 			return seconds;
 		}
+
+		/// <summary>
+		/// Scales and converts decimal values into integer values, with saturation
+		/// </summary>
+		public static sbyte ToSByte(this double value, int decimals = 0) { return ToSByte(value, decimals, true); }
+
+		/// <summary>
+		/// Scales and converts decimal values into integer values, with saturation
+		/// </summary>
+		public static byte ToByte(this double value, int decimals = 0) { return ToByte(value, decimals, true); }
+
+		/// <summary>
+		/// Scales and converts decimal values into integer values, with saturation
+		/// </summary>
+		public static short ToInt16(this double value, int decimals = 0) { return ToInt16(value, decimals, true); }
+
+		/// <summary>
+		/// Scales and converts decimal values into integer values, with saturation
+		/// </summary>
+		public static ushort ToUInt16(this double value, int decimals = 0) { return ToUInt16(value, decimals, true); }
+
+		/// <summary>
+		/// Scales and converts decimal values into integer values, with saturation
+		/// </summary>
+		public static int ToInt32(this double value, int decimals = 0) { return ToInt32(value, decimals, true); }
+
+		/// <summary>
+		/// Scales and converts decimal values into integer values, with saturation
+		/// </summary>
+		public static uint ToUInt32(this double value, int decimals = 0) { return ToUInt32(value, decimals, true); }
+
+		/// <summary>
+		/// Seconds from start to end
+		/// </summary>
+		public static double GetTimeSpan(this DateTime start, DateTime end)
+		{
+			return (end - start).TotalSeconds;
+		}
 	}
 }

@@ -15,6 +15,7 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
         public byte   SubIndex { get; private set; }
         public String JobName { get; private set; }
         public byte[] ReceivedData { get; private set; }
+        protected byte[] TransmitData { get; set; }
 
         public ReceiveIoLinkParameterJobClass(DeviceClass device, ushort index, byte subIndex)
             : base(device)
@@ -41,6 +42,8 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
             connection.Prepare(device, MessageNumberEnum.Hmg3kTriggerSetupToSlave);
             connection.Writer.WriteUInt16(Index);
             connection.Writer.WriteByte(SubIndex);
+            if (TransmitData != null)
+                connection.Writer.WriteData(TransmitData, 0, TransmitData.Length);
 
             // send 
             connection.Transfer(0);

@@ -91,7 +91,7 @@ namespace MelriNo.Dranerel.Connection
 
                 if(s=="0x") continue;
 
-                if((result=s.TryParseByte(ref b,true)))
+                if((result=s.TryParseByte(out b,true)))
                     {
                     DataList.Add(b);
                     continue;

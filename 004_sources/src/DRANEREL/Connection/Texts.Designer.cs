@@ -79,5 +79,33 @@ namespace MelriNo.Dranerel.Connection {
         internal static string TransmitErrUnknown {
             get { return ResourceManager.GetString("TransmitErrUnknown", resourceCulture); }
         }
+
+        internal static string CaptionBaudrate {
+            get { return ResourceManager.GetString("CaptionBaudrate", resourceCulture); }
+        }
+
+        internal static string CaptionConnectionSettings {
+            get { return ResourceManager.GetString("CaptionConnectionSettings", resourceCulture); }
+        }
+
+        internal static string CaptionHart {
+            get { return ResourceManager.GetString("CaptionHart", resourceCulture); }
+        }
+
+        internal static string CaptionPort {
+            get { return ResourceManager.GetString("CaptionPort", resourceCulture); }
+        }
+
+        internal static string CaptionPreamble {
+            get { return ResourceManager.GetString("CaptionPreamble", resourceCulture); }
+        }
+
+        internal static string CaptionSertialPort {
+            get { return ResourceManager.GetString("CaptionSertialPort", resourceCulture); }
+        }
+
+        internal static string PeambleByteTooltip {
+            get { return ResourceManager.GetString("PeambleByteTooltip", resourceCulture); }
+        }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using MelriNo.Io;
-using MelriNo.Framework;
 
 namespace MelriNo.Dranerel.Device.TestBench
 {

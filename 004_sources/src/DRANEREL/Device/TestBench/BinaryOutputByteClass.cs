@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelriNo.Io;
-using MelriNo.Framework;
 
 namespace MelriNo.Dranerel.Device.TestBench
 {

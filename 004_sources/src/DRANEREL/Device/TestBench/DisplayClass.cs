@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using MelriNo.Io;
-using MelriNo.Framework;
 
 namespace MelriNo.Dranerel.Device.TestBench
 {

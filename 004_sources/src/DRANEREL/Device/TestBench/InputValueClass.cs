@@ -1,6 +1,5 @@
 using System;
 using MelriNo.Io;
-using MelriNo.Framework;
 
 namespace MelriNo.Dranerel.Device.TestBench
 {

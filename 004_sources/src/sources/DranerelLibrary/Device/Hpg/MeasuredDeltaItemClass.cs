@@ -8,7 +8,7 @@ namespace MelriNo.Dranerel.Device.Hpg
         {
             int offsettedValue = this.Value + this.Offset;
             MeasurementRangeClass rnge = this.manager.MeasurementRanges[this.RangeId];
-            return (double)((((offsettedValue * (rnge.UpperValue - rnge.LowerValue) / 10000) + (rnge.Step / 2)) / rnge.Step
+            return ((((offsettedValue * (rnge.UpperValue - rnge.LowerValue) / 10000) + (rnge.Step / 2)) / rnge.Step
                         * rnge.Step).ToDouble(3)).Format(rnge.Decimals) + " " + rnge.Unit;
         }
     }

@@ -1,4 +1,4 @@
-namespace MelriNo.ZbeP1Win
+namespace MelriNo.Dranerel.Device.ZbeP1
 {
     public class ConnectionStateClass
     {
@@ -67,6 +67,16 @@ namespace MelriNo.ZbeP1Win
         private bool GetBusy()
         {
             return BitCoding.Get(Value, 3);
+        }
+        /// <summary>
+        /// Hole das Event-Flag (Bit 7, wie im IO-Link-Statusoktett)
+        /// </summary>
+        public bool EventFlag
+        {
+            get
+            {
+                return BitCoding.Get(Value, 7);
+            }
         }
  }
 }
