@@ -31,6 +31,10 @@ public enum FeaturesEnum
 	DeleteAllFiles=0x40000,
 	LongChannelNames=0x80000,
 	FirmwareUpdate=0x100000,
-	CmProgram=0x200000
+	CmProgram=0x200000,
+
+	SectionForms=Dialogs,
+	Command=Commands,
+	MeasuredValueManipulation=MinMaxReset
 }
 }

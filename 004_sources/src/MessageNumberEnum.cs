@@ -56,6 +56,10 @@ public enum MessageNumberEnum
     HpgParasetToSlave = 103,
     HpgParasetTextsToMaster = 104,
     HpgParasetTextsToSlave = 105,
+    ReceiveHpgParaSetTexts = HpgParasetTextsToMaster,
+    TransmitHpgParaSetTexts = HpgParasetTextsToSlave,
+    ReceiveExtendedSectionData = SectionDataToMaster,
+    TransmitExtendedSectionData = SectionDataToSlave,
 
 
 	// Telegrammarten Geräte 3xxx

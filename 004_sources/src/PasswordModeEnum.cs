@@ -7,6 +7,13 @@ public enum PasswordModeEnum
 	ChangePw=2,
 	Lock=3,
 	Free=4,
-	State=5
+	State=5,
+
+	Login=Logon,
+	ChangePassword=ChangePw,
+	ActivatePasswordProtection=Lock,
+	DeactivatePasswordProtection=Free,
+	// the dialogs send it to read the password state before they show the buttons
+	UserLeftResetRight=State
 }
 }

@@ -65,6 +65,14 @@ public class TracerClass
 
 
 	/// <summary>
+	/// Fügt eine neue Nachricht ohne Daten zum Kommunikationstrace hinzu.
+	/// </summary>
+	public void Trace(string caption)
+	{
+		Trace(caption, null, 0);
+	}
+
+	/// <summary>
 	/// Fügt eine neue Nachricht zum Kommunikationstrace hinzu.
 	/// </summary>
 	public void Trace(string caption, byte[] data, int count)

@@ -24,7 +24,7 @@ namespace MelriNo
 		Raw = UnterminatedPadded8,
 		Guess = Terminated8,
 		FixedBinary = Unterminated8,
-		FixedText = UnterminatedPadded8,
+		FixedText = Terminated8,
 		AsciiCompact = UnterminatedPadded8,
 		PrefixedShortLengthNoEnding = UnterminatedPadded8,
 		PrefixedByteLengthWithEnding = UnterminatedPadded8,

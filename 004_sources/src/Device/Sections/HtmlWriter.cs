@@ -48,7 +48,7 @@ namespace MelriNo.Dranerel.Device.Sections {
 			sum &= 0xFF;
 			data.Append(sum.ToString("X2"));
 			
-			data.AppendLine();
+			data.Append("\r\n"); // the reader splits the lines at CR LF, also where NewLine is LF (Mono)
 		}
 
 		/// <summary>
@@ -86,7 +86,7 @@ namespace MelriNo.Dranerel.Device.Sections {
 			sum &= 0xFF;
 			data.Append(sum.ToString("X2"));
 			
-			data.AppendLine();
+			data.Append("\r\n"); // the reader splits the lines at CR LF, also where NewLine is LF (Mono)
 		}
 		
 		/// <summary>

@@ -23,6 +23,8 @@ namespace MelriNo.Dranerel.Device.Firmware
         {
             Download = 0,
             Upload,
+            ForVerifying = Download,
+            ForTransmit = Upload,
         };
 
         /// <summary>

@@ -57,7 +57,7 @@ namespace MelriNo
     {
       return Enum.GetValues(typeof(FeaturesEnum)).Cast<FeaturesEnum>()
         .Where(feature => feature != FeaturesEnum.None && (features & feature) == feature)
-        .Select(feature => feature.ToString());
+        .Select(feature => feature.ToString()).Distinct();
     }
   }
 }

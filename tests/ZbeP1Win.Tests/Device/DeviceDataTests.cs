@@ -1,0 +1,72 @@
+using MelriNo.Dranerel.Device;
+using MelriNo.Dranerel.Device.TestBench;
+using Xunit;
+
+namespace ZbeP1Win.Tests.Device
+{
+	public class DeviceDataTests
+	{
+		[Fact]
+		public void IdIsParsedFromTheSixteenCharactersOfTheDevice()
+		{
+			IdClass id = new IdClass();
+			Assert.True(id.Parse("EDS810  V01.02\r\n"));
+			Assert.Equal("EDS810  V01.02", id.Value);
+			Assert.False(id.Parse("EDS810 V1.2\r\n"));
+			Assert.False(id.Parse("EDS810  X01.02\r\n"));
+		}
+
+		[Fact]
+		public void LanguageStringGivesOneTextCachePerLanguage()
+		{
+			TextManagerClass manager = new TextManagerClass();
+			manager.ParseLanguageString("Deutsch;English, Français");
+			Assert.Equal(new[] { "Deutsch", "English", "Français" }, manager.GetLanguageNames());
+
+			manager.CurrentLanguageIndex = 1;
+			manager.CurrentTexts.SetText(7, "Pressure");
+			Assert.Null(manager.CurrentTexts.GetMissingIds(new ushort[] { 7 }));
+			manager.CurrentLanguageIndex = 0;
+			Assert.Equal(new ushort[] { 7 }, manager.CurrentTexts.GetMissingIds(new ushort[] { 7, 7 }));
+
+			manager.CurrentLanguageIndex = 2;
+			manager.ParseLanguageString("Deutsch");
+			Assert.Equal(0, manager.CurrentLanguageIndex);
+
+			ushort id;
+			Assert.True(TextManagerClass.TryParseId("#12", out id));
+			Assert.Equal(12, id);
+			Assert.False(TextManagerClass.TryParseId("Ready", out id));
+		}
+
+		[Fact]
+		public void StatisticOfAKnownSeries()
+		{
+			ChannelStatisticDataClass statistic = new ChannelStatisticDataClass(2);
+			foreach (int value in new[] { 3, 1, 2, 7, 2 })
+			{
+				statistic.NextElement("A", value);
+				statistic.NextElement("B", 10);
+			}
+
+			Assert.Equal(5, statistic.EntryCount);
+			Assert.Equal(2, statistic.GetCurrnetValue(0));
+			Assert.Equal(1, statistic.GetMinValue(0));
+			Assert.Equal(7, statistic.GetMaxValue(0));
+			Assert.Equal(6, statistic.GetRange(0));
+			Assert.Equal(2, statistic.GetMostCommonValue(0));
+			Assert.Equal(3.0, statistic.GetAverageValue(0), 6);
+			Assert.Equal(2.0, statistic.GetMedian(0), 6);
+			Assert.Equal(2.0, statistic.GetFirstQuartil(0), 6);
+			Assert.Equal(3.0, statistic.GetThirdQuartil(0), 6);
+			Assert.Equal(1.6, statistic.GetMiddleAbsoluteDeviation(0), 6);
+			Assert.Equal(2.345208, statistic.GetStandardVariance(0), 6);
+			Assert.Equal(0.0, statistic.GetStandardVariance(1), 6);
+			Assert.Equal(5, statistic.ChannelDictionaryList[1][10]);
+
+			statistic.Reset();
+			Assert.Equal(0, statistic.EntryCount);
+			Assert.Empty(statistic.ChannelDictionaryList[0]);
+		}
+	}
+}
