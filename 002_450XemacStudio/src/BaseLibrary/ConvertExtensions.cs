@@ -22,7 +22,7 @@ namespace MelriNo
 		/// </summary>
 		/// <param name="value">Integer to scaling</param>
 		/// <param name="decimals">number of decimals</param>
-		public static double ToDouble(this byte value, int decimals)
+		public static double ToDouble(this byte value, int decimals = 0)
 		{
 			return value / ValueUtilities.GetDecimalFactor(decimals);
 		}

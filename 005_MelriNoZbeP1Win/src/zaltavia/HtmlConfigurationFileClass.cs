@@ -128,7 +128,7 @@ namespace MelriNo.ZbeP1Win
             data.Append(":");
             checkSum &= 0xFF;
             data.Append(checkSum.ToString("X2"));
-            data.AppendLine();
+            data.Append("\r\n");
         }
 
         private void WriteSectionData(int id, byte[] sData)
@@ -147,7 +147,7 @@ namespace MelriNo.ZbeP1Win
             data.Append(':');
             checkSum &= 0xFF;
             data.Append(checkSum.ToString("X2"));
-            data.AppendLine();
+            data.Append("\r\n");
         }
 
         /// <summary>Schreibt die erweiterten Parasettexte ins Daten-Array der HTML-Datei.</summary>
@@ -165,7 +165,7 @@ namespace MelriNo.ZbeP1Win
             data.Append(':');
             checkSum &= 0xFF;
             data.Append(checkSum.ToString("X2"));
-            data.AppendLine();
+            data.Append("\r\n");
         }
 
         /// <summary>Gültige Body-Zeichen sammeln und CRC-Wert ermitteln.</summary>

@@ -122,7 +122,7 @@ namespace MelriNo.ZbeP1Win {
             data.Append(SwitchingOutputVariant.Format(2, true));
             data.Append(":");
             data.Append(((byte)checkSum).Format(2, true));
-            data.AppendLine();
+            data.Append("\r\n");
         }
 
         private void WriteSectionData(int id, byte[] sData) {
@@ -144,7 +144,7 @@ namespace MelriNo.ZbeP1Win {
             checkSum &= 0xff;
             data.Append(checkSum.ToString("X2"));
 
-            data.AppendLine();
+            data.Append("\r\n");
         }
 
         private string GetBodyCrc() {

@@ -1,6 +1,4 @@
 using System;
-using MelriNo.Device;
-using MelriNo.Device.EmbeddedHtml;
 using MelriNo.Io;
 
 namespace MelriNo.ZbeP1Win

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using MelriNo.Device;
-using MelriNo.Device.EmbeddedHtml;
 using MelriNo.Dranerel;
 using MelriNo.Io;
 using MelriNo.ZbeP1Win.LorsaRo;

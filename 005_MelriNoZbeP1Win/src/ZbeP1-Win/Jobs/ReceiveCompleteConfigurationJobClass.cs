@@ -1,7 +1,6 @@
 using MelriNo.Dranerel.Connection;
 using MelriNo.Dranerel.Device;
 using MelriNo.Dranerel.Jobs;
-using MelriNo.Dranerel.Jobs.LorsaRo;
 using MelriNo.Dranerel.Jobs.ZbeP1;
 using MelriNo.Io;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using MelriNo.Forms;
-using MelriNo.Forms.Drawing;
 using MelriNo.ZbeP1Win.Jobs;
 using MelriNo.Dranerel.Jobs;
 using MelriNo.Dranerel.Device;

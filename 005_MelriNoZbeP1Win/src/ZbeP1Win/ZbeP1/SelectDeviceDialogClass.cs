@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using MelriNo.Forms;
-using MelriNo.Forms.Html;
 
 namespace MelriNo.ZbeP1Win
 {

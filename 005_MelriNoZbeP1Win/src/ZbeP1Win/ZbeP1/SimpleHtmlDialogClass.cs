@@ -1,5 +1,4 @@
 using MelriNo.Forms;
-using MelriNo.Forms.Html;
 using MelriNo.ZbeP1Win.Jobs;
 using MelriNo.Dranerel.Device;
 using MelriNo.Dranerel.Device.Forms;

@@ -361,5 +361,113 @@ namespace MelriNo.ZbeP1Win.Jobs.LorsaRo {
                 return ResourceManager.GetString("StartTransmitProgrammingCounter", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Reading EEPROM word {0}....
+        /// </summary>
+        internal static string StartReceiveEepromWord {
+            get {
+                return ResourceManager.GetString("StartReceiveEepromWord", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to EEPROM word {0} read..
+        /// </summary>
+        internal static string FinishReceiveEepromWord {
+            get {
+                return ResourceManager.GetString("FinishReceiveEepromWord", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The EEPROM word {0} could not be read..
+        /// </summary>
+        internal static string ErrorReadEepromWord {
+            get {
+                return ResourceManager.GetString("ErrorReadEepromWord", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Writing EEPROM word {0}....
+        /// </summary>
+        internal static string StartTransmitEepromWord {
+            get {
+                return ResourceManager.GetString("StartTransmitEepromWord", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to EEPROM word {0} written..
+        /// </summary>
+        internal static string FinishTransmitEepromWord {
+            get {
+                return ResourceManager.GetString("FinishTransmitEepromWord", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The EEPROM word {0} could not be written..
+        /// </summary>
+        internal static string ErrorWriteEepromWord {
+            get {
+                return ResourceManager.GetString("ErrorWriteEepromWord", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Writing RAM word {0}....
+        /// </summary>
+        internal static string StartTransmitRam {
+            get {
+                return ResourceManager.GetString("StartTransmitRam", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The RAM word {0} could not be written..
+        /// </summary>
+        internal static string ErrorWriteRamWord {
+            get {
+                return ResourceManager.GetString("ErrorWriteRamWord", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Reading the material number....
+        /// </summary>
+        internal static string StartReceiveMaterialNumber {
+            get {
+                return ResourceManager.GetString("StartReceiveMaterialNumber", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Material number read..
+        /// </summary>
+        internal static string FinishReceiveMaterialNumber {
+            get {
+                return ResourceManager.GetString("FinishReceiveMaterialNumber", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The material number could not be read..
+        /// </summary>
+        internal static string ErrorReceiveMaterialNumber {
+            get {
+                return ResourceManager.GetString("ErrorReceiveMaterialNumber", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The checksum of the configuration is wrong..
+        /// </summary>
+        internal static string ErrorCrc {
+            get {
+                return ResourceManager.GetString("ErrorCrc", resourceCulture);
+            }
+        }
     }
 }

@@ -1,12 +1,9 @@
 using System;
 
-using MelriNo.Collections;
-using MelriNo.Devices;
 using MelriNo.Io;
 using MelriNo.Dranerel.Device;
 using MelriNo.Dranerel.Device.Hpg;
 
-using Ort=MelriNo.Ort.Conversion;
 
 namespace MelriNo.ZbeP1Win
 {
@@ -17,7 +14,7 @@ namespace MelriNo.ZbeP1Win
     {
         private HpgManagerClass manager;
         private MeasurementInfoClass measurementInfo;
-        private MeasurementRangeClass range;        
+        private Dranerel.Device.Hpg.MeasurementRangeClass range;        
 
         /// <summary>
         ///     Constructs a new measured value.
@@ -128,7 +125,7 @@ namespace MelriNo.ZbeP1Win
 
             if ( Exists )
             {
-	            text = Format(Value) + " " + range.Unit.ConvertText();
+	            text = Format(Value) + " " + SevenSegmentTextConverterClass.ConvertText(range.Unit);
             }
             else
             {

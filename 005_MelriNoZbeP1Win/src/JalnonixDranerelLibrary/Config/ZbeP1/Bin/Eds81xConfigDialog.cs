@@ -2,14 +2,9 @@ using System;
 using System.Collections.Generic;
 
 using MelriNo;
-using MelriNo.Collections;
-using MelriNo.Configuration;
-using MelriNo.Devices;
 using MelriNo.Forms;
 using MelriNo.Io;
 using MelriNo.Dranerel;
-using MelriNo.Ort.Conversion.Base;
-using MelriNo.Ort.IoLink;
 
 namespace MelriNo.ZbeP1Win
 {
