@@ -19,8 +19,8 @@ namespace MelriNo.ZbeP1Win.Jobs.LorsaRo {
         public static byte RangePoint = 75;
         public static byte NoiseOptimisation = 76;
         public static byte ProgrammingCounter = 78;
-        public static byte MaterialNumberHigh = 69;
-        public static byte MaterialNumberLow = 70;
+        public static byte MaterialNumberHigh = 70;
+        public static byte MaterialNumberLow = 71;
 
         public static byte PortControlWord = 19;
 
