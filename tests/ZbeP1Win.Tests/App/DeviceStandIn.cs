@@ -1,0 +1,46 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+
+namespace ZbeP1Win.Tests.App
+{
+	/// <summary>
+	/// Runs the ZBE P1 stand-in (stubs/zbe-p1/zbe_p1_sim.py) on a pty of its own for one test.
+	/// </summary>
+	internal sealed class DeviceStandIn : IDisposable
+	{
+		private readonly Process process;
+
+		public DeviceStandIn(string arguments)
+		{
+			string root = AppDomain.CurrentDomain.BaseDirectory;
+			while (!Directory.Exists(Path.Combine(root, "stubs", "zbe-p1")))
+			{
+				root = Path.GetDirectoryName(root.TrimEnd('/'));
+			}
+			PortName = Path.Combine(Path.GetTempPath(), "ttyZBE-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+			process = Process.Start(new ProcessStartInfo("python3", Path.Combine(root, "stubs", "zbe-p1", "zbe_p1_sim.py") + " " + arguments + " --port " + PortName)
+			{
+				UseShellExecute = false,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true
+			});
+			for (int i = 0; i < 100 && !File.Exists(PortName); i++)
+			{
+				Thread.Sleep(50);
+			}
+		}
+
+		public string PortName { get; private set; }
+
+		public void Dispose()
+		{
+			if (!process.HasExited)
+			{
+				process.Kill();
+			}
+			process.WaitForExit();
+		}
+	}
+}
