@@ -16,17 +16,14 @@ using MelriNo.Dranerel.Connection.Forms;
 using MelriNo.Dranerel.Jobs;
 using MelriNo.Dranerel.Device;
 using MelriNo.Dranerel.Device.Forms;
-using MelriNo.Dranerel.Sections;
 using MelriNo.Dranerel.Device.Sections;
 using MelriNo.Dranerel.Device.Sections.Forms;
-using MelriNo.Dranerel.Device.Data.Forms;
 using MelriNo.Dranerel.Device.Firmware;
 using MelriNo.Dranerel.Device.Firmware.Forms;
 using MelriNo.Dranerel.Device.Service;
 using MelriNo.Dranerel.Device.Service.Forms;
 using MelriNo.Dranerel.Device.TestBench;
 using MelriNo.Dranerel.Device.TestBench.Forms;
-using MelriNo.Dranerel.Device.Texts.Forms;
 using MelriNo.Dranerel.Forms;
 
 namespace MelriNo.Dranerel.Device.Forms

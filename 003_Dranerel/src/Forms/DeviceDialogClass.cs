@@ -9,8 +9,6 @@ using MelriNo;
 using MelriNo.Forms;
 using MelriNo.Dranerel.Device;
 using MelriNo.Dranerel.Jobs;
-using MelriNo.Nmea;
-using MelriNo.ModbusTcp;
 
 namespace MelriNo.Dranerel.Device.Forms
 {

@@ -1,9 +1,7 @@
 using MelriNo.Graphic;
-using MelriNo.Nmea;
 using MelriNo.Forms;
 using MelriNo.Dranerel.Jobs;
 using MelriNo.Dranerel.Device;
-using MelriNo.ModbusTcp;
 
 namespace MelriNo.Dranerel.Device.Forms
 {

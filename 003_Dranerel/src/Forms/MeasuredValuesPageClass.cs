@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using MelriNo.Graphic;
-using MelriNo.Nmea;
 using MelriNo.Forms;
 using MelriNo.Dranerel.Jobs;
 using MelriNo.Dranerel.Device;
-using MelriNo.ModbusTcp;
 
 namespace MelriNo.Dranerel.Device.Forms
 {

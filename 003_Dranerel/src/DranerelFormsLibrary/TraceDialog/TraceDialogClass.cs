@@ -10,7 +10,6 @@ using MelriNo.Io;
 using MelriNo.Collections;
 using MelriNo.Dranerel.Device;
 using MelriNo.Dranerel.Connection;
-using MelriNo.Dranerel.Ecoas;
 
 namespace MelriNo.Dranerel.Forms
 {

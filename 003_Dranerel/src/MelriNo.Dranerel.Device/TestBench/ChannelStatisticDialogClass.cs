@@ -8,9 +8,7 @@ using MelriNo.Forms;
 using MelriNo.Graphic;
 using MelriNo.Dranerel.Device;
 using MelriNo.Dranerel.Device.Forms;
-using MelriNo.Graphic.GraphicWindows;
 using MelriNo.Io;
-using MelriNo.Io.DataRecording;
 
 namespace MelriNo.Dranerel.Device.TestBench.Forms
 {
