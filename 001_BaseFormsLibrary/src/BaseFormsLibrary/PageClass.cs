@@ -560,7 +560,9 @@ namespace MelriNo.Forms
             var button = new Button();
             AddControl(button, name, text);            
             button.Width = 10;          
+            button.AutoSize = true; // Mono measures the caption only for auto-sized buttons
             button.Size = button.PreferredSize;
+            button.AutoSize = false;
             return button;
         }
 

@@ -137,6 +137,11 @@ namespace MelriNo.Dranerel.Connection.Forms
         /// <param name="e">The event arguments.</param>
         private void FooterButtonClick(FooterClass sender, FooterEventArgs e)
         {
+            if (e.Button != FooterButtonEnum.Ok)
+            {
+                return;
+            }
+
             PageClass localPage = baseDialog.PageBox[0];
 
             string portName = localPage.GetText("PortName");
