@@ -8,12 +8,17 @@ using MelriNo;
 using MelriNo.Dranerel.Connection;
 using MelriNo.Dranerel.Connection.Forms;
 using MelriNo.Dranerel.Device;
+using MelriNo.Dranerel.Device.Firmware;
 using MelriNo.Dranerel.Device.Firmware.Forms;
 using MelriNo.Dranerel.Device.Forms;
+using MelriNo.Dranerel.Device.Hpg.Forms;
+using MelriNo.Dranerel.Device.Sections.Forms;
 using MelriNo.Dranerel.Device.Service;
 using MelriNo.Dranerel.Device.Service.Forms;
+using MelriNo.Dranerel.Forms;
 using MelriNo.Forms;
 using MelriNo.Io;
+using MelriNo.Io.Forms;
 using MelriNo.Ports;
 using Xunit;
 using ZbeP1Win.Tests.Forms;
@@ -88,6 +93,42 @@ namespace ZbeP1Win.Tests.Dialogs
 				entry.Dialog.Close();
 				Assert.False(form.Visible);
 			}
+		}
+
+		[Fact]
+		public void TheOtherDialogsOpenWithoutADevice()
+		{
+			FormsApplicationSettings.LoadFromFile();
+			DeviceClass device = new DeviceClass();
+			device.FirmwareUpdateManager = new FirmwareUpdateManagerClass();
+			var dialogs = new (ManagedDialogClass Dialog, string Caption)[]
+			{
+				(new AddressDialogClass("Address", device, 'a'), "Address"),
+				(new SearchBaudrateDialogClass("Baudrate", device), "Search Baudrate"),
+				(new TraceDialogClass("Trace"), "Trace"),
+				(new FirmwareUpdateDialogClass("Firmware", device), "Fud caption"),
+				(new SectionManagerDialogClass("Sections", device, null), "Group dialog caption"),
+				(new ManualEntryDialogClass("Manual", device, false, new ManualEntryHandlerClass()), null),
+				(new HpgDialogClass(), null),
+			};
+			foreach (var entry in dialogs)
+			{
+				entry.Dialog.Show();
+				Form form = LastForm();
+				Assert.Equal(entry.Caption ?? form.Text, form.Text);
+				entry.Dialog.Close();
+				Assert.False(form.Visible);
+			}
+
+			string[] captions = new string[3];
+			ShownForm.Then(form => { captions[0] = form.Text; ShownForm.Click(form, "Cancel"); });
+			new FirmwareSettingsDialogClass(FirmwareSettingsClass.GetInstance()).ShowModal();
+			ShownForm.Then(form => { captions[1] = form.Text; ShownForm.Click(form, "Cancel"); });
+			new PlatformSettingsDialogClass(PlatformSettingsClass.GetInstance()).ShowModal();
+			ShownForm.Then(form => { captions[2] = form.Text; ShownForm.Click(form, "Cancel"); });
+			uint number;
+			new PromptForMaterialnumberDialogClass(5).ShowModal(out number);
+			Assert.Equal(new[] { "Fsd caption", "Psd caption", "Gd load factory settings" }, captions);
 		}
 
 		[Fact]
