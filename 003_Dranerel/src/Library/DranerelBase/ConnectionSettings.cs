@@ -47,5 +47,10 @@ namespace MelriNo.Dranerel.Connection
         /// Port and baud rate settings.
         /// </summary>
         Serial = Port | Baudrate,
+
+        /// <summary>
+        /// Baud rate.
+        /// </summary>
+        BaudRate = Baudrate,
     }
 }

@@ -1707,7 +1707,7 @@ namespace MelriNo.ZbeP1Win
             }
             else
             {
-                DirectoryUtilities.GetCurrentDirectory(ref savePath);
+                DirectoryUtilities.GetCurrentDirectory(out savePath);
             }
         }
         #endregion

@@ -95,7 +95,7 @@ namespace MelriNo.ZbeP1Win
             }
             else
             {
-                MelriNo.Io.DirectoryUtilities.GetCurrentDirectory(ref savePath);
+                MelriNo.Io.DirectoryUtilities.GetCurrentDirectory(out savePath);
             }
         }
         // Schreibt das letzte Ablageverzeichnis
