@@ -7,6 +7,7 @@ using Xunit;
 
 namespace ZbeP1Win.Tests.Base
 {
+	[Collection("Forms")]
 	public class SoftwareUpdateTests : IDisposable
 	{
 		private readonly string folder = AppDomain.CurrentDomain.BaseDirectory;
@@ -34,17 +35,6 @@ namespace ZbeP1Win.Tests.Base
 			manager.CheckForUpdate(false);
 			Assert.Contains("update.xml", failure.ErrorMessage);
 			Assert.Equal(UpdateStepEnum.Nothing, manager.CurrentUpdateStep);
-		}
-
-		[Fact]
-		public void SameVersionIsUpToDate()
-		{
-			Describe(current);
-			SoftwareUpdateManagerClass manager = new SoftwareUpdateManagerClass(guid);
-			SuccessEventArgs upToDate = null;
-			manager.UpToDate += (s, e) => upToDate = e;
-			Assert.True(manager.CheckForUpdate(false));
-			Assert.Equal(current.ToString(), upToDate.Version);
 		}
 
 		[Fact]

@@ -1,0 +1,188 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using MelriNo.Io;
+using MelriNo.Io.Forms;
+using MelriNo.ZbeP1Win;
+using Xunit;
+using ZbeP1Win.Tests.Forms;
+
+namespace ZbeP1Win.Tests.App
+{
+	[Collection("Forms")]
+	public class MainFormTests
+	{
+		private static string TempHtml()
+		{
+			return Path.Combine(Path.GetTempPath(), "zbe-" + Guid.NewGuid().ToString("N") + ".html");
+		}
+
+		private static bool ShowsText(Form form, string text)
+		{
+			return ShownForm.Find<Control>(form, control => control.Text.Contains(text)) != null;
+		}
+
+		[Fact]
+		public void StartShowsTitleLoadsDevicesAndSettings()
+		{
+			MainForm form = MainFormDriver.Start("de-DE");
+			Assert.Equal("ZbeP1-Win V01.00", form.Text);
+			Assert.True(MainFormDriver.Item(form, "newConfigurationToolStripMenuItem").Enabled);
+			Assert.Equal("Verbindung", MainFormDriver.Item(form, "connectionToolStripMenuItem").Text);
+			form.Close();
+		}
+
+		[Fact]
+		public void SelectedLanguageRelabelsTheMenusAndIsSavedOnClosing()
+		{
+			MainForm form = MainFormDriver.Start("de-DE");
+			ShownForm.Then(dialog =>
+			{
+				ShownForm.Find<ComboBox>(dialog, box => true).SelectedIndex = 0;
+				ShownForm.Click(dialog, "Ok");
+			});
+			MainFormDriver.Click(form, "selectLanguageToolStripMenuItem");
+			Assert.Equal("Connection", MainFormDriver.Item(form, "connectionToolStripMenuItem").Text);
+
+			form.Close();
+			FormsApplicationSettings.LoadFromFile();
+			ApplicationSettings.Ini.SelectSection("CurrentLanguage");
+			Assert.Equal("en-US", ApplicationSettings.Ini.ReadString("LanguageCode", ""));
+		}
+
+		[Fact]
+		public void PortSettingsAreWrittenToTheUsedPorts()
+		{
+			MainForm form = MainFormDriver.Start("en-US");
+			ShownForm.Then(dialog =>
+			{
+				ShownForm.Find<ComboBox>(dialog, box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = "/dev/ttyS7";
+				ShownForm.Click(dialog, "Ok");
+			});
+			MainFormDriver.Click(form, "portSettingsToolStripMenuItem");
+			form.Close();
+
+			FormsApplicationSettings.LoadFromFile();
+			ApplicationSettings.Ini.SelectSection("UsedPorts");
+			Assert.Equal("/dev/ttyS7", ApplicationSettings.Ini.ReadString("P01PortName", ""));
+			Assert.Equal(38400, ApplicationSettings.Ini.ReadInt32("P01Baudrate", 0));
+		}
+
+		[Theory]
+		[InlineData("EDS 810-250", "921950", "Transmit")]
+		[InlineData("EDS 3446-2-0250-000", "906001", "Transmit")]
+		[InlineData("ENS 3216-5-0410-000", "906101", "Transmit")]
+		[InlineData("ETS 3226-2-000-000", "906201", "Transmit")]
+		[InlineData("EDS 824-250", "906301", "Transmit")]
+		[InlineData("EDS 4446-0250", "EDS 4446-0250", "Receive")]
+		public void NewConfigurationOpensTheDialogOfTheDeviceAndSavesIt(string typeKey, string caption, string deviceButton)
+		{
+			MainForm form = MainFormDriver.Start("en-US");
+			string path = TempHtml();
+			bool shown = false;
+			bool deviceButtonDisabled = false;
+			ShownForm.Then(select =>
+			{
+				ComboBox devices = ShownForm.Find<ComboBox>(select, box => true);
+				devices.SelectedIndex = devices.Items.Cast<object>().ToList().FindIndex(item => item.ToString().StartsWith(typeKey));
+				ShownForm.Then(config =>
+				{
+					shown = ShowsText(config, caption);
+					deviceButtonDisabled = !ShownForm.Find<Button>(config, button => button.Text == deviceButton).Enabled;
+					ShownForm.Then(save => MainFormDriver.ChooseFile(save, path, "Save"));
+					ShownForm.Click(config, "Save");
+					config.Close();
+				});
+				ShownForm.Click(select, "Ok");
+			});
+			MainFormDriver.Click(form, "newConfigurationToolStripMenuItem");
+			form.Close();
+
+			Assert.True(shown);
+			Assert.True(deviceButtonDisabled);
+			Assert.Contains("</crc32>", File.ReadAllText(path));
+			File.Delete(path);
+		}
+
+		private static string WriteConfigurationFile(string kind)
+		{
+			string path = TempHtml();
+			SupportedDeviceManagerClass devices = new SupportedDeviceManagerClass();
+			devices.InitFromFiles();
+			if (kind == "EDS 4446-0250")
+			{
+				Eds4kDeviceClass eds4kDevice = new Eds4kDeviceClass(devices, false);
+				eds4kDevice.MaterialNumber = 921234;
+				eds4kDevice.RestoreDefaultParameter();
+				Assert.True(new LorsaRoHtmlConfigFileClass().SaveToFile(path, "", eds4kDevice.GetHtmlBody(), eds4kDevice));
+			}
+			else if (kind != "")
+			{
+				ConfigurableDeviceClass device = new ConfigurableDeviceClass(devices, devices.DeviceInformationList.First(d => d.TypeKey == kind), false, "");
+				device.RestoreDefaultParameter();
+				device.CreateHpgParasetTexts();
+				Assert.True(new HtmlConfigurationFileClass().SaveToFile(path, "", device));
+			}
+			else
+			{
+				File.WriteAllText(path, "<html><body>no configuration</body></html>");
+			}
+			return path;
+		}
+
+		[Theory]
+		[InlineData("EDS 3446-2-0250-000", "906001")]
+		[InlineData("EDS 4446-0250", "EDS 4446-0250")]
+		[InlineData("", "The configuration file could not be loaded.")]
+		public void OpenedConfigurationFileShowsItsDialogOrIsRefused(string kind, string caption)
+		{
+			string path = WriteConfigurationFile(kind);
+			MainForm form = MainFormDriver.Start("en-US");
+			bool shown = false;
+			ShownForm.Then(open =>
+			{
+				ShownForm.Then(dialog => { shown = ShowsText(dialog, caption); dialog.Close(); });
+				MainFormDriver.ChooseFile(open, path, "Open");
+			});
+			MainFormDriver.Click(form, "loadConfigurationToolStripMenuItem");
+			form.Close();
+			File.Delete(path);
+
+			Assert.True(shown);
+		}
+
+		[Fact]
+		public void AboutShowsTheProgramVersion()
+		{
+			MainForm form = MainFormDriver.Start("en-US");
+			MainFormDriver.Click(form, "infoToolStripMenuItem");
+			Form about = Application.OpenForms.Cast<Form>().Last();
+			Assert.True(ShowsText(about, "V01.00"));
+			about.Close();
+			form.Close();
+		}
+
+		[Theory]
+		[InlineData("1.0.0.0", "is up to date")]
+		[InlineData("1.0.1.0", "Version 1.0.1.0 is available.")]
+		public void CheckForUpdatesComparesWithTheUpdateDescription(string version, string state)
+		{
+			string description = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update.xml");
+			File.WriteAllText(description, "<Update Version=\"" + version + "\" Package=\"update.zip\" />");
+			MainForm form = MainFormDriver.Start("en-US");
+			bool shown = false;
+			ShownForm.Then(dialog =>
+			{
+				ShownForm.Click(dialog, "Check");
+				shown = ShowsText(dialog, state);
+				dialog.Close();
+			});
+			MainFormDriver.Click(form, "checkForUpdatesToolStripMenuItem");
+			form.Close();
+			File.Delete(description);
+
+			Assert.True(shown);
+		}
+	}
+}
