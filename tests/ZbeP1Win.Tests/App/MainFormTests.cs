@@ -117,6 +117,14 @@ namespace ZbeP1Win.Tests.App
 				eds4kDevice.RestoreDefaultParameter();
 				Assert.True(new LorsaRoHtmlConfigFileClass().SaveToFile(path, "", eds4kDevice.GetHtmlBody(), eds4kDevice));
 			}
+			else if (kind == "unknown")
+			{
+				ConfigurableDeviceClass device = new ConfigurableDeviceClass(devices, new DeviceInformationClass(DeviceKindEnum.UnknownHpgConfigurableDevice, 906999, "",
+					new AdditionalInformationClass(HpgConfigurableDeviceFamilyEnum.Unknown, 9, new[] { 1, 2 })), false, "");
+				device.AddSectionDataFromBuffer(new BufferReaderClass(new MemoryStream(new byte[] { 1, 2, 3 })));
+				device.AddSectionDataFromBuffer(new BufferReaderClass(new MemoryStream(new byte[] { 4 })));
+				Assert.True(new HtmlConfigurationFileClass().SaveToFile(path, "", device));
+			}
 			else if (kind != "")
 			{
 				ConfigurableDeviceClass device = new ConfigurableDeviceClass(devices, devices.DeviceInformationList.First(d => d.TypeKey == kind), false, "");
@@ -134,18 +142,25 @@ namespace ZbeP1Win.Tests.App
 		[Theory]
 		[InlineData("EDS 3446-2-0250-000", "906001")]
 		[InlineData("EDS 4446-0250", "EDS 4446-0250")]
+		[InlineData("unknown", "906999")]
 		[InlineData("", "The configuration file could not be loaded.")]
 		public void OpenedConfigurationFileShowsItsDialogOrIsRefused(string kind, string caption)
 		{
 			string path = WriteConfigurationFile(kind);
 			MainForm form = MainFormDriver.Start("en-US");
 			bool shown = false;
+			bool closed = false;
 			ShownForm.Then(open =>
 			{
-				ShownForm.Then(dialog => { shown = ShowsText(dialog, caption); dialog.Close(); });
+				ShownForm.Then(dialog => { shown = ShowsText(dialog, caption); dialog.Close(); closed = true; });
 				MainFormDriver.ChooseFile(open, path, "Open");
 			});
 			MainFormDriver.Click(form, "loadConfigurationToolStripMenuItem");
+			for (int i = 0; i < 100 && !closed; i++)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+			}
 			form.Close();
 			File.Delete(path);
 
