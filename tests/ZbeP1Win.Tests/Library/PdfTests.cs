@@ -1,0 +1,51 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ComponentPro.Pdf;
+using MelriNo.Graphic;
+using MelriNo.Pdf;
+using Xunit;
+
+namespace ZbeP1Win.Tests.Library
+{
+	public class PdfTests
+	{
+		[Fact]
+		public void CanvasDrawsTextAtItsOffsetOntoALandscapePage()
+		{
+			// PdfDocumentClass sets the document up but hands it to no one: its page is reached through its field
+			PdfDocument document = (PdfDocument)typeof(PdfDocumentClass)
+				.GetField("pdfDoc", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(new PdfDocumentClass());
+			PdfCanvasClass canvas = new PdfCanvasClass(document.Pages.Add().Graphics, new Font("DejaVu Sans", 12), new Size(600, 400), 100, 50);
+			canvas.DrawRectangle(0, 0, 200, 40);
+			canvas.TextAlignment = AlignmentEnum.Right | AlignmentEnum.Top;
+			canvas.DrawText(200, 0, "Pressure");
+			canvas.SetBoldFont();
+			canvas.DrawVerticalText(0, 100, "Bar");
+			canvas.FillPolygon(new[] { new PointStruct(0, 0), new PointStruct(10, 0), new PointStruct(5, 8) });
+			canvas.DrawDashedLine(0, 50, 100, 50);
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+			document.Save(path);
+
+			try
+			{
+				using (UglyToad.PdfPig.PdfDocument pdf = UglyToad.PdfPig.PdfDocument.Open(path))
+				{
+					UglyToad.PdfPig.Content.Page page = pdf.GetPage(1);
+					Assert.True(page.Width > page.Height);
+					Assert.Equal("PressureBar", page.Text);
+					UglyToad.PdfPig.Core.PdfRectangle box = page.GetWords().First().BoundingBox;
+					// right-aligned at x 100 + 200, top at y 50 (PDF's y grows upwards)
+					Assert.Equal(300, box.Right, 0);
+					Assert.InRange(page.Height - box.Top, 50, 55);
+				}
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+	}
+}
