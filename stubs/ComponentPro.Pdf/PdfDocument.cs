@@ -19,8 +19,6 @@ namespace ComponentPro.Pdf
 	/// </summary>
 	public enum PdfCompressionLevel
 	{
-		None,
-		Normal,
 		Best
 	}
 
@@ -100,11 +98,7 @@ namespace ComponentPro.Pdf
 
 		public PdfCompressionLevel CompressionLevel
 		{
-			set
-			{
-				Document.Options.NoCompression = value == PdfCompressionLevel.None;
-				Document.Options.FlateEncodeMode = value == PdfCompressionLevel.Best ? PdfFlateEncodeMode.BestCompression : PdfFlateEncodeMode.Default;
-			}
+			set { Document.Options.FlateEncodeMode = PdfFlateEncodeMode.BestCompression; }
 		}
 
 		public PdfPageSettings PageSettings { get; private set; }

@@ -26,6 +26,7 @@ namespace ZbeP1Win.Tests.Library
 			canvas.DrawVerticalText(0, 100, "Bar");
 			canvas.FillPolygon(new[] { new PointStruct(0, 0), new PointStruct(10, 0), new PointStruct(5, 8) });
 			canvas.DrawDashedLine(0, 50, 100, 50);
+			canvas.DrawBitmap(new RectangleStruct(0, 60, 20, 20), new Bitmap(4, 4));
 			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
 			document.Save(path);
 
@@ -36,6 +37,7 @@ namespace ZbeP1Win.Tests.Library
 					UglyToad.PdfPig.Content.Page page = pdf.GetPage(1);
 					Assert.True(page.Width > page.Height);
 					Assert.Equal("PressureBar", page.Text);
+					Assert.Single(page.GetImages());
 					UglyToad.PdfPig.Core.PdfRectangle box = page.GetWords().First().BoundingBox;
 					// right-aligned at x 100 + 200, top at y 50 (PDF's y grows upwards)
 					Assert.Equal(300, box.Right, 0);
