@@ -9,6 +9,7 @@ the sensor chosen on the command line:
   eds81x   EDS 81x on the adapter's IO-Link port (material 921950)
   eds4000  EDS 4000 whose LorsaRo ASIC sits on the adapter's I2C bus (material 921234)
   none     the adapter alone
+  dranerel a DRANEREL device on the line itself (no adapter), for the library's service window DemoDialogClass
 Every answer is computed from the state held here; what a message writes, a later read returns.
 Mono 6.8 can open the pty only with the LD_PRELOAD library ptyshim.c beside this file (make -C stubs/zbe-p1).
 Python 3 standard library only.
@@ -522,6 +523,268 @@ class Adapter:
 
 
 # ---------------------------------------------------------------------------------------------------------------
+# Generic DRANEREL device (class 2, as DemoDialogClass connects to it directly, no adapter): channels, texts in two
+# languages, sections and groups, test bench, internal values, tables, password, firmware memory, pass-through ports.
+DRN_TEXTS = ({1: 'English,Deutsch', 100: 'Device settings', 101: 'Switch point 1', 102: 'Switch point 2',
+              103: 'Display', 110: 'Switch point 1', 111: 'Switch point', 112: 'Reset point', 113: 'Function',
+              114: 'Hysteresis', 115: 'Window', 116: 'Delay in ms', 117: 'Store', 120: 'Switch point 2',
+              130: 'Display', 131: 'Tag', 132: 'Display on', 140: 'Reset point above switch point',
+              141: 'No such function', 200: 'Switch points', 201: 'Display settings', 300: 'Pressure',
+              301: 'Temperature', 400: 'Ready', 401: 'Test mode', 500: 'Wrong password', 501: 'Unknown command',
+              502: 'Device is locked'},
+             {1: 'English,Deutsch', 100: 'Geraeteeinstellungen', 111: 'Schaltpunkt', 112: 'Rueckschaltpunkt',
+              200: 'Schaltpunkte', 300: 'Druck', 301: 'Temperatur', 400: 'Bereit', 500: 'Falsches Passwort'})
+SP_ELEMENTS = [(111, 9, 1), (112, 9, 1), (113, 14, 2), (114, 15, 0), (115, 15, 0), (116, 10, 0), (117, 16, 0)]
+DRN_SECTIONS = {0: [(100, 0, 0), (101, 1, 1), (102, 1, 2), (103, 1, 3)],   # (text id, element kind, info)
+                1: [(110, 0, 0)] + SP_ELEMENTS, 2: [(120, 0, 0)] + SP_ELEMENTS,
+                3: [(130, 0, 0), (131, 3, 12), (132, 13, 0), (117, 16, 0)]}
+DRN_GROUPS = [(21, 200, [1, 2]), (22, 201, [3])]                      # (group id, text id, section ids)
+DRN_TABLES = [('Linearization', [('Input', 6, 1), ('Output', 6, 1)],
+               [(0, 0), (500, 498), (1000, 1003), (1500, 1499), (2000, 2001), (2500, 2500)]),
+              ('Limits', [('Lower', 9, 0), ('Upper', 9, 0)], [(0, 2500)])]  # (name, (caption, type, dec), rows)
+DRN_READ_VALUES = [('Temperature', 6, 1), ('OpHours', 10, 0), ('Supply', 9, 2)]
+DRN_WRITE_VALUES = [('Offset', 6, 1), ('Filter', 8, 0)]
+
+
+def crc16(data):
+    """CRC-16 CCITT as Crc16Class computes it."""
+    reg = 0xFFFF
+    for b in data:
+        reg ^= b << 8
+        for _ in range(8):
+            reg = ((reg << 1) ^ 0x1021) & 0xFFFF if reg & 0x8000 else (reg << 1) & 0xFFFF
+    return reg
+
+
+def column(caption, kind, dec):
+    return caption.encode().ljust(14, b'\0') + bytes([kind, dec & 0xFF])
+
+
+class DranerelDevice:
+    """A DRANEREL device answering on the line itself. Pass-through port 1 leads to an HPG sensor (--device)."""
+    PROCEDURE, PLATFORM = 1, 5
+
+    def __init__(self, args):
+        self.ident, self.t0 = b'DEMO-DRNV01.00\r\n', time.monotonic()
+        self.pressure, self.minmax = wave(0.4, 0.01, 7.0), None
+        self.data = {1: le('HHBI', 1000, 900, 0, 0), 2: le('HHBI', 2000, 1800, 0, 0), 3: b'PT-100'.ljust(12, b'\0') + b'\1'}
+        self.tables = [b''.join(le('hh' if t[1][0][1] == 6 else 'HH', *r) for r in t[2]) for t in DRN_TABLES]
+        self.table, self.mp = 0, Multipacket()
+        self.offset, self.filter = 0, 4                      # internal write values
+        self.test, self.out, self.panel, self.options = False, le('HB', 0, 0), b' ' * 8 + b'\0', le('BBH', 0, 0, 100)
+        self.key, self.buttons = 0, 0
+        self.password, self.locked, self.logged_in = '', False, False
+        self.memory = bytes((i * 7 + 3) & 0xFF for i in range(1024))   # firmware segment 0
+        self.fw_enabled, self.fw_upload = False, None
+        self.port, self.sub, self.asic = 0, HpgSensor(args, args.device), LorsaRoAsic()
+
+    def now(self):
+        return time.monotonic() - self.t0
+
+    def values(self):                                         # pressure (0.1 bar, + offset), temperature (0.1 C)
+        t = self.now()
+        return [self.pressure(t) * 2500 // 10000 + self.offset, 235 + int(3 * math.sin(t / 5))]
+
+    def state(self):
+        return bytes([1 if self.test else 0]) + le('H', 0) + (b'#401' if self.test else b'#400') + b'\0' + le('I', 0)
+
+    def writable(self):
+        return not self.locked or self.logged_in
+
+    def command(self, text):
+        """17: password commands (PasswordModeEnumClass.Command) -> "OK", a refusal as "#text id"."""
+        words = text.split()
+        cmd, arg = (words[0] if words else ''), words[1:]
+        if cmd == 'PwState':
+            return 'Lock' if self.locked else 'Free'
+        if cmd == 'Logoff':
+            self.logged_in = False
+            return 'OK'
+        if cmd == 'Lock' and len(arg) == 1:
+            self.password, self.locked, self.logged_in = arg[0], True, False
+            return 'OK'
+        if cmd in ('Logon', 'Free', 'NewPw') and arg and (not self.locked or arg[0] != self.password):
+            return '#500'
+        if cmd == 'Logon' and len(arg) == 1:
+            self.logged_in = True
+            return 'OK'
+        if cmd == 'Free' and len(arg) == 1:
+            self.locked = self.logged_in = False
+            return 'OK'
+        if cmd == 'NewPw' and len(arg) == 2:
+            self.password = arg[1]
+            return 'OK'
+        return self.ident[:14].decode() if cmd == 'Version' else '#501'
+
+    def set_section(self, sid, data):
+        """14 -> u16 text id: 0 stored, else why not."""
+        if sid not in self.data or len(data) != len(self.data[sid]):
+            return 141
+        if not self.writable():
+            return 502
+        if sid in (1, 2):
+            sp, rp, function, _ = struct.unpack('<HHBI', data)
+            if function > 1:
+                return 141
+            if rp > sp or sp > 2500:
+                return 140
+        self.data[sid] = bytes(data)
+        return 0
+
+    def test_bench(self, msg, p):
+        if msg == 200:                                        # TestState: read, or write and echo
+            if p:
+                self.test = bool(p[0])
+            return bytes([self.test])
+        if msg == 201:                                        # IoGroupIds: IoGroup-7.xml, ConfigGroup-21-22.xml
+            return le('HHH', 7, 21, 22)
+        if msg == 204:                                        # inputs: pressure, analog and relays wired back
+            analog, relays = struct.unpack('<HB', self.out)
+            return le('hHB', self.values()[0], analog, relays)
+        if msg == 202:
+            return bytes([self.key, self.buttons])
+        if msg in (203, 205, 206):                            # output panel, outputs, options
+            size = {203: 9, 205: 3, 206: 4}[msg]
+            if not self.test:
+                return b'\1'
+            if len(p) != size:
+                return b'\2'
+            if msg == 203:
+                self.panel = bytes(p)
+            elif msg == 205:
+                self.out = bytes(p)
+            else:
+                self.options = bytes(p)
+            return b'\0'
+        if msg == 207:                                        # test functions
+            if p[0] == 1:
+                return b'Selftest OK'
+            if p[0] == 2:
+                self.key, self.buttons = 1, self.buttons | 1
+                return b'\0'
+            if p[0] == 3:
+                return self.panel[:8].rstrip(b'\0 ') or b'-'
+            if p[0] == 4:
+                self.key, self.buttons = 0, 0
+                return b'\0'
+            return b'\1'
+        return None
+
+    def firmware(self, msg, p):
+        if msg == 220:                                        # FwuIdentify: u16 procedure, u16 platform
+            return le('HH', self.PROCEDURE, self.PLATFORM)
+        if msg == 221:
+            self.fw_enabled = bytes(p) == ('Enable Update %d:%d' % (self.PROCEDURE, self.PLATFORM)).encode()
+            return b'\0' if self.fw_enabled else b'\1'
+        if msg == 222:                                        # FwuSelect: u16 area, u16 direction (1 upload), u32 size
+            area, direction, size = struct.unpack('<HHI', p)
+            if area != 0:
+                return b'\1'
+            if direction == 1 and not self.fw_enabled:
+                return b'\2'
+            self.fw_upload = size if direction == 1 else None
+            return b'\0'
+        if msg == 223:                                        # FwuDataToSlave: multipacket into the selected segment
+            if self.fw_upload is None:
+                return b'\1'
+            ack, blob = self.mp.write(p)
+            if blob is not None and len(blob) == self.fw_upload:
+                self.memory, self.fw_upload = blob, None
+            return ack
+        if msg == 224:
+            return Multipacket.read(self.memory, p)
+        if msg == 225:
+            ok = self.fw_enabled and bytes(p) == b'Activate Update'
+            self.fw_enabled = False
+            return b'\0' if ok else b'\1'
+        if msg == 226:                                        # boot loader id, then validation tag + information
+            return b'BOOTLDR V02.01\r\n' if p[0] == 0 else b'DRN1Platform %d' % self.PLATFORM
+        return None
+
+    def handle(self, msg, p):
+        if msg == 19:                                         # PassThrough: port count, or u8 port | 0x80 permanent
+            if not p:
+                return b'\2'
+            if p[0] & 0x7F > 2:
+                return b'\1'
+            self.port = p[0] & 0x7F
+            return b'\0'
+        if self.port:
+            return self.sub.handle(msg, p) if self.port == 1 else None
+        if msg == 0:
+            return le('H', crc16(self.memory)) if p == b'\x63' else self.ident
+        if msg == 1:
+            return self.state()
+        if msg == 2:                                          # signature, header, then 2 blocks per channel
+            offset = struct.unpack('<H', p)[0]
+            if offset == 0:
+                return le('BBBBII', 2, 1, 0, 0, 923000, 20240001) + b'A001'
+            if offset == 16:                                  # packet size, features low, channels, features high
+                return bytes([0, 0xC7, 2, 0x11]) + le('III', 3, 3, 3)
+            channels = [le('iihh', 0, 2500, 0, 2500) + b'Pressure'.ljust(10, b'\0') + b'bar'.ljust(8, b'\0') + b'\1\2',
+                        le('iihh', -250, 1000, -250, 1000) + b'Temp'.ljust(10, b'\0') + b'C'.ljust(8, b'\0') + b'\1\2']
+            blob = b''.join(channels)
+            return blob[offset - 32:offset - 16] if 32 <= offset < 32 + len(blob) else b''
+        if msg == 3:                                          # value, min, max per channel (Int16)
+            v = self.values()
+            if p[:1] == b'\1' or self.minmax is None:
+                self.minmax = [(x, x) for x in v]
+            self.minmax = [(min(a, x), max(b, x)) for (a, b), x in zip(self.minmax, v)]
+            return b''.join(le('hhh', x, a, b) for x, (a, b) in zip(v, self.minmax))
+        if msg == 10:                                         # Text: u16 id, u8 language
+            tid, lang = struct.unpack('<HB', p)
+            return (DRN_TEXTS[lang % 2].get(tid) or DRN_TEXTS[0].get(tid, '')).encode() + b'\0'
+        if msg == 11:                                         # SectionElements
+            return b''.join(le('HBB', *e) for e in DRN_SECTIONS.get(p[0], []))
+        if msg == 12:                                         # SectionOptions: hidden bits, read-only bits
+            return bytes(2 * ((len(DRN_SECTIONS[p[0]]) - 1) // 8 + 1)) if p[0] in DRN_SECTIONS else b''
+        if msg == 13:
+            return self.data.get(p[0], b'')
+        if msg == 14:
+            return le('H', self.set_section(p[0], bytes(p[1:])))
+        if msg == 15:                                         # ExtendedFeatures page 0
+            return b'he:fwu,ctb=300'
+        if msg == 16:                                         # GroupLists: count, then u16 id, u16 text, sections
+            return bytes([len(DRN_GROUPS)]) if not p else le('HH', *DRN_GROUPS[p[0]][:2]) + bytes(DRN_GROUPS[p[0]][2])
+        if msg == 17:
+            return self.command(bytes(p).decode('latin-1')).encode()
+        if 200 <= msg <= 207:
+            return self.test_bench(msg, p)
+        if msg == 208:                                        # InternalValues: table 0 read / 1 write, kind 0 info
+            table, kind = p[0], p[1]
+            infos = DRN_READ_VALUES if table == 0 else DRN_WRITE_VALUES
+            if kind == 0:
+                return bytes([len(infos)]) + b''.join(column(*i) for i in infos)
+            if table == 1 and len(p) > 2:
+                if len(p) != 5:
+                    return b'\2'
+                self.offset, self.filter = struct.unpack('<hB', p[2:])
+                return b'\0'
+            if table == 0:
+                return le('hIH', self.values()[1], 1234 + int(self.now() / 3600), 2410)
+            return le('hB', self.offset, self.filter)
+        if msg == 210:                                        # InternalTableInfos: names, or the columns of one
+            if not p:
+                return ';'.join(t[0] for t in DRN_TABLES).encode()
+            if p[0] >= len(DRN_TABLES):
+                return b''
+            self.table = p[0]
+            return b''.join(column(*c) for c in DRN_TABLES[p[0]][1])
+        if msg == 211:
+            return Multipacket.read(self.tables[self.table], p)
+        if msg == 212:
+            ack, blob = self.mp.write(p)
+            if blob is not None and len(blob) % 4 == 0 and self.writable():
+                self.tables[self.table] = blob
+            return ack
+        if 220 <= msg <= 226:
+            return self.firmware(msg, p)
+        if msg == 227:
+            return Adapter.i2c_tunnel(self, p)
+        return None
+
+
+# ---------------------------------------------------------------------------------------------------------------
 def frame(msg, payload):
     assert len(payload) <= 249
     body = bytes([len(payload) + 2, RSP, msg]) + payload
@@ -530,7 +793,7 @@ def frame(msg, payload):
 
 def main():
     ap = argparse.ArgumentParser(description=__doc__.split('\n')[0])
-    ap.add_argument('sensor', choices=['hpg', 'hpg3000', 'eds81x', 'eds4000', 'none'])
+    ap.add_argument('sensor', choices=['hpg', 'hpg3000', 'eds81x', 'eds4000', 'none', 'dranerel'])
     ap.add_argument('--port', default='/tmp/ttyZBE', help='path of the symlink to the pty (default /tmp/ttyZBE)')
     ap.add_argument('--device', choices=sorted(DEVICES), default='eds3000',
                     help='the HPG sensor (hpg), or the device in the HPG 3000 parameter set 0 (hpg3000)')
@@ -547,7 +810,7 @@ def main():
     ap.add_argument('--log', help='trace file: each request and response in hex')
     args = ap.parse_args()
 
-    adapter = Adapter(args)
+    adapter = DranerelDevice(args) if args.sensor == 'dranerel' else Adapter(args)
     master, slave = pty.openpty()
     tty.setraw(slave)                                 # keep the slave open: no EIO when the program closes
     if os.path.lexists(args.port):

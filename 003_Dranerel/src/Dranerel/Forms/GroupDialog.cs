@@ -231,7 +231,7 @@ namespace MelriNo.Dranerel.Device.Sections.Forms
         this.lastMaterialNumber = materialNumber;
 
         // Get path to html factory settings.
-        PathClass factorySettingsPath = @"G:\He_ftg\ParaBase\html\";
+        PathClass factorySettingsPath = DirectoryConstants.Map(@"G:\He_ftg\ParaBase\html\");
         factorySettingsPath = factorySettingsPath.ReplaceFileName(string.Format(Texts.GdExtendenHtmlMask, materialNumber, this.group.Id));
 
         if (FileUtilities.Exists(factorySettingsPath))

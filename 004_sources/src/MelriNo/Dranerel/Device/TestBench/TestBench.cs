@@ -28,7 +28,7 @@ namespace MelriNo.Dranerel.Device.TestBench
 
         private static PathClass GetDefaultXmlFilePath(int id)
         {
-            return new PathClass("G:\\He_ftg\\ParaBase\\xml\\IoGroup-" + id.Format() + ".xml");
+            return new PathClass(DirectoryConstants.Map("G:\\He_ftg\\ParaBase\\xml\\IoGroup-" + id.Format() + ".xml"));
         }
 
         /// <summary>
@@ -814,7 +814,7 @@ namespace MelriNo.Dranerel.Device.TestBench
             while (true)
             {
                 string name = reader.ReadElement();
-                if (name == @"\HsiIoConfigurationStructure")
+                if (name == @"\DranerelIoConfigurationStructure")
                 {
                     break;
                 }

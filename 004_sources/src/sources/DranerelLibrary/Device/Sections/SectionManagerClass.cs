@@ -395,7 +395,7 @@ namespace MelriNo.Dranerel.Device.Sections
         /// </returns>
         public ResultClass ReadFromXmlFile(int groupId)
         {
-            PathClass filePath = FindXmlFile((PathClass)@"G:\He_ftg\ParaBase\xml\", groupId);
+            PathClass filePath = FindXmlFile((PathClass)DirectoryConstants.Map(@"G:\He_ftg\ParaBase\xml\"), groupId);
             if (filePath.FileName != "")
             {
                 return this.ReadFromXmlFile(filePath);
