@@ -203,7 +203,7 @@ namespace ZbeP1Win.Tests.Demo
 				MeasurementClass values = c.Device.MeasuredValues;
 				Assert.Equal(2, values.Count);
 				Assert.InRange(values.GetValue(1), 20, 27);
-				System.Threading.Thread.Sleep(300);
+				System.Threading.Thread.Sleep(1000); // the pressure moves by about a bar in a second
 				c.Run(new ExtentedMeasuringJobClass(c.Device));
 				Assert.True(values.GetMinimum(0) < values.GetMaximum(0));
 				values.ResetMinMaxRequest = true;
