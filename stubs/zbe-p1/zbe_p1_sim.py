@@ -319,10 +319,12 @@ class Hpg3000:
             ps = self.sets[self.selected] if p and p[0] < len(self.sets) else None
             return le('BIH', 0, 0, 0) if ps is None else le('BIH', 1, ps['material'], ps['group']) + bytes(ps['sids'])
         if msg == 101:
-            # [inferred] TransmitHpgParasetInformations: request u8 exists, u32 material, u16 group, n x u8 sectionId
-            # (HpgParasetClass.WriteToBuffer) into the selected set, which it empties -> u8 0 (accepted)
-            exists, material, group = struct.unpack_from('<BIH', p)
-            self.sets[self.selected] = dict(material=material, group=group, sids=list(p[7:]), data={},
+            # [inferred] TransmitHpgParasetInformations: request u8 parasetNumber (selects the set the following
+            # 102..105 use), u8 exists, u32 material, u16 group, n x u8 sectionId (HpgParasetClass.WriteToBuffer)
+            # into that set, which it empties -> u8 0 (accepted)
+            self.selected = p[0] if p[0] < len(self.sets) else 0
+            exists, material, group = struct.unpack_from('<BIH', p, 1)
+            self.sets[self.selected] = dict(material=material, group=group, sids=list(p[8:]), data={},
                                             texts=b'') if exists else None
             return b'\0'
         if msg == 102:

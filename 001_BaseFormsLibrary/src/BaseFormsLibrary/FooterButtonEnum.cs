@@ -42,7 +42,7 @@ namespace MelriNo.Forms
         CloseButton = Close,
         Exit = Close,
         Previous = Back,
-        ReadFromDevice = Receive,
+        ReadFromDevice = Transmit,
         SaveToFile = Save,
         Standard1 = Refresh,
         ApplicationSpecific1 = Application1

@@ -18,11 +18,6 @@ namespace ZbeP1Win.Tests.App
 			return Path.Combine(Path.GetTempPath(), "zbe-" + Guid.NewGuid().ToString("N") + ".html");
 		}
 
-		private static bool ShowsText(Form form, string text)
-		{
-			return ShownForm.Find<Control>(form, control => control.Text.Contains(text)) != null;
-		}
-
 		[Fact]
 		public void StartShowsTitleLoadsDevicesAndSettings()
 		{
@@ -70,26 +65,26 @@ namespace ZbeP1Win.Tests.App
 		}
 
 		[Theory]
-		[InlineData("EDS 810-250", "921950", "Transmit")]
-		[InlineData("EDS 3446-2-0250-000", "906001", "Transmit")]
-		[InlineData("ENS 3216-5-0410-000", "906101", "Transmit")]
-		[InlineData("ETS 3226-2-000-000", "906201", "Transmit")]
-		[InlineData("EDS 824-250", "906301", "Transmit")]
-		[InlineData("EDS 4446-0250", "EDS 4446-0250", "Receive")]
-		public void NewConfigurationOpensTheDialogOfTheDeviceAndSavesIt(string typeKey, string caption, string deviceButton)
+		[InlineData("EDS 810-250", "921950")]
+		[InlineData("EDS 3446-2-0250-000", "906001")]
+		[InlineData("ENS 3216-5-0410-000", "906101")]
+		[InlineData("ETS 3226-2-000-000", "906201")]
+		[InlineData("EDS 824-250", "906301")]
+		[InlineData("EDS 4446-0250", "EDS 4446-0250")]
+		public void NewConfigurationOpensTheDialogOfTheDeviceAndSavesIt(string typeKey, string caption)
 		{
 			MainForm form = MainFormDriver.Start("en-US");
 			string path = TempHtml();
 			bool shown = false;
-			bool deviceButtonDisabled = false;
+			bool transmitDisabled = false;
 			ShownForm.Then(select =>
 			{
 				ComboBox devices = ShownForm.Find<ComboBox>(select, box => true);
 				devices.SelectedIndex = devices.Items.Cast<object>().ToList().FindIndex(item => item.ToString().StartsWith(typeKey));
 				ShownForm.Then(config =>
 				{
-					shown = ShowsText(config, caption);
-					deviceButtonDisabled = !ShownForm.Find<Button>(config, button => button.Text == deviceButton).Enabled;
+					shown = MainFormDriver.Shows(config, caption);
+					transmitDisabled = !ShownForm.Find<Button>(config, button => button.Text == "Transmit").Enabled;
 					ShownForm.Then(save => MainFormDriver.ChooseFile(save, path, "Save"));
 					ShownForm.Click(config, "Save");
 					config.Close();
@@ -100,7 +95,7 @@ namespace ZbeP1Win.Tests.App
 			form.Close();
 
 			Assert.True(shown);
-			Assert.True(deviceButtonDisabled);
+			Assert.True(transmitDisabled);
 			Assert.Contains("</crc32>", File.ReadAllText(path));
 			File.Delete(path);
 		}
@@ -152,7 +147,7 @@ namespace ZbeP1Win.Tests.App
 			bool closed = false;
 			ShownForm.Then(open =>
 			{
-				ShownForm.Then(dialog => { shown = ShowsText(dialog, caption); dialog.Close(); closed = true; });
+				ShownForm.Then(dialog => { shown = MainFormDriver.Shows(dialog, caption); dialog.Close(); closed = true; });
 				MainFormDriver.ChooseFile(open, path, "Open");
 			});
 			MainFormDriver.Click(form, "loadConfigurationToolStripMenuItem");
@@ -173,7 +168,7 @@ namespace ZbeP1Win.Tests.App
 			MainForm form = MainFormDriver.Start("en-US");
 			MainFormDriver.Click(form, "infoToolStripMenuItem");
 			Form about = Application.OpenForms.Cast<Form>().Last();
-			Assert.True(ShowsText(about, "V01.00"));
+			Assert.True(MainFormDriver.Shows(about, "V01.00"));
 			about.Close();
 			form.Close();
 		}
@@ -190,7 +185,7 @@ namespace ZbeP1Win.Tests.App
 			ShownForm.Then(dialog =>
 			{
 				ShownForm.Click(dialog, "Check");
-				shown = ShowsText(dialog, state);
+				shown = MainFormDriver.Shows(dialog, state);
 				dialog.Close();
 			});
 			MainFormDriver.Click(form, "checkForUpdatesToolStripMenuItem");
