@@ -1,41 +1,71 @@
-using System.Collections.Generic;
+using System;
 using MelriNo.Ports.Ipc;
 using Xunit;
 
 namespace ZbeP1Win.Tests.Library
 {
-	/// <summary>
-	/// The pipe service's remote object, called directly: under Mono the IPC channel cannot be registered
-	/// securely, as PipeServiceClass and PipePortClass ask (see the README).
-	/// </summary>
 	public class IpcTests
 	{
-		[Fact]
-		public void RemoteHandsWrittenDataToTheOtherApplicationsOfThePipe()
+		/// <summary>
+		/// The other end of the pipe, in an application domain of its own.
+		/// </summary>
+		public class RemoteEnd : MarshalByRefObject
 		{
-			RemoteClass remote = new RemoteClass();
-			List<string> events = new List<string>();
-			remote.Registered += (sender, e) => events.Add("+" + e.ApplicationName);
-			remote.Unregistered += (sender, e) => events.Add("-" + e.ApplicationName);
-			remote.Register("Sensor", "Bus", 16);
-			remote.Register("Tool", "Bus", 16);
-			remote.Register("Logger", "Other", 16);
+			private PipePortClass port;
 
-			remote.Write("Tool", "Bus", new byte[] { 1, 2, 3 }, 3);
-			byte[] sensor = new byte[3];
-			byte[] tool = new byte[3];
-			byte[] logger = new byte[3];
-			remote.Read("Sensor", "Bus", sensor, 3);
-			remote.Read("Tool", "Bus", tool, 3);
-			remote.Read("Logger", "Other", logger, 3);
-			Assert.Equal(new byte[] { 1, 2, 3 }, sensor);
-			Assert.Equal(new byte[3], tool);
-			Assert.Equal(new byte[3], logger);
+			public void Open(string applicationName, string pipeName)
+			{
+				port = new PipePortClass(applicationName, pipeName);
+				port.Open(16);
+			}
 
-			remote.Unregister("Tool", "Bus");
-			remote.Unregister("Sensor", "Bus");
-			Assert.Equal(new[] { "Other" }, remote.GetPipeNames());
-			Assert.Equal(new[] { "+Sensor", "+Tool", "+Logger", "-Tool", "-Sensor" }, events);
+			public void Write(byte[] data)
+			{
+				port.Write(data, data.Length);
+			}
+
+			public void Close()
+			{
+				port.Dispose();
+			}
+
+			public byte[] Read(int count)
+			{
+				byte[] data = new byte[count];
+				port.Read(data, count);
+				return data;
+			}
+		}
+
+		private static RemoteEnd Start(AppDomain domain, string applicationName)
+		{
+			RemoteEnd end = (RemoteEnd)domain.CreateInstanceAndUnwrap(typeof(RemoteEnd).Assembly.FullName, typeof(RemoteEnd).FullName);
+			end.Open(applicationName, "Bus");
+			return end;
+		}
+
+		[Fact]
+		public void PipePortsOfTwoApplicationsExchangeDataThroughThePipeService()
+		{
+			PipeServiceClass service = new PipeServiceClass();
+			AppDomain sensorDomain = AppDomain.CreateDomain("Sensor", null, AppDomain.CurrentDomain.SetupInformation);
+			AppDomain toolDomain = AppDomain.CreateDomain("Tool", null, AppDomain.CurrentDomain.SetupInformation);
+			try
+			{
+				RemoteEnd sensor = Start(sensorDomain, "Sensor");
+				RemoteEnd tool = Start(toolDomain, "Tool");
+				Assert.Equal(new[] { "Sensor", "Tool" }, service.GetApplicationNames("Bus"));
+
+				tool.Write(new byte[] { 1, 2, 3 });
+				Assert.Equal(new byte[] { 1, 2, 3 }, sensor.Read(3));
+				tool.Close();
+				Assert.Equal(new[] { "Sensor" }, service.GetApplicationNames("Bus"));
+			}
+			finally
+			{
+				AppDomain.Unload(sensorDomain);
+				AppDomain.Unload(toolDomain);
+			}
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace MelriNo.Ports.Ipc
 			this.applicationName = applicationName;
 			this.pipeName = pipeName;
 			this.channel = new System.Runtime.Remoting.Channels.Ipc.IpcChannel(applicationName + applicationName);
-			ChannelServices.RegisterChannel(this.channel, true);
+			ChannelServices.RegisterChannel(this.channel, this.channel is ISecurableChannel);
 
 			string url = string.Format("ipc://{0}/{1}", PipeServiceClass.ServerName, PipeServiceClass.RemoteName);
 

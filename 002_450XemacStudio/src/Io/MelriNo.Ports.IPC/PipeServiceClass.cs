@@ -43,7 +43,7 @@ namespace MelriNo.Ports.Ipc
 			IServerChannelSinkProvider serverProvider = GetServerProvider();
 
 			this.channel = new IpcChannel(properties, clientProvider, serverProvider);
-			ChannelServices.RegisterChannel(this.channel, true);
+			ChannelServices.RegisterChannel(this.channel, this.channel is ISecurableChannel);
 			RemotingConfiguration.RegisterWellKnownServiceType(typeof(RemoteClass), RemoteName, WellKnownObjectMode.Singleton);
 
 			this.url = string.Format("ipc://{0}/{1}", ServerName, RemoteName);
