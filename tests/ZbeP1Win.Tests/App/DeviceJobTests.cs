@@ -77,6 +77,34 @@ namespace ZbeP1Win.Tests.App
 			}
 		}
 
+		[Fact]
+		public void ConfigurationOfAnUnknownDeviceIsShownAndTransmittedBack()
+		{
+			using (DeviceStandIn standIn = new DeviceStandIn("hpg --device unknown"))
+			{
+				MainForm form = MainFormDriver.Start("en-US", standIn.PortName);
+				MainFormDriver.Then(warning => warning != form, warning => ShownForm.Click(warning, "Ok"));
+				MainFormDriver.Connect(form);
+				bool shown = false;
+				bool transmitted = false;
+				Receive(form, dialog =>
+				{
+					shown = MainFormDriver.Shows(dialog, "906999");
+					MainFormDriver.Then(note => MainFormDriver.Shows(note, "have been transmitted"), note =>
+					{
+						transmitted = true;
+						ShownForm.Click(note, "Ok");
+						MainFormDriver.CloseWhenIdle(dialog);
+					});
+					ShownForm.Click(dialog, "Transmit");
+				});
+				Disconnect(form);
+
+				Assert.True(shown);
+				Assert.True(transmitted);
+			}
+		}
+
 		/// <summary>
 		/// Acts on the text of a text box once the device's value has arrived in it.
 		/// </summary>
