@@ -37,6 +37,7 @@ namespace ZbeP1Win.Tests.Demo
 			{
 				File.WriteAllText(Path.Combine(config, "ZbeP1Win", "Settings.ini"), "[UsedPorts]\r\nP01Kind=Serial\r\nP01PortName=" + standIn.PortName
 					+ "\r\nP01Baudrate=38400\r\n[Directories]\r\nParaBase=Data/ParaBase\r\n");
+				string previous = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
 				try
 				{
@@ -58,7 +59,7 @@ namespace ZbeP1Win.Tests.Demo
 				}
 				finally
 				{
-					Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+					Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", previous);
 					Directory.Delete(config, true);
 				}
 			}
