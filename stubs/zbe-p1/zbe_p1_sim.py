@@ -357,6 +357,7 @@ class Eds81x:
         # SP1/SP2: u8 channel 1, u8 outFunc, i16BE SP, rSP, winHigh, winLow (0.1 bar), u16BE on/off delay (ms)
         self.sp = {0x40: struct.pack('>BBhhhhHH', 1, 0, 2250, 250, 2250, 250, 0, 0),
                    0x41: struct.pack('>BBhhhhHH', 1, 0, 2000, 500, 2000, 500, 0, 0)}
+        self.events = b''                               # pending IO-Link events: u8 qualifier, u16BE code each
 
     def read(self, index, sub):
         """-> (status, data); status 0 ok, 4 no such parameter."""
@@ -377,6 +378,7 @@ class Eds81x:
         if len(data) != 14:
             return 3
         self.sp[index] = bytes(data)
+        self.events += b'\x94\xff\x91'                  # DS_UPLOAD_REQ: the parameters changed (notification)
         return 0
 
 
@@ -482,14 +484,18 @@ class Adapter:
             self.mode = 2
             return b'\0'
         if msg == 113:                                # ConnectionState 'q': b0-1 mode, b2 established
-            return bytes([self.mode | (4 if self.mode else 0)])
+            return bytes([self.mode | (4 if self.mode else 0) | (0x80 if self.iolink and self.iolink.events else 0)])
         if msg == 121:
             return self.isdu_transfer(p)
-        if msg == 123:                                # IO-Link events '{': u8 error code, no events
-            return b'\0'
+        if msg == 123:                                # IO-Link events '{': u8 error code, the pending events
+            return self.iolink_events()
         if msg == 227:
             return self.i2c_tunnel(p)
         return None
+
+    def iolink_events(self):
+        events, self.iolink.events = (self.iolink.events, b'') if self.iolink else (b'', b'')
+        return b'\0' + events
 
     def isdu_transfer(self, p):
         """121 'y'. Read: u16 index, u8 sub -> empty; then empty requests (polls) -> empty while busy, else
@@ -579,6 +585,7 @@ class DranerelDevice:
         self.memory = bytes((i * 7 + 3) & 0xFF for i in range(1024))   # firmware segment 0
         self.fw_enabled, self.fw_upload = False, None
         self.port, self.sub, self.asic = 0, HpgSensor(args, args.device), LorsaRoAsic()
+        self.address, self.records, self.record, self.directory = '+', self.recordings(), None, b''
 
     def now(self):
         return time.monotonic() - self.t0
@@ -642,7 +649,8 @@ class DranerelDevice:
             return le('HHH', 7, 21, 22)
         if msg == 204:                                        # inputs: pressure, analog and relays wired back
             analog, relays = struct.unpack('<HB', self.out)
-            return le('hHB', self.values()[0], analog, relays)
+            simulation = self.options[0] & 1                  # option flag: the pressure input follows the analog output
+            return le('hHB', analog if simulation else self.values()[0], analog, relays)
         if msg == 202:
             return bytes([self.key, self.buttons])
         if msg in (203, 205, 206):                            # output panel, outputs, options
@@ -671,6 +679,42 @@ class DranerelDevice:
                 return b'\0'
             return b'\1'
         return None
+
+    def recordings(self):
+        """Recordings in the device's memory: tag -> (name, number, start in s since 2000, header, data). Data: pressure
+        samples (Int16, 0.1 bar) a second apart; the header starts with the size of the data."""
+        records = {}
+        for tag, number, start in ((3, 1, 789004800), (7, 2, 789008400)):
+            data = b''.join(le('h', self.pressure(t) * 2500 // 10000) for t in range(60 * number))
+            header = le('iHH', len(data), 1, 1000) + b'Pressure'.ljust(10, b'\0') + b'bar'.ljust(8, b'\0') + bytes(26)
+            records[tag] = ('Pressure', number, start, header, data)
+        return records
+
+    def recording(self, msg, p):
+        """4..8: directory, file request and download, delete."""
+        if msg == 4:                                          # CreateDirectory -> u16 count; entries: i16 tag, i16 0,
+            self.directory = b''.join(le('hh', tag, 0) + r[0].encode().ljust(32, b'\0') + le('iI', r[1], r[2])
+                                      for tag, r in sorted(self.records.items()))    # name (32), i32 number, u32 start
+            return le('H', len(self.records))
+        if msg == 5:
+            return Multipacket.read(self.directory, p)
+        if msg == 6:                                          # RequestFile: i16 tag, i16 part (0 header, 1 data)
+            tag, part = struct.unpack('<hh', p)               # -> u8 0 ok, 1 no such file
+            if tag not in self.records or part not in (0, 1):
+                return b'\1'
+            self.record = self.records[tag][3 + part]
+            return b'\0'
+        if msg == 7:
+            return Multipacket.read(self.record or b'', p)
+        if msg == 8:                                          # DeleteFile: i16 tag -> u8 0 deleted, 1 no such file
+            return b'\0' if self.records.pop(struct.unpack('<h', p)[0], None) else b'\1'
+        return None
+
+    def bus_address(self, p):
+        """18 Busaddress: read, or u8 new address (printable, not '*') -> the address now held."""
+        if p and 0x20 < p[0] < 0x7F and p[0] != RSP:
+            self.address = chr(p[0])
+        return self.address.encode()
 
     def firmware(self, msg, p):
         if msg == 220:                                        # FwuIdentify: u16 procedure, u16 platform
@@ -733,6 +777,10 @@ class DranerelDevice:
                 self.minmax = [(x, x) for x in v]
             self.minmax = [(min(a, x), max(b, x)) for (a, b), x in zip(self.minmax, v)]
             return b''.join(le('hhh', x, a, b) for x, (a, b) in zip(v, self.minmax))
+        if 4 <= msg <= 8:
+            return self.recording(msg, p)
+        if msg == 18:
+            return self.bus_address(p)
         if msg == 10:                                         # Text: u16 id, u8 language
             tid, lang = struct.unpack('<HB', p)
             return (DRN_TEXTS[lang % 2].get(tid) or DRN_TEXTS[0].get(tid, '')).encode() + b'\0'

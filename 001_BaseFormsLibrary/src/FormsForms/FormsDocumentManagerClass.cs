@@ -68,13 +68,13 @@ namespace MelriNo.Document.Forms
 		}
 
 		/// <summary>
-		/// saves the document, asking for a file when it has never been saved; false when the prompt is cancelled
+		/// saves the document, asking for a file when it has never been saved (a new one in the current folder); false when the prompt is cancelled
 		/// </summary>
 		public ResultClass Save()
 		{
 			if (!Document.HasEverBeenSaved)
 			{
-				PathClass path = StandardWindows.PromptForSave(Document.FilePath, DefaultExtension, LoadFileFilter);
+				PathClass path = StandardWindows.PromptForSave(Document.FilePath.IsEmpty ? (PathClass)("." + PathClass.Separator) : Document.FilePath, DefaultExtension, LoadFileFilter);
 				if (path.IsEmpty)
 				{
 					return false;
