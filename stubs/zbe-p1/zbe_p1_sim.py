@@ -571,7 +571,6 @@ def column(caption, kind, dec):
 class DranerelDevice:
     """A DRANEREL device answering on the line itself. Pass-through port 1 leads to an HPG sensor (--device)."""
     PROCEDURE, PLATFORM = 1, 5
-    bus_address = b'+'                                        # DeviceClass.Address default
 
     def __init__(self, args):
         self.ident, self.t0 = b'DEMO-DRNV01.00\r\n', time.monotonic()
@@ -625,12 +624,6 @@ class DranerelDevice:
             self.password = arg[1]
             return 'OK'
         return self.ident[:14].decode() if cmd == 'Version' else '#501'
-
-    def busaddress(self, p):
-        """18 Busaddress: no payload reads it, u8 address sets it (a printable character, not '*') -> u8 address."""
-        if p and 0x20 < p[0] <= 0x7E and p[0] != ord('*'):
-            self.bus_address = bytes(p[:1])
-        return self.bus_address
 
     def set_section(self, sid, data):
         """14 -> u16 text id: 0 stored, else why not."""
@@ -805,8 +798,6 @@ class DranerelDevice:
             return bytes([len(DRN_GROUPS)]) if not p else le('HH', *DRN_GROUPS[p[0]][:2]) + bytes(DRN_GROUPS[p[0]][2])
         if msg == 17:
             return self.command(bytes(p).decode('latin-1')).encode()
-        if msg == 18:
-            return self.busaddress(p)
         if 200 <= msg <= 207:
             return self.test_bench(msg, p)
         if msg == 208:                                        # InternalValues: table 0 read / 1 write, kind 0 info

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace ZbeP1Win.Tests.App
 {
+	[Collection("Forms")]
 	public class ConnectionTests
 	{
 		private static ConnectionHandlerClass Connect(DeviceStandIn standIn, out ResultClass result, bool useZbeP1 = true)

@@ -21,6 +21,7 @@ namespace ZbeP1Win.Tests.Demo
 	/// <summary>
 	/// The jobs of the DRANEREL service window (DemoDialogClass) against the stand-in's DRANEREL device.
 	/// </summary>
+	[Collection("Forms")]
 	public class DemoJobsTests
 	{
 		/// <summary>the shipped example files (004_sources/Data) next to the program</summary>

@@ -23,6 +23,7 @@ namespace ZbeP1Win.Tests.Library
 	/// <summary>
 	/// Device jobs of the library that nothing in the repository calls, against the stand-in.
 	/// </summary>
+	[Collection("Forms")]
 	public class DeviceJobCallsTests
 	{
 		/// <summary>a device on the stand-in's line, reached by its jobs as they are</summary>
