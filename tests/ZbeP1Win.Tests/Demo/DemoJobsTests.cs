@@ -27,44 +27,20 @@ namespace ZbeP1Win.Tests.Demo
 		/// <summary>the shipped example files (004_sources/Data) next to the program</summary>
 		private static readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data") + "/";
 
-		/// <summary>a device connected and initialized as DemoDialogClass.Connect does it</summary>
-		private sealed class Connected : IDisposable
+		/// <summary>
+		/// The stand-in's DRANEREL device on the line, initialised as the demo window's connect does.
+		/// </summary>
+		private static Library.DeviceJobCallsTests.Line Connected()
 		{
-			private readonly DeviceStandIn standIn = new DeviceStandIn("dranerel");
-			public readonly DeviceClass Device = new DeviceClass();
-
-			public Connected()
-			{
-				SerialPortClass port = PortManager.CreatePort<ComPortClass>();
-				port.Open(new PortSettingsClass { PortName = standIn.PortName, BaudRate = 38400, Parity = Parity.None, DataBits = 8, StopBits = StopBits.One });
-				Device.Connection = new BpConnectionClass(port);
-				Run(new InitializeJobClass(Device));
-			}
-
-			public void Run(JobClass job)
-			{
-				ResultClass result = job.Execute();
-				Assert.True(result, result.ErrorMessage + " " + result.Details);
-			}
-
-			public string Fail(JobClass job)
-			{
-				ResultClass result = job.Execute();
-				Assert.False(result);
-				return result.ErrorMessage;
-			}
-
-			public void Dispose()
-			{
-				Device.Connection.Port.Close();
-				standIn.Dispose();
-			}
+			Library.DeviceJobCallsTests.Line line = new Library.DeviceJobCallsTests.Line("dranerel");
+			line.Run(new InitializeJobClass(line.Device));
+			return line;
 		}
 
 		[Fact]
 		public void ConnectReadsTheDeviceAndItsCrc16()
 		{
-			using (Connected c = new Connected())
+			using (Library.DeviceJobCallsTests.Line c = Connected())
 			{
 				Assert.Equal("DEMO-DRNV01.00", c.Device.Id.Value);
 				Assert.Equal("2/1 923000 20240001A001", c.Device.GetSignature());
@@ -81,7 +57,7 @@ namespace ZbeP1Win.Tests.Demo
 		[Fact]
 		public void FirmwareUpdateTransmitsVerifiesAndActivatesThePackage()
 		{
-			using (Connected c = new Connected())
+			using (Library.DeviceJobCallsTests.Line c = Connected())
 			{
 				c.Device.FirmwareUpdateManager = new FirmwareUpdateManagerClass();
 				FirmwareUpdateFileClass package = c.Device.FirmwareUpdateManager.FirmwareUpdateFile;
@@ -107,7 +83,7 @@ namespace ZbeP1Win.Tests.Demo
 		[Fact]
 		public void SectionsAreReceivedTransmittedRefusedAndKeptInHtml()
 		{
-			using (Connected c = new Connected())
+			using (Library.DeviceJobCallsTests.Line c = Connected())
 			{
 				SectionManagerClass sections = c.Device.SectionManager;
 				c.Run(new ReceiveGroupsJobClass(c.Device));
@@ -142,7 +118,7 @@ namespace ZbeP1Win.Tests.Demo
 		[Fact]
 		public void DeviceConfigurationReadsTheSectionsOfItsGroupsFromXml()
 		{
-			using (Connected c = new Connected())
+			using (Library.DeviceJobCallsTests.Line c = Connected())
 			{
 				ReceiveTestBenchGroupIdsJobClass ids = new ReceiveTestBenchGroupIdsJobClass(c.Device);
 				c.Run(ids);
@@ -160,7 +136,7 @@ namespace ZbeP1Win.Tests.Demo
 		[Fact]
 		public void TestBenchDrivesOutputsReadsInputsAndRunsFunctions()
 		{
-			using (Connected c = new Connected())
+			using (Library.DeviceJobCallsTests.Line c = Connected())
 			{
 				PrepareTestBenchDialogJobClass prepare = new PrepareTestBenchDialogJobClass(c.Device);
 				c.Run(prepare);
@@ -198,7 +174,7 @@ namespace ZbeP1Win.Tests.Demo
 		[Fact]
 		public void MeasuredValuesComeWithMinimumAndMaximumUntilReset()
 		{
-			using (Connected c = new Connected())
+			using (Library.DeviceJobCallsTests.Line c = Connected())
 			{
 				c.Run(new ExtentedMeasuringJobClass(c.Device));
 				MeasurementClass values = c.Device.MeasuredValues;
@@ -216,7 +192,7 @@ namespace ZbeP1Win.Tests.Demo
 		[Fact]
 		public void InternalValuesAreReadAndTheWriteValuesTakeEffect()
 		{
-			using (Connected c = new Connected())
+			using (Library.DeviceJobCallsTests.Line c = Connected())
 			{
 				InternalValuesClass internals = new InternalValuesClass();
 				c.Run(new InitializeInternalValuesJobClass(c.Device, internals));
@@ -232,7 +208,7 @@ namespace ZbeP1Win.Tests.Demo
 		[Fact]
 		public void PasswordProtectionRefusesAWrongPasswordAndLockedWrites()
 		{
-			using (Connected c = new Connected())
+			using (Library.DeviceJobCallsTests.Line c = Connected())
 			{
 				PasswordManagerClass password = c.Device.PasswordManager;
 				Func<PasswordModeEnum, string[], string> send = (mode, words) =>
@@ -262,7 +238,7 @@ namespace ZbeP1Win.Tests.Demo
 		[Fact]
 		public void TablesAreReceivedEditedSentAndKeptInCsv()
 		{
-			using (Connected c = new Connected())
+			using (Library.DeviceJobCallsTests.Line c = Connected())
 			{
 				c.Run(new InitializeTableJobClass(c.Device));
 				TableManagerClass tables = c.Device.TableManager;
@@ -285,7 +261,7 @@ namespace ZbeP1Win.Tests.Demo
 		[Fact]
 		public void I2cTunnelAndPassThroughReachTheDevicesBehind()
 		{
-			using (Connected c = new Connected())
+			using (Library.DeviceJobCallsTests.Line c = Connected())
 			{
 				TransferI2cTunnelJobClass i2c = new TransferI2cTunnelJobClass(c.Device, 0xF0, new List<byte> { 0x78, 71 }, 2, 0);
 				c.Run(i2c);
