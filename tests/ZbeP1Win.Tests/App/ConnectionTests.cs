@@ -4,10 +4,12 @@ using MelriNo;
 using MelriNo.Ports;
 using MelriNo.ZbeP1Win;
 using Xunit;
+using ZbeP1Win.Tests.Forms;
 
 namespace ZbeP1Win.Tests.App
 {
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class ConnectionTests
 	{
 		private static ConnectionHandlerClass Connect(DeviceStandIn standIn, out ResultClass result, bool useZbeP1 = true)

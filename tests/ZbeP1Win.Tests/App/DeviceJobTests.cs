@@ -11,6 +11,7 @@ namespace ZbeP1Win.Tests.App
 	/// MainForm's jobs against the device stand-in.
 	/// </summary>
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class DeviceJobTests
 	{
 		private static MainForm Connect(DeviceStandIn standIn)
@@ -120,7 +121,7 @@ namespace ZbeP1Win.Tests.App
 					action(box);
 				}
 			};
-			timer.Start();
+			ShownForm.Start(timer);
 		}
 
 		/// <summary>
@@ -169,7 +170,7 @@ namespace ZbeP1Win.Tests.App
 							MainFormDriver.CloseWhenIdle(dialog);
 						}
 					};
-					sample.Start();
+					ShownForm.Start(sample);
 				});
 				Disconnect(form);
 
@@ -241,7 +242,7 @@ namespace ZbeP1Win.Tests.App
 				Form log = Application.OpenForms.Cast<Form>().Last();
 				MainFormDriver.Connect(form);
 				ListBox frames = MainFormDriver.Find<ListBox>(log, "TraceListBox");
-				MainFormDriver.Pump(() => frames.Items.Count > 10, 3000);
+				MainFormDriver.Pump(() => frames.Items.Count > 10);
 				string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "zbe-trace-" + Guid.NewGuid().ToString("N") + ".txt");
 				ShownForm.Then(save => MainFormDriver.ChooseFile(save, path, "Save"));
 				ShownForm.Click(log, "Save as...");

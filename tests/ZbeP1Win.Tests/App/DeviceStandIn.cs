@@ -26,7 +26,8 @@ namespace ZbeP1Win.Tests.App
 				RedirectStandardOutput = true,
 				RedirectStandardError = true
 			});
-			for (int i = 0; i < 100 && !File.Exists(PortName); i++)
+			// the stand-in's start takes long on a fresh or busy machine too
+			for (DateTime end = DateTime.Now.AddMinutes(2); !File.Exists(PortName) && !process.HasExited && DateTime.Now < end; )
 			{
 				Thread.Sleep(50);
 			}

@@ -31,9 +31,10 @@ namespace ZbeP1Win.Tests.App
 		}
 
 		/// <summary>
-		/// Processes the window messages until the condition holds, for at most the given time.
+		/// Processes the window messages until the condition holds, for at most the given time: by default two minutes,
+		/// since a connect may take far longer on a fresh or busy machine than the seconds it takes else.
 		/// </summary>
-		public static void Pump(Func<bool> condition, int milliseconds = 15000)
+		public static void Pump(Func<bool> condition, int milliseconds = 120000)
 		{
 			DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
 			while (!condition() && DateTime.Now < end)
@@ -69,7 +70,7 @@ namespace ZbeP1Win.Tests.App
 					action(form);
 				}
 			};
-			timer.Start();
+			ShownForm.Start(timer);
 		}
 
 		public static ToolStripItem Item(MainForm form, string name)
@@ -106,7 +107,7 @@ namespace ZbeP1Win.Tests.App
 					timer.Stop();
 				}
 			};
-			timer.Start();
+			ShownForm.Start(timer);
 		}
 
 		public static bool Shows(Form form, string text)

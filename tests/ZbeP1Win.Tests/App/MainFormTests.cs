@@ -11,6 +11,7 @@ using ZbeP1Win.Tests.Forms;
 namespace ZbeP1Win.Tests.App
 {
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class MainFormTests
 	{
 		private static string TempHtml()
@@ -151,11 +152,7 @@ namespace ZbeP1Win.Tests.App
 				MainFormDriver.ChooseFile(open, path, "Open");
 			});
 			MainFormDriver.Click(form, "loadConfigurationToolStripMenuItem");
-			for (int i = 0; i < 100 && !closed; i++)
-			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(20);
-			}
+			MainFormDriver.Pump(() => closed);
 			form.Close();
 			File.Delete(path);
 

@@ -4,10 +4,12 @@ using System.IO.Compression;
 using MelriNo.Io;
 using MelriNo.Update;
 using Xunit;
+using ZbeP1Win.Tests.Forms;
 
 namespace ZbeP1Win.Tests.Base
 {
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class SoftwareUpdateTests : IDisposable
 	{
 		private readonly string folder = AppDomain.CurrentDomain.BaseDirectory;

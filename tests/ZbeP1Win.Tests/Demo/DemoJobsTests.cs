@@ -15,6 +15,7 @@ using MelriNo.Io;
 using MelriNo.Ports;
 using Xunit;
 using ZbeP1Win.Tests.App;
+using ZbeP1Win.Tests.Forms;
 
 namespace ZbeP1Win.Tests.Demo
 {
@@ -22,6 +23,7 @@ namespace ZbeP1Win.Tests.Demo
 	/// The jobs of the DRANEREL service window (DemoDialogClass) against the stand-in's DRANEREL device.
 	/// </summary>
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class DemoJobsTests
 	{
 		/// <summary>the shipped example files (004_sources/Data) next to the program</summary>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using MelriNo.Dranerel.Device.Forms;
 using Xunit;
@@ -11,20 +10,13 @@ using ZbeP1Win.Tests.Forms;
 namespace ZbeP1Win.Tests.Demo
 {
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class DemoWindowTests
 	{
-		private static void Pump(Func<bool> done)
-		{
-			for (DateTime end = DateTime.Now.AddSeconds(5); !done() && DateTime.Now < end; Thread.Sleep(10))
-			{
-				Application.DoEvents();
-			}
-		}
-
 		private static Form Shown(string caption)
 		{
 			Form shown = null;
-			Pump(() => (shown = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Text == caption)) != null);
+			MainFormDriver.Pump(() => (shown = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Text == caption)) != null);
 			return shown;
 		}
 
@@ -45,13 +37,13 @@ namespace ZbeP1Win.Tests.Demo
 					Form form = demo.Show();
 					ShownForm.Find<Button>(form, b => b.Name == "ConnectButton").PerformClick();
 					TextBox connected = ShownForm.Find<TextBox>(form, t => t.Name == "ConnectedDeviceText");
-					Pump(() => connected.Text != "");
+					MainFormDriver.Pump(() => connected.Text != "");
 					Assert.StartsWith("DEMO-DRNV01.00", connected.Text);
 
 					ListBox pages = ShownForm.Find<ListBox>(form, l => true);
 					pages.SelectedIndex = pages.Items.Count - 1; // the service page, added on connect
 					Button testBench = ShownForm.Find<Button>(form, b => b.Name == "TestBenchDialogButton");
-					Pump(() => testBench.CanSelect);
+					MainFormDriver.Pump(() => testBench.CanSelect);
 					testBench.PerformClick();
 					Form bench = Shown("Diagnostic dialog window caption");
 					Assert.NotNull(ShownForm.Find<Label>(bench, l => l.Text == "Pressure [0.1 bar]"));

@@ -20,6 +20,7 @@ namespace ZbeP1Win.Tests.Demo
 	/// documents of the service window.
 	/// </summary>
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class RecordingsTests : IDisposable
 	{
 		private readonly string folder = Path.Combine(Path.GetTempPath(), "rec-" + Guid.NewGuid().ToString("N"));

@@ -26,6 +26,7 @@ using ZbeP1Win.Tests.Forms;
 namespace ZbeP1Win.Tests.Dialogs
 {
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class DialogsTests
 	{
 		private static string AllText(Control control)

@@ -4,6 +4,7 @@ using Xunit;
 namespace ZbeP1Win.Tests.Forms
 {
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class DialogManagerTests
 	{
 		private class KeptDialog : ManagedDialogClass

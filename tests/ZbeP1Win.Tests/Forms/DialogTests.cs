@@ -6,6 +6,7 @@ using Xunit;
 namespace ZbeP1Win.Tests.Forms
 {
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class DialogTests
 	{
 		private static DialogClass CreateDialog(PageClass page)

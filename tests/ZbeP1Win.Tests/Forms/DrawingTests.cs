@@ -7,6 +7,7 @@ using Xunit;
 namespace ZbeP1Win.Tests.Forms
 {
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class DrawingTests
 	{
 		private static Bitmap Draw(System.Action<CanvasClass> draw)

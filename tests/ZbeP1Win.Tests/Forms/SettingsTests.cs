@@ -5,6 +5,7 @@ using Xunit;
 namespace ZbeP1Win.Tests.Forms
 {
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class SettingsTests
 	{
 		[Fact]

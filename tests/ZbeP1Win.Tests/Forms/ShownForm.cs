@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -9,6 +10,31 @@ namespace ZbeP1Win.Tests.Forms
 	/// </summary>
 	internal static class ShownForm
 	{
+		private static readonly List<Timer> timers = new List<Timer>();
+
+		/// <summary>
+		/// Starts a timer of the test: it ticks until it is stopped, at the latest when the test ends.
+		/// </summary>
+		public static void Start(Timer timer)
+		{
+			timers.Add(timer);
+			timer.Start();
+		}
+
+		/// <summary>
+		/// Stops the timers of the test and closes the windows it left open, so that a failed test does not act on the next test's windows.
+		/// </summary>
+		public static void CloseAll()
+		{
+			timers.ForEach(timer => timer.Dispose());
+			timers.Clear();
+			foreach (Form form in Application.OpenForms.Cast<Form>().Reverse().ToList())
+			{
+				form.Close();
+				form.Dispose();
+			}
+		}
+
 		public static void Then(Action<Form> action)
 		{
 			Timer timer = new Timer();
@@ -22,7 +48,7 @@ namespace ZbeP1Win.Tests.Forms
 					action(form);
 				}
 			};
-			timer.Start();
+			Start(timer);
 		}
 
 		public static T Find<T>(Control parent, Func<T, bool> match) where T : Control

@@ -8,6 +8,7 @@ using Xunit;
 namespace ZbeP1Win.Tests.Forms
 {
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class StandardWindowsTests
 	{
 		[Fact]

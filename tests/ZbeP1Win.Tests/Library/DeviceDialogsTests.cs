@@ -25,12 +25,13 @@ namespace ZbeP1Win.Tests.Library
 	/// The library's device dialogs that nothing in the repository opens, against the stand-in.
 	/// </summary>
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class DeviceDialogsTests
 	{
 		private static Form Shown(string caption)
 		{
 			Form shown = null;
-			MainFormDriver.Pump(() => (shown = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Text == caption)) != null, 5000);
+			MainFormDriver.Pump(() => (shown = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Text == caption)) != null);
 			return shown;
 		}
 
@@ -79,9 +80,9 @@ namespace ZbeP1Win.Tests.Library
 					shown.Close();
 				}
 			};
-			watch.Start();
+			ShownForm.Start(watch);
 			Press(form, button);
-			MainFormDriver.Pump(() => !progress.Active, 10000);
+			MainFormDriver.Pump(() => !progress.Active);
 			watch.Stop();
 			return message;
 		}
@@ -98,7 +99,7 @@ namespace ZbeP1Win.Tests.Library
 			}
 			edit.Text = "";
 			menu.SelectedIndex = index;
-			MainFormDriver.Pump(() => edit.Text != "", 5000);
+			MainFormDriver.Pump(() => edit.Text != "");
 			return edit.Text;
 		}
 

@@ -17,6 +17,7 @@ using MelriNo.ZbeP1Win.Jobs.LorsaRo;
 using MelriNo.ZbeP1Win.LorsaRo;
 using Xunit;
 using ZbeP1Win.Tests.App;
+using ZbeP1Win.Tests.Forms;
 
 namespace ZbeP1Win.Tests.Library
 {
@@ -24,6 +25,7 @@ namespace ZbeP1Win.Tests.Library
 	/// Device jobs of the library that nothing in the repository calls, against the stand-in.
 	/// </summary>
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class DeviceJobCallsTests
 	{
 		/// <summary>a device on the stand-in's line, reached by its jobs as they are</summary>

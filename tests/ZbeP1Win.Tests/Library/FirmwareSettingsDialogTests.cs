@@ -10,6 +10,7 @@ using ZbeP1Win.Tests.Forms;
 namespace ZbeP1Win.Tests.Library
 {
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class FirmwareSettingsDialogTests
 	{
 		private static void SetText(Form form, string name, string text)

@@ -15,6 +15,7 @@ using ZbeP1Win.Tests.Forms;
 namespace ZbeP1Win.Tests.Library
 {
 	[Collection("Forms")]
+	[ClosesWindows]
 	public class PluginTests : IDisposable
 	{
 		private const string PluginSource =

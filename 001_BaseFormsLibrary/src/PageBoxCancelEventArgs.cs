@@ -1,0 +1,4 @@
+namespace MelriNo.Forms
+{
+   public delegate void PageBoxCancelEventHandler(object sender, PageBoxCancelEventArgs e);
+}
