@@ -3,18 +3,22 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
+using System.Windows.Forms;
 using MelriNo;
 using MelriNo.Dranerel.Connection;
 using MelriNo.Dranerel.Device;
 using MelriNo.Dranerel.Device.Firmware;
 using MelriNo.Dranerel.Device.Sections;
+using MelriNo.Dranerel.Device.Sections.Forms;
 using MelriNo.Dranerel.Device.Service;
 using MelriNo.Dranerel.Device.TestBench;
 using MelriNo.Dranerel.Jobs;
+using MelriNo.Forms;
 using MelriNo.Io;
 using MelriNo.Ports;
 using Xunit;
 using ZbeP1Win.Tests.App;
+using ZbeP1Win.Tests.Forms;
 
 namespace ZbeP1Win.Tests.Demo
 {
@@ -113,6 +117,30 @@ namespace ZbeP1Win.Tests.Demo
 				c.Run(new ReceiveTextJobClass(c.Device, sections));
 				Assert.Equal("Schaltpunkte", group.Text);
 			}
+		}
+
+		[Fact]
+		public void GroupDialogSavesItsGroupToHtmlAndOpensItAgain()
+		{
+			string html = Path.Combine(Path.GetTempPath(), "group-" + Guid.NewGuid().ToString("N") + ".html");
+			using (Library.DeviceJobCallsTests.Line c = Connected())
+			{
+				c.Run(new ReceiveGroupsJobClass(c.Device));
+				GroupClass group = c.Device.SectionManager.GetGroupById(21);
+				c.Run(new ReceiveSectionJobClass(c.Device, group.GetSectionIds()));
+				GroupDialogClass dialog = new GroupDialogClass("Group", c.Device, group, false);
+				dialog.Show();
+				Form form = Application.OpenForms.Cast<Form>().Last(f => f.Visible);
+				TextBox switchPoint = MainFormDriver.Find<TextBox>(form, c.Device.SectionManager.GetSectionById(1).GetElement(1).Id);
+				ShownForm.Then(save => MainFormDriver.ChooseFile(save, html, "Save"));
+				Library.DeviceDialogsTests.Press(form, FooterButtonEnum.Save);
+				switchPoint.Text = "0";
+				ShownForm.Then(open => MainFormDriver.ChooseFile(open, html, "Open"));
+				Library.DeviceDialogsTests.Press(form, FooterButtonEnum.Open);
+				Assert.Equal("100", switchPoint.Text);
+				dialog.Close();
+			}
+			File.Delete(html);
 		}
 
 		[Fact]

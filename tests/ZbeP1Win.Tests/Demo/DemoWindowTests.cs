@@ -53,7 +53,7 @@ namespace ZbeP1Win.Tests.Demo
 					Button testBench = ShownForm.Find<Button>(form, b => b.Name == "TestBenchDialogButton");
 					Pump(() => testBench.CanSelect);
 					testBench.PerformClick();
-					Form bench = Shown("Diagnostic dialog window caption");
+					Form bench = Shown("Test bench");
 					Assert.NotNull(ShownForm.Find<Label>(bench, l => l.Text == "Pressure [0.1 bar]"));
 					demo.Close();
 				}

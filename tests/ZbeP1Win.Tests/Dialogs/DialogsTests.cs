@@ -81,7 +81,7 @@ namespace ZbeP1Win.Tests.Dialogs
 				(new PasswordDialogClass("Password", device, device.PasswordManager), "Password management"),
 				(new InternalValuesDialogClass("InternalValues", device, new InternalValuesClass()), "Internal values"),
 				(new CommandDialogClass("Command", device, new CommandDataClass()), "DRANEREL command"),
-				(new I2CDialogClass("I2c", device), "I2c tunnel"),
+				(new I2CDialogClass("I2c", device), "I2C tunnel"),
 				(new PassThroughModeDialogClass("PassThrough", device, 3), "Pass Through Mode"),
 			};
 
@@ -106,8 +106,8 @@ namespace ZbeP1Win.Tests.Dialogs
 				(new AddressDialogClass("Address", device, 'a'), "Address"),
 				(new SearchBaudrateDialogClass("Baudrate", device), "Search Baudrate"),
 				(new TraceDialogClass("Trace"), "Trace"),
-				(new FirmwareUpdateDialogClass("Firmware", device), "Fud caption"),
-				(new SectionManagerDialogClass("Sections", device, null), "Group dialog caption"),
+				(new FirmwareUpdateDialogClass("Firmware", device), "Firmware update"),
+				(new SectionManagerDialogClass("Sections", device, null), "Groups"),
 				(new ManualEntryDialogClass("Manual", device, false, new ManualEntryHandlerClass()), null),
 				(new HpgDialogClass(), null),
 			};
@@ -128,7 +128,7 @@ namespace ZbeP1Win.Tests.Dialogs
 			ShownForm.Then(form => { captions[2] = form.Text; ShownForm.Click(form, "Cancel"); });
 			uint number;
 			new PromptForMaterialnumberDialogClass(5).ShowModal(out number);
-			Assert.Equal(new[] { "Fsd caption", "Psd caption", "Gd load factory settings" }, captions);
+			Assert.Equal(new[] { "Firmware settings", "Platform settings", "Load factory settings" }, captions);
 		}
 
 		[Fact]
@@ -215,17 +215,17 @@ namespace ZbeP1Win.Tests.Dialogs
 				SetText(form, "AddressTextBox", "1010");
 				SetText(form, "StartAddressTextBox", "1000");
 				SetText(form, "EndAddressTextBox", "100F");
-				match = ClickForMessage(form, "Crc verify crc");
+				match = ClickForMessage(form, "Verify CRC");
 				shownCrc = ShownForm.Find<TextBox>(form, t => t.Name == "CrcTextBox").Text;
 				SetText(form, "StartAddressTextBox", "1001");
-				mismatch = ClickForMessage(form, "Crc verify crc");
+				mismatch = ClickForMessage(form, "Verify CRC");
 				ShownForm.Click(form, "Cancel");
 			});
 
 			new CrcDialogClass(image).ShowModal();
 			Assert.Equal(crc.ToString("X4"), shownCrc);
-			Assert.DoesNotContain("Crc verify error", match);
-			Assert.Contains("Crc verify error", mismatch);
+			Assert.DoesNotContain("The stored CRC does not match", match);
+			Assert.Contains("The stored CRC does not match", mismatch);
 		}
 
 		[Fact]

@@ -56,7 +56,7 @@ namespace ZbeP1Win.Tests.Library
 			device.Connection.Port.Close();
 		}
 
-		private static void Press(Form form, FooterButtonEnum button)
+		internal static void Press(Form form, FooterButtonEnum button)
 		{
 			ShownForm.Find<Button>(form, b => b.Tag is FooterButtonEnum && (FooterButtonEnum)b.Tag == button).PerformClick();
 		}
@@ -112,7 +112,7 @@ namespace ZbeP1Win.Tests.Library
 				ApplicationSettings.Ini.WriteString("P01Kind", "Serial");
 				ApplicationSettings.Ini.WriteString("P01PortName", standIn.PortName);
 				new HpgDialogClass().Show();
-				Form form = Shown("Hpg caption");
+				Form form = Shown("HPG device");
 				Named<Button>(form, "ConnectButton").PerformClick();
 				TextBox state = Named<TextBox>(form, "HpgState");
 				MainFormDriver.Pump(() => state.Text != "");
@@ -157,7 +157,7 @@ namespace ZbeP1Win.Tests.Library
 				ApplicationSettings.Ini.WriteInt32("Count", 0);
 				ManualEntryDialogClass dialog = new ManualEntryDialogClass("ManualEntry", device, false, new ManualEntryHandlerClass());
 				dialog.Show();
-				Form form = Shown("Manual entry caption");
+				Form form = Shown("Manual entry");
 				ListView commands = Named<ListView>(form, "CommandListBox");
 				TextBox number = Named<TextBox>(form, "NumberTextBox");
 				TextBox data = Named<TextBox>(form, "DataTextBox");
@@ -165,7 +165,7 @@ namespace ZbeP1Win.Tests.Library
 				{
 					number.Text = command[0];
 					data.Text = command[1];
-					MainFormDriver.Then(f => f.Text == "Makro description caption", description =>
+					MainFormDriver.Then(f => f.Text == "Macro description", description =>
 					{
 						Named<TextBox>(description, "DescriptionTextBox").Text = command[2];
 						Press(description, FooterButtonEnum.Ok);
