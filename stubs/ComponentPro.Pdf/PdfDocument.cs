@@ -2,7 +2,11 @@
 // MelriNo.Pdf's PdfDocumentClass and PdfCanvasClass call, and what a caller needs to reach a page's graphics and
 // save the document; PDFsharp (MIT) does the real work.
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using PdfSharp.Pdf;
+using PdfSharp.Pdf.Filters;
+using PdfSharp.Pdf.IO;
 
 namespace ComponentPro.Pdf
 {
@@ -106,7 +110,9 @@ namespace ComponentPro.Pdf
 		public PdfPageCollection Pages { get; private set; }
 
 		/// <summary>
-		/// Writes the document to a file; drawing on its pages ends.
+		/// Writes the document to a file; drawing on its pages ends. PDFsharp ends each flate stream after the deflate
+		/// data, without the Adler-32 checksum a zlib stream closes with, so the written document is read back and each
+		/// of its flate streams gets the checksum of the data it inflates to before it is written to the file.
 		/// </summary>
 		public void Save(string path)
 		{
@@ -114,7 +120,24 @@ namespace ComponentPro.Pdf
 			{
 				page.Graphics.Close();
 			}
-			Document.Save(path);
+			MemoryStream written = new MemoryStream();
+			Document.Save(written, false);
+			PdfSharp.Pdf.PdfDocument read = PdfReader.Open(written, PdfDocumentOpenMode.Modify);
+			foreach (PdfDictionary dictionary in read.Internals.GetAllObjects().OfType<PdfDictionary>())
+			{
+				if (dictionary.Stream != null && dictionary.Elements.GetName("/Filter") == "/FlateDecode")
+				{
+					uint a = 1;
+					uint b = 0;
+					foreach (byte value in new FlateDecode().Decode(dictionary.Stream.Value, (FilterParms)null))
+					{
+						a = (a + value) % 65521;
+						b = (b + a) % 65521;
+					}
+					dictionary.Stream.Value = dictionary.Stream.Value.Concat(new[] { (byte)(b >> 8), (byte)b, (byte)(a >> 8), (byte)a }).ToArray();
+				}
+			}
+			read.Save(path);
 		}
 	}
 }

@@ -26,7 +26,7 @@ namespace MelriNo.Graphic.Forms
 			Height = size.Height;
 			SetBackgroundColor(0xffffff);
 			SetForegroundColor(0x000000);
-			SetTextAlignment(AlignmentEnum.LeftTop);
+			SetTextAlignment(AlignmentEnum.Right | AlignmentEnum.Top);
 		}
 
 		public override void SetDefaultFontSize()
@@ -118,7 +118,9 @@ namespace MelriNo.Graphic.Forms
 
 		public override void DrawText(float x, float y, string text)
 		{
-			graphics.DrawString(text, font, foregroundBrush, x, y, stringFormat);
+			StringFormat format = new StringFormat(stringFormat);
+			format.Alignment = ToStringAlignment(textAlignment & AlignmentEnum.HorizontalCenter, AlignmentEnum.Right, AlignmentEnum.Left);
+			graphics.DrawString(text, font, foregroundBrush, x, y, format);
 		}
 
 		public override void DrawText(float left, float top, float width, float height, string text)

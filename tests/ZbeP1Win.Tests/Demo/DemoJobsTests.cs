@@ -75,6 +75,19 @@ namespace ZbeP1Win.Tests.Demo
 			}
 		}
 
+		[Fact]
+		public void FirmwareUpdateRefusesATextFileAsItRefusesOtherFilesThatAreNoPackage()
+		{
+			string file = Path.GetTempFileName();
+			File.WriteAllText(file, "no package");
+			ResultClass text = new FirmwareUpdateManagerClass().FirmwareUpdateFile.LoadFromFile(file);
+			File.WriteAllText(file, "<no package");
+			ResultClass other = new FirmwareUpdateManagerClass().FirmwareUpdateFile.LoadFromFile(file);
+			File.Delete(file);
+			Assert.False(text);
+			Assert.Equal(other.ErrorMessage, text.ErrorMessage);
+		}
+
 		private static string Texts(string key)
 		{
 			return (string)typeof(JobClass).Assembly.GetType("MelriNo.Dranerel.Jobs.Texts").GetProperty(key, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(null);

@@ -1,9 +1,11 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using MelriNo.Dranerel.Device.Forms;
+using MelriNo.Forms;
 using Xunit;
 using ZbeP1Win.Tests.App;
 using ZbeP1Win.Tests.Forms;
@@ -28,8 +30,11 @@ namespace ZbeP1Win.Tests.Demo
 			return shown;
 		}
 
-		[Fact]
-		public void DemoWindowConnectsAndOpensTheTestBenchFromTheParaBaseFolderOfTheSettings()
+		/// <summary>
+		/// Starts the service window against the stand-in's DRANEREL device with the ParaBase folder of the settings,
+		/// connects, hands its service page to the use and closes it.
+		/// </summary>
+		private static void Serve(Action<DemoDialogClass, Form> use)
 		{
 			string config = Path.Combine(Path.GetTempPath(), "demo-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(config, "ZbeP1Win"));
@@ -50,11 +55,7 @@ namespace ZbeP1Win.Tests.Demo
 
 					ListBox pages = ShownForm.Find<ListBox>(form, l => true);
 					pages.SelectedIndex = pages.Items.Count - 1; // the service page, added on connect
-					Button testBench = ShownForm.Find<Button>(form, b => b.Name == "TestBenchDialogButton");
-					Pump(() => testBench.CanSelect);
-					testBench.PerformClick();
-					Form bench = Shown("Diagnostic dialog window caption");
-					Assert.NotNull(ShownForm.Find<Label>(bench, l => l.Text == "Pressure [0.1 bar]"));
+					use(demo, form);
 					demo.Close();
 				}
 				finally
@@ -63,6 +64,85 @@ namespace ZbeP1Win.Tests.Demo
 					Directory.Delete(config, true);
 				}
 			}
+		}
+
+		/// <summary>clicks a button of the service page once it can be clicked and returns the window it opens</summary>
+		private static Form Open(Form demo, string button, string caption)
+		{
+			Button open = ShownForm.Find<Button>(demo, b => b.Name == button);
+			Pump(() => open.CanSelect);
+			open.PerformClick();
+			return Shown(caption);
+		}
+
+		private static T Named<T>(Form form, string name) where T : Control
+		{
+			return ShownForm.Find<T>(form, control => control.Name == name);
+		}
+
+		[Fact]
+		public void DemoWindowConnectsAndOpensTheTestBenchFromTheParaBaseFolderOfTheSettings()
+		{
+			Serve((service, demo) =>
+			{
+				Form bench = Open(demo, "TestBenchDialogButton", "Diagnostic dialog window caption");
+				Assert.NotNull(ShownForm.Find<Label>(bench, l => l.Text == "Pressure [0.1 bar]"));
+			});
+		}
+
+		[Fact]
+		public void TestBenchClosesTheUpDownWindowOfAnOutputWithIt()
+		{
+			Serve((service, demo) =>
+			{
+				Form bench = Open(demo, "TestBenchDialogButton", "Diagnostic dialog window caption");
+				Named<Button>(bench, "Button0").PerformClick();
+				Form upDown = null;
+				Pump(() => (upDown = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && Named<NumericUpDown>(f, "NumericUpDownBox") != null)) != null);
+				ShownForm.Click(bench, "Close");
+				Pump(() => !upDown.Visible);
+				Assert.False(upDown.Visible);
+			});
+		}
+
+		[Fact]
+		public void TableShowsEveryRowTheDeviceSendsAndSendsAnEdit()
+		{
+			Serve((service, demo) =>
+			{
+				Form table = Open(demo, "DranerelTableButton", "DRANEREL parameter");
+				DataGridView grid = Named<DataGridView>(table, "TableDataGridView");
+				Named<Button>(table, "ReceiveTableButton").PerformClick();
+				Pump(() => grid.Rows.Count > 1);
+				Assert.Equal(new[] { "0.0", "50.0", "100.0", "150.0", "200.0", "250.0" }, grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells[0].Value));
+				grid.Rows[5].Cells[1].Value = "240.0";
+				Named<Button>(table, "TransmitTableButton").PerformClick();
+				MessageHeaderClass progress = Library.DeviceDialogsTests.Progress(DialogManager.Get(service.Name + ".Device.DranerelTableDialog"));
+				Pump(() => !progress.Active);
+				Named<Button>(table, "ReceiveTableButton").PerformClick();
+				Pump(() => !progress.Active);
+				Assert.Equal("240.0", grid.Rows[5].Cells[1].Value);
+			});
+		}
+
+		[Fact]
+		public void MeasuredValuesTableStartsItsColumnsAtTheLeftEdgeAndEndsTheirValuesAtTheRight()
+		{
+			Serve((service, demo) =>
+			{
+				Form values = Open(demo, "MeasuredValuesButton", "Jalnonix Device Measured Values");
+				PictureBox box = Named<PictureBox>(values, "MeasuremendValuePictureBox");
+				Pump(() => service.Device.MeasuredValues != null);
+				Bitmap bitmap = new Bitmap(box.Width, box.Height);
+				box.DrawToBitmap(bitmap, new Rectangle(0, 0, box.Width, box.Height));
+				// the rows of titles, of the pressure and of the temperature, at y 5, 30 and 55
+				int[][] rows = new[] { 5, 30, 55 }.Select(top => Enumerable.Range(0, bitmap.Width)
+					.Where(x => Enumerable.Range(top, 20).Any(y => bitmap.GetPixel(x, y) != bitmap.GetPixel(bitmap.Width - 1, bitmap.Height - 1))).ToArray()).ToArray();
+				Assert.All(rows, row => Assert.InRange(row.First(), 5, 10)); // the table starts at x 5
+				Assert.InRange(rows[2].Last(), rows[1].Last() - 2, rows[1].Last() + 2); // "102.2" and "23.5" end at the right edge of the last column
+				values.Close(); // closes once its measuring has ended; the service window stays open while it is open
+				Pump(() => !values.Visible);
+			});
 		}
 	}
 }

@@ -45,7 +45,7 @@ namespace ZbeP1Win.Tests.Forms
 		}
 
 		[Fact]
-		public void RightAlignedTextEndsAtItsPoint()
+		public void RightAlignedTextStartsAtItsPoint()
 		{
 			Bitmap bitmap = Draw(canvas =>
 			{
@@ -59,12 +59,12 @@ namespace ZbeP1Win.Tests.Forms
 			{
 				for (int y = 0; y < 40; y++)
 				{
-					left |= x < 50 && bitmap.GetPixel(x, y).A > 0;
-					right |= x > 52 && bitmap.GetPixel(x, y).A > 0;
+					left |= x < 48 && bitmap.GetPixel(x, y).A > 0;
+					right |= x > 50 && bitmap.GetPixel(x, y).A > 0;
 				}
 			}
-			Assert.True(left);
-			Assert.False(right);
+			Assert.False(left);
+			Assert.True(right);
 		}
 
 		[Fact]

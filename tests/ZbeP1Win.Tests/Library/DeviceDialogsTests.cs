@@ -61,13 +61,19 @@ namespace ZbeP1Win.Tests.Library
 			ShownForm.Find<Button>(form, b => b.Tag is FooterButtonEnum && (FooterButtonEnum)b.Tag == button).PerformClick();
 		}
 
+		/// <summary>the progress of the device jobs the dialog starts</summary>
+		internal static MessageHeaderClass Progress(ManagedDialogClass dialog)
+		{
+			return ((DialogClass)typeof(ManagedDialogClass).GetProperty("BaseDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).MessageHeader;
+		}
+
 		/// <summary>
 		/// Presses a footer button and waits until the device job it starts has finished; returns the caption of a
 		/// message the dialog showed meanwhile (closed here), or null.
 		/// </summary>
 		private static string Run(ManagedDialogClass dialog, Form form, FooterButtonEnum button)
 		{
-			MessageHeaderClass progress = ((DialogClass)typeof(ManagedDialogClass).GetProperty("BaseDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).MessageHeader;
+			MessageHeaderClass progress = Progress(dialog);
 			string message = null;
 			Timer watch = new Timer { Interval = 50 };
 			watch.Tick += delegate
@@ -182,6 +188,21 @@ namespace ZbeP1Win.Tests.Library
 				ShownForm.Then(open => MainFormDriver.ChooseFile(open, file, "Open"));
 				Named<Button>(form, "LoadButton").PerformClick();
 				Assert.Equal("section 3", commands.Items.Cast<ListViewItem>().Single().SubItems[4].Text);
+				// a file that is no command list is refused with a message
+				string refused = null;
+				File.WriteAllText(file + ".txt", "no command list");
+				ShownForm.Then(open =>
+				{
+					MainFormDriver.Then(f => f.Modal && f != open, message =>
+					{
+						refused = message.Text;
+						message.Close();
+					});
+					MainFormDriver.ChooseFile(open, file + ".txt", "Open");
+				});
+				Named<Button>(form, "LoadButton").PerformClick();
+				File.Delete(file + ".txt");
+				Assert.NotNull(refused);
 
 				TextBox answer = Named<TextBox>(form, "AnswerTextBox");
 				commands.Items[0].Selected = true; // fills in the command

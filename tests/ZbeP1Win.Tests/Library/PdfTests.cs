@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using ComponentPro.Pdf;
@@ -42,6 +43,27 @@ namespace ZbeP1Win.Tests.Library
 					// right-aligned at x 100 + 200, top at y 50 (PDF's y grows upwards)
 					Assert.Equal(300, box.Right, 0);
 					Assert.InRange(page.Height - box.Top, 50, 55);
+					// each flate stream is whole: it inflates to the end and closes with the Adler-32 of what it holds
+					UglyToad.PdfPig.Tokens.StreamToken[] streams = pdf.Structure.CrossReferenceTable.ObjectOffsets.Keys
+						.Select(reference => pdf.Structure.GetObject(reference).Data).OfType<UglyToad.PdfPig.Tokens.StreamToken>()
+						.Where(stream => stream.StreamDictionary.TryGet(UglyToad.PdfPig.Tokens.NameToken.Filter, out UglyToad.PdfPig.Tokens.NameToken filter) && filter.Equals(UglyToad.PdfPig.Tokens.NameToken.FlateDecode)).ToArray();
+					Assert.NotEmpty(streams);
+					foreach (byte[] data in streams.Select(stream => stream.Data.ToArray()))
+					{
+						MemoryStream inflated = new MemoryStream();
+						using (DeflateStream deflate = new DeflateStream(new MemoryStream(data, 2, data.Length - 6), CompressionMode.Decompress))
+						{
+							deflate.CopyTo(inflated);
+						}
+						uint a = 1;
+						uint b = 0;
+						foreach (byte x in inflated.ToArray())
+						{
+							a = (a + x) % 65521;
+							b = (b + a) % 65521;
+						}
+						Assert.Equal(new[] { (byte)(b >> 8), (byte)b, (byte)(a >> 8), (byte)a }, data.Skip(data.Length - 4));
+					}
 				}
 			}
 			finally

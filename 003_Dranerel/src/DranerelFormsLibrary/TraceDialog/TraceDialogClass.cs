@@ -299,7 +299,7 @@ namespace MelriNo.Dranerel.Forms
                     result = SaveLogToFile(file);
                 }
 
-                if (result == false)
+                if (!result)
                 {
                     StandardWindows.ShowResultMessage(result);
                 }

@@ -54,7 +54,7 @@ namespace MelriNo.Graphic
 		public abstract void Fill(float left, float top, float width, float height);
 
 		/// <summary>
-		/// draws the text aligned to the point
+		/// draws the text aligned to the point: Right puts it right of the point (it starts there), Left left of it (it ends there)
 		/// </summary>
 		public abstract void DrawText(float x, float y, string text);
 

@@ -136,11 +136,11 @@ namespace MelriNo.Dranerel.Device.TestBench.Forms
         private void CloseDialogs()
         {
             DialogManager.Close("StatisticDialog");
-            foreach (OutputValueClass outputValue in this.testBenchManager.GetOutputChannels())
+            for (int button = 0; button < this.testBenchManager.GetOutputChannels().Count; button++)
             {
-                if (DialogManager.IsOpen("UpDownDialog" + outputValue.Id))
+                if (DialogManager.IsOpen(this.Name + ".UpDownDialog" + button))
                 {
-                    DialogManager.Close("UpDownDialog" + outputValue.Id);
+                    DialogManager.Close(this.Name + ".UpDownDialog" + button);
                 }
             }
         }
@@ -362,7 +362,7 @@ namespace MelriNo.Dranerel.Device.TestBench.Forms
         private void ButtonClickEvent(PageClass sender, PageEventArgs e)
         {
             this.selectedButton = e.Name.Replace("Button", string.Empty).ParseInt32();
-            if (!DialogManager.IsOpen(e.Name + "Dialog"))
+            if (!DialogManager.IsOpen(this.Name + ".UpDownDialog" + this.selectedButton))
             {
                 IList<OutputValueClass> channels = this.testBenchManager.GetOutputChannels();
                 int actualValue;

@@ -217,7 +217,7 @@ namespace MelriNo.Dranerel.Device.Service.Forms
         dataGridView.Columns[i].SortMode = DataGridViewColumnSortMode.NotSortable;
       }
 
-      dataGridView.Rows.Add(tableManager.RowCount - 1);
+      dataGridView.Rows.Add(tableManager.RowCount);
 
       for (int i = 0; i < tableManager.ColCount; i++)
       {

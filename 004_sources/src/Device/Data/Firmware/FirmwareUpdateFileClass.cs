@@ -200,7 +200,7 @@ namespace MelriNo.Dranerel.Device.Firmware
             // loacate the xml start index
             StreamReader streamReader = new StreamReader(memoryStream, Encoding.Default);
             String content = streamReader.ReadToEnd();
-            int xmlStartIndex = content.IndexOf("<", 0);
+            int xmlStartIndex = Math.Max(content.IndexOf("<", 0), 0);
 
             memoryStream.Seek(xmlStartIndex, SeekOrigin.Begin);
             int size = ((int)fileInfo.Length) - xmlStartIndex;

@@ -262,7 +262,7 @@ namespace MelriNo.Dranerel.Forms
                         page.GetChecked("FormatHexRadioButton"),
                         descriptionDialog.Description);
 
-                    if (result == false)
+                    if (!result)
                         StandardWindows.ShowResultMessage(result);
                     else
                     {
@@ -303,7 +303,7 @@ namespace MelriNo.Dranerel.Forms
                 if (!PathClass.IsNullOrEmpty(filePath))
                 {
                     ResultClass result = XmlReaderClass.LoadFromTextFile(filePath, manualEntryHandler.ReadFromXml);
-                    if (result == false)
+                    if (!result)
                         StandardWindows.ShowResultMessage(result);
                     if (manualEntryHandler.CommandListEntries.Count > 0)
                         page.SetEnabled("SaveButton", true);
