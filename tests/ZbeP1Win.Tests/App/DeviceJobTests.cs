@@ -78,6 +78,50 @@ namespace ZbeP1Win.Tests.App
 		}
 
 		[Fact]
+		public void RefusedSwitchPointIsReportedOnTransmit()
+		{
+			using (DeviceStandIn standIn = new DeviceStandIn("eds81x"))
+			{
+				MainForm form = Connect(standIn);
+				bool reported = false;
+				Receive(form, dialog =>
+				{
+					MainFormDriver.Find<TextBox>(dialog, "SwitchPointTextBox").Text = "abc";
+					MainFormDriver.Then(warning => warning != dialog, warning => { reported = MainFormDriver.Shows(warning, "'abc' is not a valid number."); ShownForm.Click(warning, "Ok"); MainFormDriver.CloseWhenIdle(dialog); });
+					ShownForm.Click(dialog, "Transmit");
+				});
+				Disconnect(form);
+
+				Assert.True(reported);
+			}
+		}
+
+		[Fact]
+		public void ReceiveInTheEds81xDialogShowsTheDeviceValues()
+		{
+			using (DeviceStandIn standIn = new DeviceStandIn("eds81x"))
+			{
+				MainForm form = Connect(standIn);
+				string shown = null;
+				string received = null;
+				Receive(form, dialog =>
+				{
+					TextBox box = MainFormDriver.Find<TextBox>(dialog, "SwitchPointTextBox");
+					shown = box.Text;
+					box.Text = "";
+					ShownForm.Click(dialog, "Receive");
+					MainFormDriver.Pump(() => box.Text != "");
+					received = box.Text;
+					MainFormDriver.CloseWhenIdle(dialog);
+				});
+				Disconnect(form);
+
+				Assert.NotEqual("", shown);
+				Assert.Equal(shown, received);
+			}
+		}
+
+		[Fact]
 		public void ConfigurationOfAnUnknownDeviceIsShownAndTransmittedBack()
 		{
 			using (DeviceStandIn standIn = new DeviceStandIn("hpg --device unknown"))

@@ -185,7 +185,8 @@ namespace ZbeP1Win.Tests.App
 			ShownForm.Then(dialog =>
 			{
 				ShownForm.Click(dialog, "Check");
-				shown = MainFormDriver.Shows(dialog, state);
+				Label label = ShownForm.Find<Label>(dialog, control => control.Text.Contains(state));
+				shown = label != null && label.Width >= label.PreferredWidth && label.Right <= label.Parent.ClientSize.Width;
 				dialog.Close();
 			});
 			MainFormDriver.Click(form, "checkForUpdatesToolStripMenuItem");

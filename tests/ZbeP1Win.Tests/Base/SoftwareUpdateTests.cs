@@ -3,7 +3,10 @@ using System.IO;
 using System.IO.Compression;
 using MelriNo.Io;
 using MelriNo.Update;
+using MelriNo.ZbeP1Win;
 using Xunit;
+using ZbeP1Win.Tests.App;
+using ZbeP1Win.Tests.Forms;
 
 namespace ZbeP1Win.Tests.Base
 {
@@ -24,6 +27,9 @@ namespace ZbeP1Win.Tests.Base
 		private void Describe(Version version)
 		{
 			File.WriteAllText(Path.Combine(folder, "update.xml"), "<Update Version=\"" + version + "\" Package=\"update.zip\" />");
+			using (ZipArchive zip = ZipFile.Open(Path.Combine(folder, "update.zip"), ZipArchiveMode.Create))
+			using (StreamWriter writer = new StreamWriter(zip.CreateEntry("update-note.txt").Open()))
+				writer.Write("new");
 		}
 
 		[Fact]
@@ -42,9 +48,6 @@ namespace ZbeP1Win.Tests.Base
 		{
 			Version newer = new Version(current.Major, current.Minor, current.Build + 1, 0);
 			Describe(newer);
-			using (ZipArchive zip = ZipFile.Open(Path.Combine(folder, "update.zip"), ZipArchiveMode.Create))
-			using (StreamWriter writer = new StreamWriter(zip.CreateEntry("update-note.txt").Open()))
-				writer.Write("new");
 
 			SoftwareUpdateManagerClass manager = new SoftwareUpdateManagerClass(guid);
 			bool closeRequested = false;
@@ -62,6 +65,27 @@ namespace ZbeP1Win.Tests.Base
 			restarted.UpdateSuccessful += (s, e) => installed = e;
 			restarted.Initialize();
 			Assert.Equal(newer.ToString(), installed.Version);
+		}
+
+		[Fact]
+		public void InstallInTheProgramsDialogClosesTheProgram()
+		{
+			Describe(new Version(current.Major, current.Minor, current.Build + 1, 0));
+			MainForm form = MainFormDriver.Start("en-US");
+			ShownForm.Then(dialog =>
+			{
+				ShownForm.Click(dialog, "Check");
+				ShownForm.Click(dialog, "Download");
+				ShownForm.Click(dialog, "Install");
+			});
+			MainFormDriver.Click(form, "checkForUpdatesToolStripMenuItem");
+			bool closed = form.IsDisposed;
+			form.Close();
+			// else the next start of the program reports the installed update
+			File.Delete(Path.Combine(Path.GetTempPath(), "wyUpdate AU", "00000000-0000-0000-0000-000000000000", "installed.txt"));
+
+			Assert.Equal("new", File.ReadAllText(Path.Combine(folder, "update-note.txt")));
+			Assert.True(closed);
 		}
 	}
 }

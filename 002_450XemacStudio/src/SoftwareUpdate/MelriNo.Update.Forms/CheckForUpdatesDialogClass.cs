@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Windows.Forms;
 using MelriNo.Forms;
 
 namespace MelriNo.Update.Forms
@@ -11,6 +12,7 @@ namespace MelriNo.Update.Forms
 	{
 		private SoftwareUpdateManagerClass updateManager;
 		private PageClass page;
+		private bool install;
 
 		public CheckForUpdatesDialogClass(string name, SoftwareUpdateManagerClass updateManager)
 			: base(name)
@@ -23,7 +25,9 @@ namespace MelriNo.Update.Forms
 			page.InsertCaptionLabel("", Texts.CurrentVersion);
 			page.InsertLabel("VersionLabel", Assembly.GetExecutingAssembly().GetName().Version.ToString());
 			page.InsertCaptionLabel("", Texts.State);
-			page.InsertLabel("StateLabel", Texts.StateNothing);
+			Label stateLabel = page.InsertLabel("StateLabel", Texts.StateNothing);
+			stateLabel.AutoSize = true;
+			stateLabel.SizeChanged += StateLabelSizeChanged;
 			page.InsertProgressBar("ProgressBar", 30);
 			BaseDialog.PageBox.Add(page);
 
@@ -47,7 +51,13 @@ namespace MelriNo.Update.Forms
 
 		public MessageResultEnum ShowModal()
 		{
-			return BaseDialog.ShowModal();
+			MessageResultEnum result = BaseDialog.ShowModal();
+			if (install)
+			{
+				// the program can close only once this modal dialog no longer disables it
+				updateManager.Install();
+			}
+			return result;
 		}
 
 		private void FooterButtonClick(FooterClass sender, FooterEventArgs e)
@@ -64,7 +74,8 @@ namespace MelriNo.Update.Forms
 			}
 			else if (e.Button == FooterButtonEnum.Application3)
 			{
-				updateManager.Install();
+				install = true;
+				Close();
 			}
 			UpdateButtons();
 		}
@@ -73,6 +84,15 @@ namespace MelriNo.Update.Forms
 		{
 			BaseDialog.Footer.SetEnabled(FooterButtonEnum.Application2, updateManager.CurrentUpdateStep == UpdateStepEnum.UpdateAvailable);
 			BaseDialog.Footer.SetEnabled(FooterButtonEnum.Application3, updateManager.CurrentUpdateStep == UpdateStepEnum.UpdateReadyToInstall);
+		}
+
+		/// <summary>
+		/// Widens the dialog as far as the state label needs to show its whole text.
+		/// </summary>
+		private void StateLabelSizeChanged(object sender, EventArgs e)
+		{
+			Label stateLabel = (Label)sender;
+			BaseDialog.Form.Width += Math.Max(0, stateLabel.Right - stateLabel.Parent.ClientSize.Width);
 		}
 
 		private void UpToDate(object sender, SuccessEventArgs e)
@@ -118,7 +138,7 @@ namespace MelriNo.Update.Forms
 			updateManager.ProgressChanged -= ProgressChanged;
 			updateManager.ReadyToBeInstalled -= ReadyToBeInstalled;
 			updateManager.CloseApplicationNow -= CloseApplicationNow;
-			if (updateManager.CurrentUpdateStep != UpdateStepEnum.FinishUpdate)
+			if (!install)
 			{
 				updateManager.Cancel();
 			}

@@ -115,11 +115,13 @@ namespace MelriNo.Dranerel.Forms
         {
             if (connection != null)
             {
+                logLb.BeginUpdate();
                 while (count < connection.Tracer.Count)
                 {
                     page.AddListItem("TraceListBox", connection.Tracer[count]);
                     count++;
                 }
+                logLb.EndUpdate();
             }
             else
             {

@@ -52,6 +52,7 @@ namespace MelriNo.ZbeP1Win
             BaseDialog.Footer.InsertStandardButton(FooterButtonEnum.Receive);
 
             BaseDialog.Footer.SetEnabled(FooterButtonEnum.Transmit, connected);
+            BaseDialog.Footer.SetEnabled(FooterButtonEnum.Receive, connected);
 
             BaseDialog.Footer.ButtonClick += new FooterEventHandler(FooterButtonClick);
         }
@@ -108,6 +109,10 @@ namespace MelriNo.ZbeP1Win
                 {
                     BaseDialog.PageBox.ShowErrorMessages();
                 }
+            }
+            else if (e.Button == FooterButtonEnum.Receive)
+            {
+                Schedule(new Jobs.ReceiveCompleteEds81xSectionDataJobClass(device, configurableDevice), ProgressSequenceEnum.Determinate);
             }
         }
 
@@ -189,11 +194,12 @@ namespace MelriNo.ZbeP1Win
                 {
                     result = Validator.ValidateFloatInput(switchPointSettingsPage[i].GetText("SwitchPointTextBox"), minValue + (2.0 * step), maxValue);
                     switchPointSettingsPage[i].SetError("SwitchPointTextBox", "", result.ErrorMessage);
+                    bool pointValid = result;
 
                     result = Validator.ValidateFloatInput(switchPointSettingsPage[i].GetText("SwitchBackPointTextBox"), minValue + (1.0 * step), maxValue - (1.0 * step));
                     switchPointSettingsPage[i].SetError("SwitchBackPointTextBox", "", result.ErrorMessage);
 
-                    if (result)
+                    if (pointValid && result)
                     {
                         double backPoint = switchPointSettingsPage[i].GetText("SwitchBackPointTextBox").ParseDouble();
                         double point = switchPointSettingsPage[i].GetText("SwitchPointTextBox").ParseDouble();
@@ -349,6 +355,10 @@ namespace MelriNo.ZbeP1Win
             {
                 StandardWindows.ShowMessage(MessageIconEnum.InformationOk, Texts.MfNote,
                                             Texts.CdTransmitDataSuccesful);
+            }
+            else if (CurrentJob is Jobs.ReceiveCompleteEds81xSectionDataJobClass)
+            {
+                RefreshData();
             }
         }
 
