@@ -45,7 +45,6 @@ namespace MelriNo.Update.Forms
 			updateManager.ExtractingFailed += Failed;
 			updateManager.ProgressChanged += ProgressChanged;
 			updateManager.ReadyToBeInstalled += ReadyToBeInstalled;
-			updateManager.CloseApplicationNow += CloseApplicationNow;
 			UpdateButtons();
 		}
 
@@ -120,11 +119,6 @@ namespace MelriNo.Update.Forms
 			page.SetText("StateLabel", string.Format(Texts.StateReadyToInstall, updateManager.Version));
 		}
 
-		private void CloseApplicationNow(object sender, EventArgs e)
-		{
-			Close();
-		}
-
 		/// <summary>
 		/// An update that is not installed is given up when the dialog closes.
 		/// </summary>
@@ -137,7 +131,6 @@ namespace MelriNo.Update.Forms
 			updateManager.ExtractingFailed -= Failed;
 			updateManager.ProgressChanged -= ProgressChanged;
 			updateManager.ReadyToBeInstalled -= ReadyToBeInstalled;
-			updateManager.CloseApplicationNow -= CloseApplicationNow;
 			if (!install)
 			{
 				updateManager.Cancel();
