@@ -158,7 +158,7 @@ namespace MelriNo.Forms
       internal void AdjustCurrentPage()
       {
          if (currentPage != null)
-            rightBottomAnchor.Bounds = new Rectangle(currentPage.MinWidth, currentPage.MinHeight, 0, 0);
+            rightBottomAnchor.Bounds = new Rectangle(currentPage.MinWidth - 1, currentPage.MinHeight - 1, 1, 1);
       }
 
       public int ListBoxWidthInChars { get; set; }
@@ -236,7 +236,8 @@ namespace MelriNo.Forms
          }
 
          rightBottomAnchor = new DividerClass();
-         rightBottomAnchor.Bounds = new Rectangle(StartSize.Width, StartSize.Height, 0, 0);
+         // 1 x 1 ending at the page's corner: Mono makes no control smaller, and a larger one widens the scroll range
+         rightBottomAnchor.Bounds = new Rectangle(StartSize.Width - 1, StartSize.Height - 1, 1, 1);
          rightBottomAnchor.Parent = controlPanel;
          rightBottomAnchor.Visible = true;
 

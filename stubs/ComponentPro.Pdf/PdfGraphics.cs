@@ -50,11 +50,11 @@ namespace ComponentPro.Pdf.Graphics
 		}
 
 		/// <summary>
-		/// Draws a text aligned at a point as the format says.
+		/// Draws a text at a point: right-aligned right of it, left-aligned left of it, as the format says.
 		/// </summary>
 		public void DrawString(string text, PdfFont font, PdfBrush brush, float x, float y, PdfStringFormat format)
 		{
-			Graphics.DrawString(text, font.Font, brush.Brush, x, y, format.Format);
+			Graphics.DrawString(text, font.Font, brush.Brush, x, y, format.AtPoint);
 		}
 
 		/// <summary>

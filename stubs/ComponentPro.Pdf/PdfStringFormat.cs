@@ -39,5 +39,13 @@ namespace ComponentPro.Pdf.Graphics
 		{
 			set { Format.LineAlignment = (XLineAlignment)value; }
 		}
+
+		/// <summary>
+		/// The format of a text at a point: right-aligned it starts at the point, left-aligned it ends there (Near and Far turned round).
+		/// </summary>
+		internal XStringFormat AtPoint
+		{
+			get { return new XStringFormat { Alignment = (XStringAlignment)(XStringAlignment.Far - Format.Alignment), LineAlignment = Format.LineAlignment }; }
+		}
 	}
 }

@@ -180,12 +180,15 @@ namespace MelriNo.Forms
 				form.Size = StartSize;
 			}
 
+			// docked at once: filled alone first, the pages would grow to the whole form and keep that as their scroll range
+			form.SuspendLayout();
 			pages.Dock = DockStyle.Fill;
 			form.Controls.Add(pages);
 			header.Dock = DockStyle.Top;
 			form.Controls.Add(header);
 			footer.Dock = DockStyle.Bottom;
 			form.Controls.Add(footer);
+			form.ResumeLayout();
 
 			MessageHeader.Fix(form.ClientSize.Width, Math.Max(header.Height, 2 * form.Font.Height + 8));
 			MessageHeader.Hide();

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using MelriNo.Forms;
 using MelriNo.ZbeP1Win;
 using Xunit;
 using ZbeP1Win.Tests.Forms;
@@ -119,6 +120,29 @@ namespace ZbeP1Win.Tests.App
 
 				Assert.NotEqual("", shown);
 				Assert.Equal(shown, received);
+			}
+		}
+
+		[Fact]
+		public void LastRowOfTheSecondSwitchingOutputCanBeScrolledTo()
+		{
+			using (DeviceStandIn standIn = new DeviceStandIn("eds81x"))
+			{
+				MainForm form = Connect(standIn);
+				bool reached = false;
+				Receive(form, dialog =>
+				{
+					ShownForm.Find<ListBox>(dialog, list => true).SelectedIndex = 1;
+					LayoutPanelClass page = ShownForm.Find<LayoutPanelClass>(dialog, panel => panel.Visible);
+					TextBox last = ShownForm.Find<TextBox>(page, box => box.Name == "SwitchBackDelayTextBox");
+					ScrollableControl pageBox = (ScrollableControl)page.Parent;
+					pageBox.ScrollControlIntoView(last);
+					reached = last.Bottom <= page.Height && page.Top + last.Top >= 0 && page.Top + last.Bottom <= pageBox.ClientSize.Height;
+					dialog.Close();
+				});
+				Disconnect(form);
+
+				Assert.True(reached);
 			}
 		}
 

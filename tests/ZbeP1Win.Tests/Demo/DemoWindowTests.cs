@@ -118,6 +118,23 @@ namespace ZbeP1Win.Tests.Demo
 		}
 
 		[Fact]
+		public void TableReceivesEveryRowAfterTheCurrentCellWasInTheNewRowLine()
+		{
+			Serve((service, demo) =>
+			{
+				Form table = Open(demo, "DranerelTableButton", "DRANEREL parameter");
+				DataGridView grid = Named<DataGridView>(table, "TableDataGridView");
+				Named<Button>(table, "ReceiveTableButton").PerformClick();
+				MainFormDriver.Pump(() => grid.Rows.Count > 1);
+				grid.Rows[0].Cells[0].Value = "edited";
+				grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[0];
+				Named<Button>(table, "ReceiveTableButton").PerformClick();
+				MainFormDriver.Pump(() => (string)grid.Rows[0].Cells[0].Value != "edited");
+				Assert.Equal(new[] { "0.0", "50.0", "100.0", "150.0", "200.0", "250.0" }, grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells[0].Value));
+			});
+		}
+
+		[Fact]
 		public void MeasuredValuesTableStartsItsColumnsAtTheLeftEdgeAndEndsTheirValuesAtTheRight()
 		{
 			Serve((service, demo) =>

@@ -37,6 +37,24 @@ namespace ZbeP1Win.Tests.Forms
 			}
 		}
 
+		[Fact]
+		public void MessageShowsItsWholeTextWithoutAScrollBar()
+		{
+			bool whole = false;
+			bool scrolls = true;
+			ShownForm.Then(form =>
+			{
+				Label label = ShownForm.Find<Label>(form, l => l.Text.StartsWith("The firmware update"));
+				whole = label.Right <= label.Parent.ClientSize.Width && label.Bottom <= label.Parent.ClientSize.Height;
+				scrolls = ((ScrollableControl)label.Parent.Parent).VerticalScroll.Visible;
+				ShownForm.Click(form, "Ok");
+			});
+
+			StandardWindows.ShowMessage(MessageIconEnum.InformationOk, "Note", "The firmware update has been transmitted successfully.");
+			Assert.True(whole);
+			Assert.False(scrolls);
+		}
+
 		[Theory]
 		[InlineData("Ok", "42")]
 		[InlineData("Cancel", "")]

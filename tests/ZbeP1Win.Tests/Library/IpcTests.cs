@@ -37,6 +37,31 @@ namespace ZbeP1Win.Tests.Library
 			}
 		}
 
+		/// <summary>
+		/// A port that keeps what its clean-up throws when the collector finalizes it.
+		/// </summary>
+		private class FinalizedPort : PipePortClass
+		{
+			public static Exception Thrown;
+
+			public FinalizedPort(string applicationName, string pipeName)
+				: base(applicationName, pipeName)
+			{
+			}
+
+			protected override void CleanUpUnmanagedResources()
+			{
+				try
+				{
+					base.CleanUpUnmanagedResources();
+				}
+				catch (Exception exception)
+				{
+					Thrown = exception;
+				}
+			}
+		}
+
 		private static RemoteEnd Start(AppDomain domain, string applicationName)
 		{
 			RemoteEnd end = (RemoteEnd)domain.CreateInstanceAndUnwrap(typeof(RemoteEnd).Assembly.FullName, typeof(RemoteEnd).FullName);
@@ -60,6 +85,21 @@ namespace ZbeP1Win.Tests.Library
 				Assert.Equal(new byte[] { 1, 2, 3 }, sensor.Read(3));
 				tool.Close();
 				Assert.Equal(new[] { "Sensor" }, service.GetApplicationNames("Bus"));
+
+				// a refused port, and one refused beside the service's channel: finalized, they leave alone the channel they did not register
+				Exception[] refused = new Exception[2];
+				System.Threading.Thread refuse = new System.Threading.Thread(() =>
+				{
+					refused[0] = Record.Exception(() => new FinalizedPort("", "Line7"));
+					refused[1] = Record.Exception(() => new FinalizedPort("Tool", "Line7"));
+				});
+				refuse.Start();
+				refuse.Join();
+				GC.Collect();
+				GC.WaitForPendingFinalizers();
+				Assert.IsType<ArgumentException>(refused[0]);
+				Assert.IsType<System.Runtime.Remoting.RemotingException>(refused[1]);
+				Assert.Null(FinalizedPort.Thrown);
 			}
 			finally
 			{

@@ -23,6 +23,9 @@ namespace ZbeP1Win.Tests.Library
 			canvas.DrawRectangle(0, 0, 200, 40);
 			canvas.TextAlignment = AlignmentEnum.Right | AlignmentEnum.Top;
 			canvas.DrawText(200, 0, "Pressure");
+			canvas.DrawText(0, 20, 200, 20, "Max");
+			canvas.TextAlignment = AlignmentEnum.Left | AlignmentEnum.Top;
+			canvas.DrawText(200, 40, "Min");
 			canvas.SetBoldFont();
 			canvas.DrawVerticalText(0, 100, "Bar");
 			canvas.FillPolygon(new[] { new PointStruct(0, 0), new PointStruct(10, 0), new PointStruct(5, 8) });
@@ -37,12 +40,16 @@ namespace ZbeP1Win.Tests.Library
 				{
 					UglyToad.PdfPig.Content.Page page = pdf.GetPage(1);
 					Assert.True(page.Width > page.Height);
-					Assert.Equal("PressureBar", page.Text);
+					Assert.Equal("PressureMaxMinBar", page.Text);
 					Assert.Single(page.GetImages());
-					UglyToad.PdfPig.Core.PdfRectangle box = page.GetWords().First().BoundingBox;
-					// right-aligned at x 100 + 200, top at y 50 (PDF's y grows upwards)
-					Assert.Equal(300, box.Right, 0);
+					UglyToad.PdfPig.Content.Word[] words = page.GetWords().ToArray();
+					UglyToad.PdfPig.Core.PdfRectangle box = words[0].BoundingBox;
+					// right-aligned at x 100 + 200 it starts there, as on screen, top at y 50 (PDF's y grows upwards)
+					Assert.Equal(300, box.Left, 0);
 					Assert.InRange(page.Height - box.Top, 50, 55);
+					// right-aligned in its box it ends at the box's right edge; left-aligned at the point it ends there
+					Assert.Equal(300, words[1].BoundingBox.Right, 0);
+					Assert.Equal(300, words[2].BoundingBox.Right, 0);
 					// each flate stream is whole: it inflates to the end and closes with the Adler-32 of what it holds
 					UglyToad.PdfPig.Tokens.StreamToken[] streams = pdf.Structure.CrossReferenceTable.ObjectOffsets.Keys
 						.Select(reference => pdf.Structure.GetObject(reference).Data).OfType<UglyToad.PdfPig.Tokens.StreamToken>()

@@ -27,8 +27,9 @@ namespace MelriNo.Ports.Ipc
 
 			this.applicationName = applicationName;
 			this.pipeName = pipeName;
-			this.channel = new System.Runtime.Remoting.Channels.Ipc.IpcChannel(applicationName + applicationName);
-			ChannelServices.RegisterChannel(this.channel, this.channel is ISecurableChannel);
+			IChannel channel = new System.Runtime.Remoting.Channels.Ipc.IpcChannel(applicationName + applicationName);
+			ChannelServices.RegisterChannel(channel, channel is ISecurableChannel);
+			this.channel = channel;
 
 			string url = string.Format("ipc://{0}/{1}", PipeServiceClass.ServerName, PipeServiceClass.RemoteName);
 
@@ -87,7 +88,10 @@ namespace MelriNo.Ports.Ipc
                 this.registered = false;
             }
 
-			ChannelServices.UnregisterChannel(this.channel);
+			if (this.channel != null)
+			{
+				ChannelServices.UnregisterChannel(this.channel);
+			}
         }
 
 		public void Write(byte[] data, int count)

@@ -115,13 +115,16 @@ namespace MelriNo.Dranerel.Forms
         {
             if (connection != null)
             {
-                logLb.BeginUpdate();
-                while (count < connection.Tracer.Count)
+                if (count < connection.Tracer.Count)
                 {
-                    page.AddListItem("TraceListBox", connection.Tracer[count]);
-                    count++;
+                    logLb.BeginUpdate();
+                    while (count < connection.Tracer.Count)
+                    {
+                        page.AddListItem("TraceListBox", connection.Tracer[count]);
+                        count++;
+                    }
+                    logLb.EndUpdate();
                 }
-                logLb.EndUpdate();
             }
             else
             {

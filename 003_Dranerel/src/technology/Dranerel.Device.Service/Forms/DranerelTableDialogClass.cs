@@ -205,6 +205,8 @@ namespace MelriNo.Dranerel.Device.Service.Forms
     /// </summary>
     void RefreshTableDataGridView()
     {
+      // the rows go first: cleared with the columns while the current cell is in the new-row line, Mono's grid loses its new row
+      dataGridView.Rows.Clear();
       dataGridView.Columns.Clear();
 
       dataGridView.AutoGenerateColumns = false;
