@@ -139,6 +139,7 @@ namespace MelriNo.Forms
 			int buttonHeight = new Button().Height;
 			panel.Width = maxCount * (buttonWidth + spacing) + spacing;
 			panel.Height = rowCount * (buttonHeight + spacing) + (rowCount > 0 ? spacing : 0);
+			panel.Visible = rowCount > 0; // Mono makes no panel lower than 1, which would take that from the pages
 
 			int top = spacing;
 			foreach (List<Button> row in rows)
