@@ -255,7 +255,7 @@ namespace ZbeP1Win.Tests.App
 				MainForm form = Connect(standIn);
 				Open(form, "directConfigModeToolStripMenuItem", dialog => WhenFilled(dialog, "EditTextBox", box =>
 				{
-					box.Text = "150.0";
+					box.Text = "240.0";
 					MainFormDriver.Find<Button>(dialog, "TransmitTextButton").PerformClick();
 					MainFormDriver.CloseWhenIdle(dialog);
 				}));
@@ -276,7 +276,7 @@ namespace ZbeP1Win.Tests.App
 				}));
 				Disconnect(form);
 
-				Assert.Equal("150.0", changed);
+				Assert.Equal("240.0", changed);
 				Assert.True(restored);
 				Assert.Equal("225.0", reset);
 			}

@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
+using MelriNo.Forms;
 
 namespace ZbeP1Win.Tests.App
 {
@@ -35,8 +39,19 @@ namespace ZbeP1Win.Tests.App
 
 		public string PortName { get; private set; }
 
+		/// <summary>
+		/// Lets the jobs of the open device dialogs end while the device still answers: a job that fails once the stand-in
+		/// has gone would be reported by its dialog's progress timer in a later test.
+		/// </summary>
+		public static void LetJobsEnd()
+		{
+			IDictionary<string, ManagedDialogClass> dialogs = (IDictionary<string, ManagedDialogClass>)typeof(DialogManager).GetField("dialogs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			MainFormDriver.Pump(() => dialogs.Values.All(dialog => !Library.DeviceDialogsTests.Progress(dialog).Active));
+		}
+
 		public void Dispose()
 		{
+			LetJobsEnd();
 			if (!process.HasExited)
 			{
 				process.Kill();

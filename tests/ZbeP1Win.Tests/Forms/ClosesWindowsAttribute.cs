@@ -1,5 +1,9 @@
 using System.Reflection;
+using Xunit;
 using Xunit.Sdk;
+
+// Mono's libgdiplus and Windows Forms bear no two tests at a time: the tests run one after another
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace ZbeP1Win.Tests.Forms
 {

@@ -57,6 +57,7 @@ namespace ZbeP1Win.Tests.Library
 
 			public void Dispose()
 			{
+				DeviceStandIn.LetJobsEnd();
 				Device.Connection.Port.Close();
 				standIn.Dispose();
 			}
