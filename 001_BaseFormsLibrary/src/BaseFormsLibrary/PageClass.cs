@@ -797,7 +797,9 @@ namespace MelriNo.Forms
             var comboBox = new ComboBox();
             AddControl(comboBox, name, text);
             if (items != null) {
-                SetListItems(name, items);
+                foreach (var item in items) {
+                    comboBox.Items.Add(item);
+                }
             }
             comboBox.Width = widthInChars * charWidth;
             comboBox.DropDownStyle = ComboBoxStyle.DropDown;
@@ -820,7 +822,9 @@ namespace MelriNo.Forms
             var comboBox = new ComboBox();
             AddControl(comboBox, name, text);
             if (items != null) {
-                SetListItems(name, items);
+                foreach (var item in items) {
+                    comboBox.Items.Add(item);
+                }
             }
             comboBox.Width = widthInChars * charWidth;
             comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -877,7 +881,9 @@ namespace MelriNo.Forms
             var listBoxClass = new ListBoxClass();
             AddControl(listBoxClass, name, "");
             if (items != null) {
-                SetListItems(name, items);
+                foreach (var item in items) {
+                    listBoxClass.Items.Add(item);
+                }
             }
             listBoxClass.SelectedIndex = -1;   // prevents IndexChanged event for transferring empty set pages           
             listBoxClass.Size = new Size(widthInChars * charWidth, (lineCount + 1) * charWidth * 2);
@@ -920,6 +926,7 @@ namespace MelriNo.Forms
             var listView = new ListView();
             AddControl(listView, name, "");
             listView.Size = new Size(widthInChars * charWidth, (lineCount + 1) * charWidth * 2);
+            listView.MultiSelect = useMultiselect;
             return listView;
         }
 
@@ -938,7 +945,9 @@ namespace MelriNo.Forms
             var checkedListBox = new CheckedListBox();
             AddControl(checkedListBox, name, "");
             if (items != null) {
-                SetListItems(name, items);
+                foreach (var item in items) {
+                    checkedListBox.Items.Add(item);
+                }
             }
             checkedListBox.Size = new Size(widthInChars * charWidth, (lineCount + 1) * charWidth * 2);
             checkedListBox.IntegralHeight = false;
@@ -1769,7 +1778,14 @@ namespace MelriNo.Forms
             if (lastControl is CheckBox check) {
                 check.CheckedChanged += OnCheckedChanged;
             } else if (lastControl is CheckedListBox checkedListBox) {
-                checkedListBox.SelectedValueChanged += OnCheckedChanged;
+                // ItemCheck comes before the new state is stored: report the change once it is stored
+                checkedListBox.ItemCheck += (s, a) => {
+                    if (checkedListBox.IsHandleCreated) {
+                        checkedListBox.BeginInvoke(new Action(() => OnCheckedChanged(checkedListBox, EventArgs.Empty)));
+                    } else {
+                        OnCheckedChanged(checkedListBox, EventArgs.Empty);
+                    }
+                };
             } else if (lastControl is RadioButton radio) {
                 radio.CheckedChanged += OnCheckedChanged;
             }            
