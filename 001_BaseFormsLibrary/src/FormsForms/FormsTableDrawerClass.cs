@@ -34,6 +34,7 @@ namespace MelriNo.Forms
     public void SetData(ITable data)
       {
       this.data = data;
+      firstInitializeDone = false;
 
       if (data != null)
         {
