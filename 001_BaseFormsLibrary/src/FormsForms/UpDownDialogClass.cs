@@ -94,9 +94,9 @@ namespace MelriNo.Forms
         {
         page.SetError(e.Name, "", "");
         }
-      if ((temp % numericUpDown.Increment) != 0)
+      if (numericUpDown.Increment != 0 && (temp % numericUpDown.Increment) != 0)
         {
-        numericUpDown.Value = temp - (temp % (int)numericUpDown.Increment);
+        numericUpDown.Value = Math.Min(numericUpDown.Maximum, Math.Max(numericUpDown.Minimum, temp - (temp % (int)numericUpDown.Increment)));
         }
       if (autoTransmit)
         {
@@ -138,7 +138,7 @@ namespace MelriNo.Forms
         page.SetError(e.Name, "", Texts.ErrorValueGreaterMax);
         numericUpDown.Increment = 0;
         }
-      else if (!res)
+      else if (!res || temp < 0)
         {
         page.SetError(e.Name, "", Texts.ErrorInvalidEntry);
         }

@@ -93,5 +93,27 @@ namespace ZbeP1Win.Tests.Forms
 			dialog.Close();
 			Assert.False(DialogManager.IsOpen("UpDownDialog1"));
 		}
+
+		[Fact]
+		public void UpDownDialogTakesAValueOrStepOutsideItsRange()
+		{
+			UpDownDialogClass dialog = new UpDownDialogClass("UpDownDialog2", "Output 1", 5, 3, 10);
+			dialog.Show();
+			Form form = Application.OpenForms.Cast<Form>().Last(f => f.Visible);
+			ComboBox step = ShownForm.Find<ComboBox>(form, c => c.Name == "IncrementComboListBox");
+			NumericUpDown box = ShownForm.Find<NumericUpDown>(form, n => n.Name == "NumericUpDownBox");
+
+			step.Text = "5";
+			box.Text = "4";
+			Assert.InRange(box.Value, 3, 10);
+			box.Text = "34";
+			Assert.Equal(10, box.Value);
+			step.Text = "5000";
+			box.Text = "7";
+			Assert.Equal(7, box.Value);
+			step.Text = "-5";
+			Assert.Equal(0, box.Increment);
+			dialog.Close();
+		}
 	}
 }
