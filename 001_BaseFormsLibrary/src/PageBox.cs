@@ -193,7 +193,7 @@ namespace MelriNo.Forms
          page.Fix();
          controlPanel.VerticalScroll.Value = 0;
          controlPanel.HorizontalScroll.Value = 0;
-         page.Panel.Visible = true;
+         page.Panel.Visible = oldPage == currentPage;
          page.Panel.Size = controlPanel.ClientSize;
          oldPage.Panel.Parent = null;
          page.Panel.Parent = controlPanel;
@@ -369,7 +369,8 @@ namespace MelriNo.Forms
          if (page == null)
             throw new ArgumentException("Page not exists");
 
-         currentPage = page;
+         if (!isFixed)
+            currentPage = page;
          pageListBox.SelectedItem = page;
       }
 
