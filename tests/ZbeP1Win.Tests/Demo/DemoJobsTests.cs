@@ -71,7 +71,7 @@ namespace ZbeP1Win.Tests.Demo
 				ReceiveCrc16JobClass crc = new ReceiveCrc16JobClass(c.Device);
 				c.Run(crc);
 				BinaryDataClass image = package.GetBinarayDataList()[0];
-				Assert.Equal(image.CalcCrc(image.StartAddress, image.EndAddress - 1), crc.Crc16);
+				Assert.Equal(image.CalcCrc(image.StartAddress, image.EndAddress), crc.Crc16);
 				c.Run(new ReceiveBootloaderInformationJobClass(c.Device));
 				Assert.Equal("BOOTLDR V02.01", c.Device.BootloaderId.Value);
 				Assert.Equal("Platform 5", c.Device.FirmwareUpdateManager.AdditionalBootloaderInformations);

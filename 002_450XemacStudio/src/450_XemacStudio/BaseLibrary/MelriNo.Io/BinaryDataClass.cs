@@ -172,7 +172,7 @@ namespace MelriNo.Io
 
             if (FileUtilities.Exists(filePath))
             {
-                FileStream fs = new FileStream(filePath, FileMode.Open);
+                FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
                 try
                 {
                     this.startAddress = startAddress;
@@ -347,7 +347,7 @@ namespace MelriNo.Io
 
             Crc16Class Crc = new Crc16Class();
 
-            for (int i=(int)offset; i<=(int)offset + length; i++)
+            for (int i=(int)offset; i<(int)offset + length; i++)
             {
                 Crc.UpdateByte(this.data[i]);
             }
