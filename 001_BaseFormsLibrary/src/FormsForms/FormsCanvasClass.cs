@@ -131,9 +131,10 @@ namespace MelriNo.Graphic.Forms
 		public override void DrawVerticalText(float x, float y, string text)
 		{
 			GraphicsState state = graphics.Save();
-			graphics.TranslateTransform(x, y + graphics.MeasureString(text, font).Height);
+			SizeF size = graphics.MeasureString(text, font);
+			graphics.TranslateTransform(x, y + size.Width);
 			graphics.RotateTransform(270.0f);
-			graphics.DrawString(text, font, foregroundBrush, 0, 0, stringFormat);
+			graphics.DrawString(text, font, foregroundBrush, new RectangleF(0, 0, size.Width, size.Height), stringFormat);
 			graphics.Restore(state);
 		}
 

@@ -138,6 +138,7 @@ namespace MelriNo.Pdf
         public void SetFont(Font font)
         {
             this.font = font;
+            this.pdfFont = new PdfTrueTypeFont(font, true);
         }
 
         /// <summary>
@@ -156,7 +157,7 @@ namespace MelriNo.Pdf
         {
             if (font.Size != size)
             {
-                font = new Font(SystemFonts.DefaultFont.FontFamily, size, font.Style);
+                font = new Font(font.FontFamily, size, font.Style);
                 pdfFont = new PdfTrueTypeFont(font, true);
             }
         }
@@ -166,7 +167,7 @@ namespace MelriNo.Pdf
         /// </summary>
         public override void SetBoldFont()
         {
-            font = new Font(SystemFonts.DefaultFont.FontFamily, font.Size, FontStyle.Bold);
+            font = new Font(font.FontFamily, font.Size, FontStyle.Bold);
             pdfFont = new PdfTrueTypeFont(font, true);
         }
 
@@ -175,7 +176,7 @@ namespace MelriNo.Pdf
         /// </summary>
         public override void SetRegularFont()
         {
-            font = new Font(SystemFonts.DefaultFont.FontFamily, font.Size, FontStyle.Regular);
+            font = new Font(font.FontFamily, font.Size, FontStyle.Regular);
             pdfFont = new PdfTrueTypeFont(font, true);
         }
         #endregion
@@ -364,9 +365,9 @@ namespace MelriNo.Pdf
             SizeF size = pdfFont.MeasureString(text);
 
             graphics.Save();
-            graphics.TranslateTransform(x + this.xOffset, y + this.yOffset + size.Height);
+            graphics.TranslateTransform(x + this.xOffset, y + this.yOffset + size.Width);
             graphics.RotateTransform(270.0f);
-            graphics.DrawString(text, this.pdfFont, this.foregroundBrush, 0, 0, this.stringFormat);
+            graphics.DrawString(text, this.pdfFont, this.foregroundBrush, new RectangleF(0, 0, size.Width, size.Height), this.stringFormat);
             graphics.Restore();
         }
         #endregion
