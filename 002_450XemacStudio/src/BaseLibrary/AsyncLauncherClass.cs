@@ -75,6 +75,7 @@ namespace MelriNo
 
                 if (state == StateEnum.Stopped)
                 {
+                    state = StateEnum.Started;
                     thread = new Thread(Run);
                     thread.Start();
                 }
