@@ -12,7 +12,7 @@ namespace MelriNo
 		/// </summary>
 		public static int CountCsvValues(char delimiter, string csvString)
 		{
-			return csvString.Trim().Split(delimiter.ToString().ToCharArray(), StringSplitOptions.RemoveEmptyEntries).Length;
+			return csvString.Trim().Split(delimiter.ToString().ToCharArray(), StringSplitOptions.None).Length;
 		}
 
 		/// <summary>
@@ -24,7 +24,7 @@ namespace MelriNo
 		/// <returns>value string</returns>
 		public static string GetCsvPart(char delimiter, string csvString, int index)
 		{
-			string[] parts = csvString.Trim().Split(delimiter.ToString().ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+			string[] parts = csvString.Trim().Split(delimiter.ToString().ToCharArray(), StringSplitOptions.None);
 
 			if (index >= parts.Length)
 			{
