@@ -184,14 +184,16 @@ namespace MelriNo
             // check range
             if (lowerValue < -9.99999999e+08)
             {
+                double span = this.Span;
                 lowerValue = -9.99999999e+08;
-                upperValue = lowerValue + this.Span;
+                upperValue = lowerValue + span;
             }
 
             if (upperValue > 9.99999999e+08)
             {
+                double span = this.Span;
                 upperValue = 9.99999999e+08;
-                lowerValue = upperValue - this.Span;
+                lowerValue = upperValue - span;
             }
         }
 
