@@ -27,7 +27,7 @@ namespace MelriNo.Ports.Ipc
 
 			this.applicationName = applicationName;
 			this.pipeName = pipeName;
-			IChannel channel = new System.Runtime.Remoting.Channels.Ipc.IpcChannel(applicationName + applicationName);
+			IChannel channel = new System.Runtime.Remoting.Channels.Ipc.IpcChannel(applicationName + pipeName);
 			ChannelServices.RegisterChannel(channel, channel is ISecurableChannel);
 			this.channel = channel;
 
@@ -122,7 +122,13 @@ namespace MelriNo.Ports.Ipc
         // finalizer to finalize unmanaged resources if the client forgot to call Dispose
         ~PipePortClass()
         {
-            this.CleanUpUnmanagedResources();
+            try
+            {
+                this.CleanUpUnmanagedResources();
+            }
+            catch (Exception)
+            {
+            }
         }
 
 	}
