@@ -61,7 +61,7 @@ namespace MelriNo.Ports.Ipc
 
 		private IServerChannelSinkProvider GetServerProvider()
 		{
-			return new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full };
+			return new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Low };
 		}
 
 		private IClientChannelSinkProvider GetClientProvider()
