@@ -19,12 +19,20 @@ namespace MelriNo.Ports.Ipc
 			this.pipes = new Dictionary<string, Dictionary<string, CircularBufferClass>>();
 		}
 
+		public override object InitializeLifetimeService()
+		{
+			return null;
+		}
+
 		public IList<string> GetPipeNames()
 		{
 			List<string> pipeNames = new List<string>();
-			if (this.pipes.Count > 0)
+			lock (this.pipes)
 			{
-				pipeNames.AddRange(this.pipes.Keys);
+				if (this.pipes.Count > 0)
+				{
+					pipeNames.AddRange(this.pipes.Keys);
+				}
 			}
 
 			return pipeNames;
@@ -33,9 +41,12 @@ namespace MelriNo.Ports.Ipc
 		public IList<string> GetApplicationNames(string pipeName)
 		{
 			List<string> applicationNames = new List<string>();
-			if (this.pipes.Count > 0 && this.pipes.ContainsKey(pipeName))
+			lock (this.pipes)
 			{
-				applicationNames.AddRange(this.pipes[pipeName].Keys);
+				if (this.pipes.Count > 0 && this.pipes.ContainsKey(pipeName))
+				{
+					applicationNames.AddRange(this.pipes[pipeName].Keys);
+				}
 			}
 
 			return applicationNames;
@@ -43,12 +54,15 @@ namespace MelriNo.Ports.Ipc
 
 		public void Register(string applicationName, string pipeName, int capacity)
 		{
-			if (!this.pipes.ContainsKey(pipeName))
+			lock (this.pipes)
 			{
-				this.pipes[pipeName] = new Dictionary<string, CircularBufferClass>();
-			}
+				if (!this.pipes.ContainsKey(pipeName))
+				{
+					this.pipes[pipeName] = new Dictionary<string, CircularBufferClass>();
+				}
 
-			this.pipes[pipeName].Add(applicationName, new CircularBufferClass(capacity));
+				this.pipes[pipeName].Add(applicationName, new CircularBufferClass(capacity));
+			}
 			this.OnRegistered(new ConnectionEventArgs(pipeName, applicationName));
 		}
 
@@ -59,17 +73,26 @@ namespace MelriNo.Ports.Ipc
 
 		public void Unregister(string applicationName, string pipeName)
 		{
-			if (this.pipes.ContainsKey(pipeName))
+			bool removed = false;
+			lock (this.pipes)
 			{
-				if (this.pipes[pipeName].Remove(applicationName))
+				if (this.pipes.ContainsKey(pipeName))
 				{
-					if (this.pipes[pipeName].Count == 0)
+					if (this.pipes[pipeName].Remove(applicationName))
 					{
-						this.pipes.Remove(pipeName);
-					}
+						if (this.pipes[pipeName].Count == 0)
+						{
+							this.pipes.Remove(pipeName);
+						}
 
-					this.OnUnregistered(new ConnectionEventArgs(pipeName, applicationName));
+						removed = true;
+					}
 				}
+			}
+
+			if (removed)
+			{
+				this.OnUnregistered(new ConnectionEventArgs(pipeName, applicationName));
 			}
 		}
 
@@ -80,15 +103,18 @@ namespace MelriNo.Ports.Ipc
 
 		public void Write(string applicationName, string pipeName, [In] Byte[] data, int count)
 		{
-			if (this.pipes.ContainsKey(pipeName))
+			lock (this.pipes)
 			{
-				if (this.pipes[pipeName].ContainsKey(applicationName))
+				if (this.pipes.ContainsKey(pipeName))
 				{
-					foreach (string receiver in this.pipes[pipeName].Keys)
+					if (this.pipes[pipeName].ContainsKey(applicationName))
 					{
-						if (applicationName != receiver)
+						foreach (string receiver in this.pipes[pipeName].Keys)
 						{
-							this.pipes[pipeName][receiver].Write(data, count);
+							if (applicationName != receiver)
+							{
+								this.pipes[pipeName][receiver].Write(data, count);
+							}
 						}
 					}
 				}
@@ -97,11 +123,14 @@ namespace MelriNo.Ports.Ipc
 
 		public void Read(string applicationName, string pipeName, [In, Out] Byte[] data, int count)
 		{
-			if (this.pipes.ContainsKey(pipeName))
+			lock (this.pipes)
 			{
-				if (this.pipes[pipeName].ContainsKey(applicationName))
+				if (this.pipes.ContainsKey(pipeName))
 				{
-                    this.pipes[pipeName][applicationName].Read(data, count);
+					if (this.pipes[pipeName].ContainsKey(applicationName))
+					{
+						this.pipes[pipeName][applicationName].Read(data, count);
+					}
 				}
 			}
 		}
