@@ -95,6 +95,8 @@ namespace MelriNo.Ports
 
 		public override void Dispose()
 		{
+			base.Dispose();
+			this.basePort.Dispose();
 		}
 
 		public override void DiscardAll()
