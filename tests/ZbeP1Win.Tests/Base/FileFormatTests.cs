@@ -129,5 +129,23 @@ namespace ZbeP1Win.Tests.Base
 			Assert.Equal(-42, count);
 			Assert.Equal(3.5f, area.Width);
 		}
+
+		[Fact]
+		public void XmlTextReadsEmptyElementsWithAttributes()
+		{
+			int[] values = new int[2];
+			Assert.True(XmlReaderClass.LoadFromTextStream(new MemoryStream(Encoding.UTF8.GetBytes("<Root><Item Value=\"1\"/><Item Value=\"2\"/></Root>")), reader =>
+			{
+				reader.ReadStartElement("Root", false);
+				for (int i = 0; i < 2; i++)
+				{
+					reader.ReadStartElement("Item", false);
+					values[i] = reader.ReadInt32Attribute("Value");
+					reader.ReadEndElement(false);
+				}
+				reader.ReadEndElement(false);
+			}));
+			Assert.Equal(new[] { 1, 2 }, values);
+		}
 	}
 }

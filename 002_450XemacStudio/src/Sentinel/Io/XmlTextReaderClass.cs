@@ -81,6 +81,13 @@ namespace MelriNo.Io
             {
                 stack.Pop();
             }
+            baseReader.MoveToElement();
+            if (!hasAlreadyRead && baseReader.NodeType == XmlNodeType.Element && baseReader.IsEmptyElement)
+            {
+                baseReader.Read();
+                hasAlreadyRead = true;
+                return;
+            }
             Read();
             while (!(baseReader.NodeType == XmlNodeType.EndElement))
             {
