@@ -341,9 +341,11 @@ namespace MelriNo.Io {
             int errorCount = 0;
             while ((line = reader.ReadLine()) != null) {
                 lineCount++;
-                res = LoadLineString(line, lineCount);
-                if (!res) {
+                ResultClass lineRes = LoadLineString(line, lineCount);
+                if (!lineRes) {
+                    res = lineRes;
                     errorHistory.AppendLine(res.ErrorMessage);
+                    res.Details = errorHistory.ToString();
                     errorCount++;
                     if (errorCount >= IniClass.MaxErrorCount) {
                         res.ErrorMessage = Texts.IniReaderErrorNoValidIniFormat;
