@@ -54,7 +54,9 @@ namespace MelriNo.Io {
 		/// </summary>
 		/// <param name="data">The data to copy</param>
 		public BufferClass(byte[] data) : base() {
-			this.stream = new MemoryStream(data);
+			this.stream = new MemoryStream();
+			this.stream.Write(data, 0, data.Length);
+			this.stream.Position = 0L;
 			this.reader = new BufferReaderClass(this.stream);
 			this.writer = new BufferWriterClass(this.stream);
 		}
