@@ -268,13 +268,13 @@ namespace MelriNo
           strFormat = "F" + places.ToString();
           break;
         case FloatFormatEnum.MaxDecimals:
-          int log10 = (int)Math.Log10(value);
-          strFormat = "G" + (places + log10).ToString();
+          int log10 = value == 0 ? 0 : (int)Math.Floor(Math.Log10(Math.Abs(value))) + 1;
+          strFormat = "G" + Math.Max(1, places + log10).ToString();
           break;
         case FloatFormatEnum.Significants:
-          log10 = (int)Math.Log10(value);
+          log10 = (int)Math.Log10(Math.Abs(value));
           if (log10 >= places)
-            strFormat = "G" + log10.ToString();
+            strFormat = "G" + (log10 + 1).ToString();
           else
             strFormat = "G" + places.ToString();
           break;
