@@ -413,7 +413,11 @@ namespace MelriNo.Dranerel.Device.Sections.Forms
         name = name.Substring(index);
         foreach (string s in name.Split(splitChar, StringSplitOptions.RemoveEmptyEntries))
         {
-          ids.Add(Convert.ToUInt16(s));
+          ushort id;
+          if (UInt16.TryParse(s, out id))
+          {
+            ids.Add(id);
+          }
         }
       }
 
