@@ -374,7 +374,12 @@ namespace MelriNo.Dranerel.Device.TestBench.Forms
                 int minValue = channels[this.selectedButton].Range.LowerValue.ToInt32();
                 int maxValue = channels[this.selectedButton].Range.UpperValue.ToInt32();
                 UpDownDialogClass upDownDialog = new UpDownDialogClass(this.Name + ".UpDownDialog" + this.selectedButton, channels[this.selectedButton].Caption, actualValue, minValue, maxValue);
-                upDownDialog.upDownValueChange += this.UpDownValueChangeEvent;
+                int button = this.selectedButton;
+                upDownDialog.upDownValueChange += (s, a) =>
+                {
+                    this.selectedButton = button;
+                    this.UpDownValueChangeEvent(s, a);
+                };
                 upDownDialog.Show();
             }
         }
