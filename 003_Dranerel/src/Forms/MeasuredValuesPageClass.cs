@@ -510,6 +510,10 @@ namespace MelriNo.Dranerel.Device.Forms
 						canvas.DrawText(pos.X, pos.Y, texts[i]);						
 						pos.Y += 25;
 					}
+					else
+					{
+						pos.Y += 25;
+					}
 				}
 
 				pos.X += maxLength + 5;
@@ -530,7 +534,7 @@ namespace MelriNo.Dranerel.Device.Forms
 			double pow = high - low;
 
 			double hack = 0;
-			if (low < 0)
+			if (low != 0)
 			{
 				hack = low * -1;
 			}
