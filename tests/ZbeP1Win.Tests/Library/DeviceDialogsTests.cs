@@ -125,6 +125,7 @@ namespace ZbeP1Win.Tests.Library
 				MainFormDriver.Pump(() => state.Text != "");
 				ListBox menu = Named<ListBox>(form, "Menu");
 				Assert.Equal(new[] { "Switch point 1", "Reset point 1", "Switch point 2", "Reset point 2" }, menu.Items.Cast<object>().Select(e => e.ToString()));
+				Assert.False(Named<Button>(form, "OkButton").Enabled); // no entry selected yet
 				Assert.Equal("225.0", Item(form, menu, 0));
 
 				Named<TextBox>(form, "Edit").Text = "150.0";

@@ -116,6 +116,7 @@ namespace MelriNo.Dranerel.Device.Hpg.Forms {
             _page.SetEnabled   ("Select", false);
 
             _page.InsertButton ("OkButton",Texts.HpgOk);
+            _page.SetEnabled   ("OkButton", false);
             _page.AddClickEvent (new PageEventHandler(OkClick));
 
             _page.InsertButton ("CancelButton",Texts.HpgCancel);
