@@ -61,7 +61,7 @@ namespace MelriNo.Dranerel.Device.Sections.Forms {
                 RefreshPage(); 
             }
             else if (CurrentJob is PostSectionDialogJobClass) {
-                _currentSectionId = _nextId;
+                _currentSectionId = _linkedId;
                 CreatePage();
             }
         }
