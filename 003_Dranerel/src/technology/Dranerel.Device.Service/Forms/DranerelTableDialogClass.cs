@@ -86,13 +86,16 @@ namespace MelriNo.Dranerel.Device.Service.Forms
     {
       bool valid = true;
 
+      for (int row = 0; row < tableManager.RowCount; row++)
+      {
+        // clear error in row
+        dataGridView.Rows[row].ErrorText = "";
+      }
+
       for (int cell = 0; cell < tableManager.ColCount; cell++)
       {
         for (int row = 0; row < tableManager.RowCount; row++)
         {
-          // clear error in row
-          dataGridView.Rows[row].ErrorText = "";
-
           string value = dataGridView.Rows[row].Cells[cell].Value as string;
 
           ResultClass checkResult = tableManager.ValidateValue(value, cell);
