@@ -1,4 +1,6 @@
 using MelriNo.Dranerel.Device;
+using MelriNo.Dranerel.Device.Hpg;
+using MelriNo.Io;
 using MelriNo.Dranerel.Device.TestBench;
 using Xunit;
 
@@ -37,6 +39,28 @@ namespace ZbeP1Win.Tests.Device
 			Assert.True(TextManagerClass.TryParseId("#12", out id));
 			Assert.Equal(12, id);
 			Assert.False(TextManagerClass.TryParseId("Ready", out id));
+		}
+
+		[Fact]
+		public void MenuItemTakesBackTheValueItShowsWithItsOffset()
+		{
+			HpgManagerClass manager = new HpgManagerClass();
+			manager.MeasurementRanges = new[] { new MeasurementRangeClass { LowerValue = 0, UpperValue = 250000, Step = 100, Decimals = 1, Unit = "bar" } };
+			BufferClass buffer = new BufferClass();
+			buffer.Writer.WriteByte(0x04); // bounded normalized item
+			buffer.Writer.WriteByte(0);    // range
+			buffer.Writer.WriteInt32(5000); // value
+			buffer.Writer.WriteInt32(100);  // offset
+			buffer.Writer.WriteInt32(0);    // lower bound
+			buffer.Writer.WriteInt32(10000); // upper bound
+			buffer.ResetPosition();
+			MenuItemClass item = MenuItemClass.CreateFromBuffer(buffer.Reader, manager);
+			Assert.Equal("127.5", item.GetText());
+			Assert.True(item.SetText("127.5"));
+			BufferClass written = new BufferClass();
+			item.WriteValueToBuffer(written.Writer);
+			written.ResetPosition();
+			Assert.Equal(5000, written.Reader.ReadInt32());
 		}
 
 		[Fact]

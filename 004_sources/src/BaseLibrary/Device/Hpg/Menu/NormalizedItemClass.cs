@@ -33,7 +33,7 @@ namespace MelriNo.Dranerel.Device.Hpg
 
 		protected int Normalize(Double value)
 		{
-			return (int)((((value.ToInt32(3) + range.Step / 2) / range.Step * range.Step - range.LowerValue) * (Int64)10000) / (range.UpperValue - range.LowerValue));
+			return (int)((((value.ToInt32(3) + range.Step / 2) / range.Step * range.Step - range.LowerValue) * (Int64)10000) / (range.UpperValue - range.LowerValue)) - Offset;
 		}
 		
 		/// <summary>

@@ -17,7 +17,7 @@ namespace MelriNo.Dranerel.Device.Hpg
         private int Normalize(double value)
         {
             return (((value.ToInt32(this.range.Decimals) + (this.range.Step / 2)) / this.range.Step)
-                        * this.range.Step * 10000) / (this.range.UpperValue - this.range.LowerValue);
+                        * this.range.Step * 10000) / (this.range.UpperValue - this.range.LowerValue) - this.Offset;
         }
 
         private double Customize(int value)
