@@ -824,6 +824,8 @@ exitReceive:
 		for(int n=0; n<buffer.Length; n++)
 			buffer[n]=27;
 
+		this.transmitError=ErrorEnum.None;
+
 		try
 		{
 			serialPort.TransmitData(buffer, 0, buffer.Length);
@@ -871,6 +873,8 @@ exitReceive:
 		{
 			throw new ArgumentOutOfRangeException("count");
 		}
+
+		this.transmitError=ErrorEnum.None;
 
 		try
 		{
