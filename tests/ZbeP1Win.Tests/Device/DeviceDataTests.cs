@@ -64,6 +64,17 @@ namespace ZbeP1Win.Tests.Device
 		}
 
 		[Fact]
+		public void ManualEntryWithAWrongNumberOrDataIsNotAdded()
+		{
+			MelriNo.Dranerel.Connection.ManualEntryHandlerClass handler = new MelriNo.Dranerel.Connection.ManualEntryHandlerClass();
+			Assert.False(handler.AddListItem('+', "1x", "03", true, ""));
+			Assert.False(handler.AddListItem('+', "13", "1G 22", true, ""));
+			Assert.False(handler.AddListItem('+', "13", "1 x 2", false, ""));
+			Assert.Empty(handler.CommandListEntries);
+			Assert.True(handler.AddListItem('+', "13", "1  2", false, ""));
+		}
+
+		[Fact]
 		public void StatisticOfAKnownSeries()
 		{
 			ChannelStatisticDataClass statistic = new ChannelStatisticDataClass(2);

@@ -56,17 +56,18 @@ namespace MelriNo.Dranerel.Connection
 
     ResultClass ConvertData()
     {
-        ResultClass result;
+        ResultClass result,numberResult;
         byte b;
 
-        if((result=NumberAsString.TryParseByte(out b)))
+        if((numberResult=NumberAsString.TryParseByte(out b)))
         {
             Number=b;
             }
 
         if(AsHex) result=ConvertHexData();else result=ConvertDezData();
 
-        return result;
+        if(numberResult) return result;
+        return numberResult;
         }
 
     ResultClass ConvertHexData()
@@ -96,6 +97,7 @@ namespace MelriNo.Dranerel.Connection
                     DataList.Add(b);
                     continue;
                     }
+                return result;
                 }
             else
                 {
@@ -133,11 +135,14 @@ namespace MelriNo.Dranerel.Connection
 
             byte b;
 
+            if(s=="") continue;
+
             if((result=s.TryParseByte(out b)))
                 {
                 DataList.Add(b);
                 continue;
                 }
+            return result;
             }
         return result;
         }
@@ -148,6 +153,7 @@ namespace MelriNo.Dranerel.Connection
 
         Address=(char)reader.ReadByteElement("Address");
         Number=reader.ReadByteElement("Number");
+        NumberAsString=Number.ToString();
         DataString=reader.ReadStringElement("DataString");
         AsHex=reader.ReadBooleanElement("AsHex");
         Description=reader.ReadStringElement("Description");
@@ -183,6 +189,7 @@ namespace MelriNo.Dranerel.Connection
     {
         Address=(char)ApplicationSettings.Ini.ReadByte(prefix+"Address", 0);
         Number=ApplicationSettings.Ini.ReadByte(prefix+"Number", 0);
+        NumberAsString=Number.ToString();
         DataString=ApplicationSettings.Ini.ReadString(prefix+"DataString", "");
         AsHex=ApplicationSettings.Ini.ReadBoolean(prefix+"AsHex", true);
         Description=ApplicationSettings.Ini.ReadString(prefix+"Description", "");
