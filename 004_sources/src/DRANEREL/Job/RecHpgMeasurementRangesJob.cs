@@ -72,7 +72,7 @@ namespace MelriNo.Dranerel.Jobs
             }
             catch (Exception ex)
             {
-                return new ResultClass(Texts.ReadingMeasuremntRangeError, ex);
+                throw new UserException(Texts.ReadingMeasuremntRangeError, ex);
             }
 
             return true;
