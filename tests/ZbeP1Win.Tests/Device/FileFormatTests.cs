@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Text;
 using MelriNo;
 using MelriNo.Dranerel.Device;
 using MelriNo.Dranerel.Device.Firmware;
@@ -68,6 +70,12 @@ namespace ZbeP1Win.Tests.Device
 			Assert.Equal(4.0, table.GetValue(1, 1), 6);
 
 			Assert.False(CreateTable("Force").LoadDataFromFile(path));
+
+			string file = Path.Combine(directory, "table.csv");
+			string[] lines = File.ReadAllLines(file, Encoding.Default);
+			lines[2] = lines[2].Split(CultureInfo.CurrentCulture.TextInfo.ListSeparator[0])[0];
+			File.WriteAllLines(file, lines, Encoding.Default);
+			Assert.False(table.LoadDataFromFile(path));
 		}
 
 		[Fact]

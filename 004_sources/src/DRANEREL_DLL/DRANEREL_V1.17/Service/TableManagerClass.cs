@@ -226,6 +226,11 @@ namespace MelriNo.Dranerel.Device.Service
                         for (int row = 1; row <= pRowCount; row++)
                         {
                             string[] csvRow = csvData[row].Split(CultureInfo.CurrentCulture.TextInfo.ListSeparator[0]);
+                            if (csvRow.Length < pColCount)
+                            {
+                                result.ErrorMessage = Texts.FileDoseNotFitTable;
+                                return result;
+                            }
                             for (int col = 0; col < pColCount; col++)
                             {
                                 SetStringValue(csvRow[col].Trim(), col, row - 1);  // row -1 => header row
