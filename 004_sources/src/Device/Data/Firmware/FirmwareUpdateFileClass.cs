@@ -57,6 +57,7 @@ namespace MelriNo.Dranerel.Device.Firmware
             this.validationTag = 0;
             this.emptyState = 0;
             this.packetSize = 0;
+            this.crc = null;
 
             this.messageKind = MessageKindEnum.None;
             this.messageTitle = "";
