@@ -51,7 +51,7 @@ namespace MelriNo.Dranerel.Device.Firmware
         /// Gets FileName.
         /// </summary> 
         /// <creation>18.11.2007</creation><change date="18.11.2007,18.11.2007</change>
-        public PathClass FileName { get; set; }
+        public PathClass FileName { get { return filePath; } set { filePath = value; } }
         /// <summary>
         /// Gets ProcedureId.
         /// </summary> 
