@@ -92,7 +92,7 @@ namespace MelriNo.Dranerel.Device.Sections {
 			GroupClass result = new GroupClass();
 			
 			int textId = reader.ReadIntAttribute("TextId", -1);
-			if (result.TextId < 0) {
+			if (textId < 0) {
 				throw new System.FormatException("Invalid or missing text id for group");
 			}
 			result.TextId = (ushort) textId;
