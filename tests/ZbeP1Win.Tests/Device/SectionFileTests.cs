@@ -41,6 +41,14 @@ namespace ZbeP1Win.Tests.Device
 		}
 
 		[Fact]
+		public void SectionXmlOfAGroupIsNotTakenFromTheFileOfAnotherGroup()
+		{
+			File.WriteAllText(Path.Combine(directory, "ConfigGroup-31.xml"), Xml);
+			Assert.False(new DeviceClass().SectionManager.ReadFromXmlFile(1, new PathClass(directory)));
+			Assert.True(new DeviceClass().SectionManager.ReadFromXmlFile(31, new PathClass(directory)));
+		}
+
+		[Fact]
 		public void SectionXmlGivesSectionsGroupsAndTexts()
 		{
 			DeviceClass device = LoadDevice();

@@ -91,7 +91,7 @@ namespace MelriNo.Dranerel.Device.Sections
             {
                 for (int i = 0; i != filePaths.Length; ++i)
                 {
-                    if (filePaths[i].FileName.Contains(id.Format()))
+                    if (ContainsNumber(filePaths[i].FileName, id.Format()))
                     {
                         path = filePaths[i];
                         break;
@@ -99,6 +99,26 @@ namespace MelriNo.Dranerel.Device.Sections
                 }
             }
             return path;
+        }
+
+        /// <summary>
+        /// Checks whether the file name contains the number as a whole,
+        /// not as part of a longer run of digits
+        /// </summary>
+        private static bool ContainsNumber(string fileName, string number)
+        {
+            int index = fileName.IndexOf(number, StringComparison.Ordinal);
+            while (index >= 0)
+            {
+                int end = index + number.Length;
+                if ((index == 0 || !Char.IsDigit(fileName[index - 1])) &&
+                    (end == fileName.Length || !Char.IsDigit(fileName[end])))
+                {
+                    return true;
+                }
+                index = fileName.IndexOf(number, index + 1, StringComparison.Ordinal);
+            }
+            return false;
         }
 
         #endregion // Resources
