@@ -53,8 +53,11 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
             byte stateCode = 0;
             Boolean parameterReceived = connection.Reader.UnreadBytes > 0;
 
-            if (parameterReceived)     
+            if (parameterReceived)
+            {
                 stateCode = connection.Reader.ReadByte();
+                ReceivedData = connection.Reader.ReadData(connection.Reader.UnreadBytes);
+            }
 
             while (!parameterReceived)
             {
