@@ -74,18 +74,52 @@ namespace ZbeP1Win.Tests.App
 		[InlineData("EDS 4446-0250", "EDS 4446-0250")]
 		public void NewConfigurationOpensTheDialogOfTheDeviceAndSavesIt(string typeKey, string caption)
 		{
-			MainForm form = MainFormDriver.Start("en-US");
 			string path = TempHtml();
 			bool shown = false;
 			bool transmitDisabled = false;
+			SaveNewConfiguration(typeKey, path, config =>
+			{
+				shown = MainFormDriver.Shows(config, caption);
+				transmitDisabled = !ShownForm.Find<Button>(config, button => button.Text == "Transmit").Enabled;
+			});
+
+			Assert.True(shown);
+			Assert.True(transmitDisabled);
+			Assert.Contains("</crc32>", File.ReadAllText(path));
+			File.Delete(path);
+		}
+
+		[Fact]
+		public void UnitChangedOnTheExtendedMenuKeepsTheSwitchPoints()
+		{
+			string path = TempHtml();
+			SaveNewConfiguration("EDS 3446-2-0250-000", path, config =>
+			{
+				MainFormDriver.Find<ComboBox>(config, "MenuSelectComboListBox").SelectedIndex = 1;
+				MainFormDriver.Find<ComboBox>(config, "PrimaryUnitComboListBox").SelectedIndex = 1;
+			});
+
+			HtmlConfigurationFileClass file = new HtmlConfigurationFileClass();
+			Assert.True(file.LoadFromFile(path));
+			SupportedDeviceManagerClass supportedDevices = new SupportedDeviceManagerClass();
+			supportedDevices.InitFromFiles();
+			ConfigurableDeviceClass saved = new ConfigurableDeviceClass(supportedDevices, null, false, "");
+			Assert.True(saved.UpdateFromConfigurationFile(file));
+			Assert.InRange(saved.PrimarySwitchPointData1.UpperThreshold, 8995, 9005);
+			File.Delete(path);
+		}
+
+		/// <summary>Makes a new configuration of the device typeKey, does what configure says in its dialog and saves it to path.</summary>
+		private static void SaveNewConfiguration(string typeKey, string path, Action<Form> configure)
+		{
+			MainForm form = MainFormDriver.Start("en-US");
 			ShownForm.Then(select =>
 			{
 				ComboBox devices = ShownForm.Find<ComboBox>(select, box => true);
 				devices.SelectedIndex = devices.Items.Cast<object>().ToList().FindIndex(item => item.ToString().StartsWith(typeKey));
 				ShownForm.Then(config =>
 				{
-					shown = MainFormDriver.Shows(config, caption);
-					transmitDisabled = !ShownForm.Find<Button>(config, button => button.Text == "Transmit").Enabled;
+					configure(config);
 					ShownForm.Then(save => MainFormDriver.ChooseFile(save, path, "Save"));
 					ShownForm.Click(config, "Save");
 					config.Close();
@@ -94,11 +128,6 @@ namespace ZbeP1Win.Tests.App
 			});
 			MainFormDriver.Click(form, "newConfigurationToolStripMenuItem");
 			form.Close();
-
-			Assert.True(shown);
-			Assert.True(transmitDisabled);
-			Assert.Contains("</crc32>", File.ReadAllText(path));
-			File.Delete(path);
 		}
 
 		private static string WriteConfigurationFile(string kind)

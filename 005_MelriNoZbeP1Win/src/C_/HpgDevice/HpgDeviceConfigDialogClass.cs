@@ -450,6 +450,7 @@ namespace MelriNo.ZbeP1Win
                 CacheBarData();
                 primaryUnitIndex = selectedIndex;
                 RefreshBarDataFromCache();
+                RefreshSpDataFromCache();
             }
             else
             {
@@ -471,6 +472,7 @@ namespace MelriNo.ZbeP1Win
         private void SecondaryUnitComboListBoxIndexChanged(PageClass sender, PageEventArgs e)
         {
             secondaryUnitIndex = sender.GetSelectedIndex(e.Name);
+            RefreshSpDataFromCache();
 
         }
 
@@ -993,7 +995,7 @@ namespace MelriNo.ZbeP1Win
 
         private void CacheBarData()
         {
-            if (hpgDeviceInfo.DeviceFamily == HpgConfigurableDeviceFamilyEnum.ENS3000 && primaryUnitIndex == 0)
+            if (hpgDeviceInfo.DeviceFamily == HpgConfigurableDeviceFamilyEnum.ENS3000)
             {
                 double offset = page.GetText(offsetTextBoxName).ParseDouble();
                 this.PrimarySp1Cache.Offset = configurableDevice.DeviceInformation.MeasurementInfoList[0].Normalize(offset, primaryUnitIndex);
@@ -1254,7 +1256,10 @@ namespace MelriNo.ZbeP1Win
                 if (HasSecondaryMeasurement())
                 {
                     configurableDevice.Eds3000MiscellaneousData.SecondaryRange = page.GetSelectedIndex(secondaryUnitComboListBoxName);
-                    configurableDevice.Eds3000MiscellaneousData.DisplayMapping = page.GetSelectedIndex(displayMappingComboListBoxName);
+                    if (hpgDeviceInfo.DeviceFamily == HpgConfigurableDeviceFamilyEnum.ENS3000)
+                    {
+                        configurableDevice.Eds3000MiscellaneousData.DisplayMapping = page.GetSelectedIndex(displayMappingComboListBoxName);
+                    }
                 }
 
                 if (hpgDeviceInfo.DeviceFamily == HpgConfigurableDeviceFamilyEnum.ENS3000)
