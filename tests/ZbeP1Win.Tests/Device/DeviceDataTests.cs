@@ -75,6 +75,15 @@ namespace ZbeP1Win.Tests.Device
 		}
 
 		[Fact]
+		public void MeasuredValueWithoutRangeShowsDashes()
+		{
+			MelriNo.ZbeP1Win.MeasuredValueClass value = MelriNo.ZbeP1Win.MeasuredValueClass.CreateFromBuffer(
+				new MelriNo.Io.BufferReaderClass(new System.IO.MemoryStream(new byte[] { 2, 0xFF, 1, 0, 0, 0, 0, 0, 0, 0, 0 })), null, null);
+			Assert.True(value.Exists);
+			Assert.Equal("---", value.GetCustomizeValue());
+		}
+
+		[Fact]
 		public void StatisticOfAKnownSeries()
 		{
 			ChannelStatisticDataClass statistic = new ChannelStatisticDataClass(2);

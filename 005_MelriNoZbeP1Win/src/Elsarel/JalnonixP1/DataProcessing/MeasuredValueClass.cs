@@ -123,7 +123,7 @@ namespace MelriNo.ZbeP1Win
         {
             string text;
 
-            if ( Exists )
+            if ( Exists && range != null )
             {
 	            text = Format(Value) + " " + SevenSegmentTextConverterClass.ConvertText(range.Unit);
             }
