@@ -293,6 +293,7 @@ namespace MelriNo.ZbeP1Win
             {
                 throw new FormatException("No body for crc");
             }
+            bodyContent = content.Substring(crcStartIndex, crcEndIndex - crcStartIndex);
 
             Crc32Class crc = new Crc32Class();
             for (int i = crcStartIndex; i < crcEndIndex; i++)
@@ -493,17 +494,9 @@ namespace MelriNo.ZbeP1Win
         /// <summary>Lädt eine HTML-Datei.</summary>
         public ResultClass LoadFromFile(PathClass filePath)
         {
-            if (SectionIds == null)
-            {
-                SectionIds = new List<int>();
-            }
-            SectionIds.Clear();
+            SectionIds = new List<int>();
 
-            if (SectionDataList == null)
-            {
-                SectionDataList = new List<byte[]>();
-            }
-            SectionDataList.Clear();
+            SectionDataList = new List<byte[]>();
 
             return this.LoadAndParse(filePath);
         }

@@ -189,6 +189,23 @@ namespace ZbeP1Win.Tests.App
 		}
 
 		[Fact]
+		public void LoadedConfigurationFileIsSavedAgain()
+		{
+			string path = WriteConfigurationFile("unknown");
+			string copy = TempHtml();
+			HtmlConfigurationFileClass file = new HtmlConfigurationFileClass();
+			Assert.True(file.LoadFromFile(path));
+			Assert.True(file.SaveToFile(copy));
+
+			HtmlConfigurationFileClass again = new HtmlConfigurationFileClass();
+			Assert.True(again.LoadFromFile(copy));
+			Assert.Equal(new[] { 1, 2 }, again.SectionIds);
+			Assert.Equal(new byte[] { 4 }, again.SectionDataList[1]);
+			File.Delete(path);
+			File.Delete(copy);
+		}
+
+		[Fact]
 		public void AboutShowsTheProgramVersion()
 		{
 			MainForm form = MainFormDriver.Start("en-US");
