@@ -2,7 +2,7 @@
 """Stand-in for the ZBE P1 programming adapter and the ONE sensor attached to it -- not the real device.
 
 It opens a pseudo-terminal, links its slave to a fixed path (default /tmp/ttyZBE) and answers the Bp frames
-ZbeP1Win sends (framing: 004_sources/src/BpConnectionClass.cs; payloads: the job classes) as the adapter plus
+ZbeP1Win sends (framing: src/MelriNo/Dranerel/Connection/BpConnectionClass.cs; payloads: the job classes) as the adapter plus
 the sensor chosen on the command line:
   hpg      HPG-configurable pressure switch (--device eds3000 | eds824 | unknown, or --material/--group)
   hpg3000  HPG 3000 hand-held in direct mode, holding HPG parameter sets

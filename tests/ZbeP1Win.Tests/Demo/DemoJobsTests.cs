@@ -29,7 +29,7 @@ namespace ZbeP1Win.Tests.Demo
 	[ClosesWindows]
 	public class DemoJobsTests
 	{
-		/// <summary>the shipped example files (004_sources/Data) next to the program</summary>
+		/// <summary>the shipped example files (Data) next to the program</summary>
 		private static readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data") + "/";
 
 		/// <summary>
