@@ -246,7 +246,7 @@ namespace MelriNo.Forms
             }
 
 
-            currentPollIntervall = 20;
+            currentPollIntervall = startPollIntervall;
             timer.Interval = currentPollIntervall;
             timer.Enabled = true;
         }

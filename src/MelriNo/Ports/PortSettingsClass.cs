@@ -124,7 +124,7 @@ namespace MelriNo.Ports
 				sb.Append(": ");
 				sb.Append(BaudRate);
 				sb.Append(" Baud");
-				if (Parity != 0 || DataBits != 8 || StopBits != StopBits.One)
+				if (Parity != Parity.None || DataBits != 8 || StopBits != StopBits.One)
 				{
 					sb.Append(", ");
 					sb.Append(Parity.ToString());

@@ -405,7 +405,7 @@ namespace MelriNo.ZbeP1Win
 
             var result = (ResultClass) true;
             Eds4kDevice = new Eds4kDeviceClass(supportedDeviceManager, true);
-            var jobInitLorsaRoDevice = new InitLorsaRoDeviceJobClass(device, 0xF0, Eds4kDevice);
+            var jobInitLorsaRoDevice = new InitLorsaRoDeviceJobClass(device, Commands.I2cAddress, Eds4kDevice);
             result = jobInitLorsaRoDevice.Execute();
             if (!result)
             {

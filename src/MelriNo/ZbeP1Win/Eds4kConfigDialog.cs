@@ -47,7 +47,7 @@ namespace MelriNo.ZbeP1Win
                 {
                     UpdateData();
                     // Afterwards the device configuration (board type, serial no...) and the device type specific properties (thresholds...) are read to the PC.
-                    Schedule(new TransmitCompleteConfigurationJobClass(device, 240, eds4kDevice), ProgressSequenceEnum.ShowProgressDialogOnTimeout);
+                    Schedule(new TransmitCompleteConfigurationJobClass(device, Commands.I2cAddress, eds4kDevice), ProgressSequenceEnum.ShowProgressDialogOnTimeout);
                 }
                 else
                 {

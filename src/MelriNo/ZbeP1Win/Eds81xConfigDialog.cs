@@ -40,7 +40,7 @@ namespace MelriNo.ZbeP1Win
                                         configurableDevice.DeviceInformation.MaterialNumber + ")";
             BaseDialog.Header.Icon = Icons.Settings_32;
 
-            for (int i = 0; i < 2; ++i)
+            for (int i = 0; i < Eds81xParameterClass.SwitchPointCount; ++i)
             {
                 switchPointSettingsPage[i] = CreateSwitchPointSettings(i);
                 BaseDialog.PageBox.Add(switchPointSettingsPage[i]);
@@ -188,7 +188,7 @@ namespace MelriNo.ZbeP1Win
 
             ResultClass result;
 
-            for (int i = 0; i < 2; ++i)
+            for (int i = 0; i < Eds81xParameterClass.SwitchPointCount; ++i)
             {
                 if (switchPointSettingsPage[i].GetSelectedIndex("ModeComboListBox") == 0)
                 {
@@ -261,7 +261,7 @@ namespace MelriNo.ZbeP1Win
         {
             int decimals = configurableDevice.DeviceInformation.MeasurementInfoList[0].GetMeasurementRange(0).Decimals;
 
-            for (int i = 0; i < 2; ++i)
+            for (int i = 0; i < Eds81xParameterClass.SwitchPointCount; ++i)
             {
                 byte outputFunction;
 
@@ -312,7 +312,7 @@ namespace MelriNo.ZbeP1Win
         {
             int decimals = configurableDevice.DeviceInformation.MeasurementInfoList[0].GetMeasurementRange(0).Decimals;
 
-            for (int i = 0; i < 2; ++i)
+            for (int i = 0; i < Eds81xParameterClass.SwitchPointCount; ++i)
             {
                 byte outputFunction = configurableDevice.Eds810LParameters.SwitchPointSections[i].OutputFunction;
 

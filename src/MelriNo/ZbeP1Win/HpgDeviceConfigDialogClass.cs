@@ -229,7 +229,7 @@ namespace MelriNo.ZbeP1Win
                 {
                     UpdateData();
 
-                    if (device.ClassNumber == 5)
+                    if (device.ClassNumber == (int)DeviceClassEnum.Hpg3000)
                     {
                         configurableDevice.CreateHpgParasetTexts();
                         Schedule(new TransmitHpgParasetJobClass(device, configurableDevice), ProgressSequenceEnum.Dialog);

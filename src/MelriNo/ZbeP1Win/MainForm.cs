@@ -255,7 +255,7 @@ namespace MelriNo.ZbeP1Win
 		{
             System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo(this.CurrentUiLanguage.GetUiLanguageCode());
             ReceiveCompleteEds4000ConfigurationJobClass job = new ReceiveCompleteEds4000ConfigurationJobClass(device, 
-                                                                                                               240,
+                                                                                                               Commands.I2cAddress,
                                                                                                                eds4kDevice);
 
 			asyncResult = job.Execute();

@@ -42,7 +42,7 @@ namespace MelriNo.ZbeP1Win
         {
             if (e.Button == FooterButtonEnum.Transmit)
             {
-                if (this.device.ClassNumber == 5) // Bei HPG-Geraeten muss erst noch die Paraset-Struktur aufgeschnuert werden.
+                if (this.device.ClassNumber == (int)DeviceClassEnum.Hpg3000) // Bei HPG-Geraeten muss erst noch die Paraset-Struktur aufgeschnuert werden.
                 {
                     Schedule(new TransmitHpgParasetJobClass(this.device, this.configurableDevice), ProgressSequenceEnum.RunSequential);
                 }

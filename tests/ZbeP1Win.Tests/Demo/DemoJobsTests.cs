@@ -16,6 +16,7 @@ using MelriNo.Dranerel.Jobs;
 using MelriNo.Forms;
 using MelriNo.Io;
 using MelriNo.Ports;
+using MelriNo.ZbeP1Win.Jobs.LorsaRo;
 using Xunit;
 using ZbeP1Win.Tests.App;
 using ZbeP1Win.Tests.Forms;
@@ -305,7 +306,7 @@ namespace ZbeP1Win.Tests.Demo
 		{
 			using (Library.DeviceJobCallsTests.Line c = Connected())
 			{
-				TransferI2cTunnelJobClass i2c = new TransferI2cTunnelJobClass(c.Device, 0xF0, new List<byte> { 0x78, 71 }, 2, 0);
+				TransferI2cTunnelJobClass i2c = new TransferI2cTunnelJobClass(c.Device, Commands.I2cAddress, new List<byte> { Commands.ReadEeWord, EepromAddresses.MaterialNumberLow }, 2, 0);
 				c.Run(i2c);
 				Assert.Equal(new byte[] { 0x0E, 0x92 }, i2c.ReceivedData);
 				ReceivePassThroughModePortCountJobClass ports = new ReceivePassThroughModePortCountJobClass(c.Device);

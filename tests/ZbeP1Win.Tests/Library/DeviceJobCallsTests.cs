@@ -163,7 +163,7 @@ namespace ZbeP1Win.Tests.Library
 				byte asic = Commands.I2cAddress;
 				// switch point 1 (word 16) changed in the RAM only
 				line.Run(new TransferI2cTunnelJobClass(line.Device, asic, new List<byte> { Commands.WriteRam1, 0x80, 0x40 }, 0, 0));
-				ReceiveRamWordJobClass ram = new ReceiveRamWordJobClass(line.Device, asic, 16);
+				ReceiveRamWordJobClass ram = new ReceiveRamWordJobClass(line.Device, asic, EepromAddresses.SwitchingPoint1);
 				line.Run(ram);
 				Assert.Equal(0x8040, ram.ReceivedDataSwapped);
 				line.Run(new ReceiveDataJobClass(line.Device, asic, eds4k, 0, Eds4kDeviceClass.CompleteDataSize));

@@ -21,7 +21,7 @@ namespace MelriNo.ZbeP1Win.Jobs
 		{
       configurableDevice.ClearSectionDataList();
 
-      for (int switchPointIndex = 0; switchPointIndex < 2; switchPointIndex++)
+      for (int switchPointIndex = 0; switchPointIndex < Eds81xParameterClass.SwitchPointCount; switchPointIndex++)
       {
         embeddedJob = new ReceiveIoLinkParameterJobClass(device, (ushort)(0x40 + switchPointIndex), 0);
         embeddedJob.ExecuteEmbeddedBp(connection);

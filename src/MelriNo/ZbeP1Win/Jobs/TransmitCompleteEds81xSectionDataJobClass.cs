@@ -17,7 +17,7 @@ namespace MelriNo.ZbeP1Win.Jobs
 
 		public override void ExecuteEmbeddedBp(BpConnectionClass connection)
 		{
-      for (int switchPointIndex = 0; switchPointIndex < 2; switchPointIndex++)
+      for (int switchPointIndex = 0; switchPointIndex < Eds81xParameterClass.SwitchPointCount; switchPointIndex++)
       {
         TransmitEds81xSectionDataJobClass transmitJob = new TransmitEds81xSectionDataJobClass(device, (ushort)(0x40 + switchPointIndex), 0,
           eds81xData.SwitchPointSections[switchPointIndex]);

@@ -21,7 +21,7 @@ namespace MelriNo.ZbeP1Win.Jobs.LorsaRo
             progressValue = 0;
 
             List<byte> dataList = new List<byte>();
-            dataList.Add(0x10);
+            dataList.Add(Commands.StartCalibration);
 
             TransferI2cTunnelJobClass execJob = new TransferI2cTunnelJobClass(device, i2cAddress, dataList, 0, 100);
             ResultClass result = execJob.Execute();
