@@ -141,7 +141,7 @@ namespace MelriNo
       // check parameter
       CheckParameter(bitOffset, bitCount, MaxOffset32Bit);
 
-      return ((uint)(bitCodedValue >> bitOffset) & (uint)GetBitMask(bitCount));
+      return ((bitCodedValue >> bitOffset) & (uint)GetBitMask(bitCount));
     }
     #endregion
     #region ------------- ulong --------------------------------

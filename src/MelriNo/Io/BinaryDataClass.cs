@@ -342,7 +342,7 @@ namespace MelriNo.Io
                 throw new System.ArgumentException("start address greater equal then end address");
             }
 
-            uint offset = (uint)(startAddress - this.StartAddress);
+            uint offset = startAddress - this.StartAddress;
             int length = (int)(endAddress - startAddress);
 
             Crc16Class Crc = new Crc16Class();

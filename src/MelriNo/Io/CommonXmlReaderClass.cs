@@ -183,7 +183,7 @@ namespace MelriNo.Io
 
 			try
 			{
-				return (UInt32)StringToUInt(baseReader.ReadElementContentAsString());
+				return StringToUInt(baseReader.ReadElementContentAsString());
 			}
 			catch (Exception exc)
 			{
@@ -308,7 +308,7 @@ namespace MelriNo.Io
 			UInt32 result;
 			try
 			{
-				result = (UInt32)StringToUInt(baseReader.ReadElementContentAsString());
+				result = StringToUInt(baseReader.ReadElementContentAsString());
 			}
 			catch (Exception exc)
 			{
@@ -739,9 +739,7 @@ namespace MelriNo.Io
 				settings.IgnoreWhitespace = true;
 				settings.ConformanceLevel = ConformanceLevel.Fragment;
 				
-				XmlReader reader = XmlReader.Create(new StreamReader(stream, encoding), settings);
-
-				this.baseReader = reader;
+				this.baseReader = XmlReader.Create(new StreamReader(stream, encoding), settings);
 				
 				readMethod(this);
 			}

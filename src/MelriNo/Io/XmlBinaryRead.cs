@@ -118,11 +118,11 @@ namespace MelriNo.Io {
 		}
 
 		public override DateTime ReadDateTimeElement(string name) {
-			return ((UInt32)this.bufferReader.ReadUInt32()).ToDateTime();
+			return this.bufferReader.ReadUInt32().ToDateTime();
 		}
 
 		public override UInt32 ReadColorElement(string name) {
-			return (UInt32)this.bufferReader.ReadUInt32();
+			return this.bufferReader.ReadUInt32();
 		}
 
 		public override RangeStruct ReadRangeElement(string name) {
@@ -291,11 +291,11 @@ namespace MelriNo.Io {
 		}
 
 		public override DateTime ReadDateTimeAttribute(string name) {
-			return ((UInt32)this.bufferReader.ReadUInt32()).ToDateTime();
+			return this.bufferReader.ReadUInt32().ToDateTime();
 		}
 
 		public override UInt32 ReadColorAttribute(string name) {
-			return (UInt32)this.bufferReader.ReadUInt32();
+			return this.bufferReader.ReadUInt32();
 		}
 
 		public override T ReadEnum8Attribute<T>(string name) {

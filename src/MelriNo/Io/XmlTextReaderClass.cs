@@ -655,7 +655,7 @@ namespace MelriNo.Io
                 StringParserClass parser = new StringParserClass(tmpString);
 			
 			    for (int i= 0; i < values.Length; i++)
-				    values[i] = (float)(System.Xml.XmlConvert.ToSingle(parser.GetNextSubstring()));
+				    values[i] = System.Xml.XmlConvert.ToSingle(parser.GetNextSubstring());
             } catch (Exception e)
             {
                 e.Source = this.GetCurrentStack();
@@ -1410,9 +1410,7 @@ namespace MelriNo.Io
                 settings.IgnoreComments = true;
                 settings.IgnoreWhitespace = true;
                 settings.ConformanceLevel = System.Xml.ConformanceLevel.Fragment;  
-                XmlReader tmp = System.Xml.XmlTextReader.Create(stream, settings);
-
-				baseReader = tmp;                
+				baseReader = System.Xml.XmlTextReader.Create(stream, settings);
                 readMethod.Invoke(this);
             }
             catch (Exception e)

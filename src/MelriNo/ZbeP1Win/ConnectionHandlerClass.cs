@@ -403,10 +403,9 @@ namespace MelriNo.ZbeP1Win
         {
             bgWorker.ReportProgress(10, Texts.ChSearchingDevice);
 
-            var result = (ResultClass) true;
             Eds4kDevice = new Eds4kDeviceClass(supportedDeviceManager, true);
             var jobInitLorsaRoDevice = new InitLorsaRoDeviceJobClass(device, Commands.I2cAddress, Eds4kDevice);
-            result = jobInitLorsaRoDevice.Execute();
+            var result = jobInitLorsaRoDevice.Execute();
             if (!result)
             {
                 Eds4kDevice = null;

@@ -127,7 +127,7 @@ namespace MelriNo.ZbeP1Win
             this.suppressTransmissionErrors = true;
             this.configurableDevice = configurableDevice;
 
-            this.hpgDeviceInfo = (AdditionalInformationClass)configurableDevice.DeviceInformation.ExtendedDeviceInformation;
+            this.hpgDeviceInfo = configurableDevice.DeviceInformation.ExtendedDeviceInformation;
 
             //Header zusetzen
             this.BaseDialog.Header.Caption = Texts.CdHeaderCaption + " " + configurableDevice.MaterialNumber;

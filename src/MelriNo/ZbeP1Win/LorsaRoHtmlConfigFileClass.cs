@@ -425,13 +425,13 @@ namespace MelriNo.ZbeP1Win {
         }
 
         private ResultClass Parse() {
-            ResultClass result = (ResultClass)true;
+            ResultClass result = true;
 
             try {
                 this.ParseData();
 
             } catch (FormatException FormatEx) {
-                result.AssignException("Das Datenformat in der Datei ist ungültig.", (Exception)FormatEx);
+                result.AssignException("Das Datenformat in der Datei ist ungültig.", FormatEx);
 
             } catch (UserException userException) {
                 result.ErrorMessage = userException.Message;
