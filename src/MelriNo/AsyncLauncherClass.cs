@@ -180,8 +180,8 @@ namespace MelriNo
         /// </summary>
         private void Run()
         {
-            bool goA;
-            bool goB;
+            bool stopped;
+            bool runNext;
             EntryClass entry = null;
 
             do
@@ -204,22 +204,22 @@ namespace MelriNo
                         }
                     }
 
-                    goA = state == StateEnum.Stopped;
-                    goB = state == StateEnum.Started && list.Count > 0;
+                    stopped = state == StateEnum.Stopped;
+                    runNext = state == StateEnum.Started && list.Count > 0;
 
-                    if (goB)
+                    if (runNext)
                     {
                         entry = list[0];
                         list.RemoveAt(0);
                     }
                 }
 
-                if (goB)
+                if (runNext)
                 {
                     entry.Runner(entry.Task);
                 }
             }
-            while (goA == false);
+            while (stopped == false);
         }
 	}
 }

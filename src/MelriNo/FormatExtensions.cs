@@ -23,19 +23,19 @@ namespace MelriNo
     //-------------------------------------------
     public static string Format(this bool value, string format)
     {
-      int iMax;
+      int index;
 
       format = format.Trim();
 
       // check leftside part
-      iMax = format.IndexOf(",");
-      if (iMax < 1 || iMax > format.Length - 2)
+      index = format.IndexOf(",");
+      if (index < 1 || index > format.Length - 2)
         throw new FormatException("invalid boolean format string");
 
       if (value)
-        return (format.Substring(iMax + 1));
+        return (format.Substring(index + 1));
       else
-        return (format.Substring(0, iMax));
+        return (format.Substring(0, index));
     }
     #endregion
 
@@ -442,7 +442,7 @@ namespace MelriNo
       int fixDecimals)
     {
       string valueS;
-      int seconds, hours, days;
+      int minutes, hours, days;
       string strFormat;
       string txtDecimals;
 
@@ -460,8 +460,8 @@ namespace MelriNo
       else
         valueS = "";
 
-      seconds = (int)value / 60;
-      hours = seconds / 60;
+      minutes = (int)value / 60;
+      hours = minutes / 60;
       days = hours / 24;
 
       // special format string
@@ -487,7 +487,7 @@ namespace MelriNo
           break;
         case TimeSpanFormatEnum.MinutesSeconds:
           strFormat = string.Format(valueS + "{0}m {1:00" + txtDecimals + "}s",
-            seconds, value - seconds * 60);
+            minutes, value - minutes * 60);
           break;
         case TimeSpanFormatEnum.Hours:
           strFormat = string.Format(valueS + "{0:0" + txtDecimals + "}h", value / (60 * 60));
@@ -498,7 +498,7 @@ namespace MelriNo
           break;
         case TimeSpanFormatEnum.HoursMinutesSeconds:
           strFormat = string.Format(valueS + "{0}h {1:00}m {2:00" + txtDecimals + "}s",
-            hours, seconds % 60, value - seconds * 60);
+            hours, minutes % 60, value - minutes * 60);
           break;
         case TimeSpanFormatEnum.Days:
           strFormat = string.Format(valueS + "{0:0" + txtDecimals + "}d", value / (24 * 60 * 60));
@@ -514,8 +514,8 @@ namespace MelriNo
         case TimeSpanFormatEnum.DaysHoursMinutesSeconds:
           // this format could get to long for maximal fixDecimals parameter
           strFormat = string.Format(valueS + "{0}d {1:00}h {2:00}m ",
-            days, hours % 24, seconds % 60);
-          strFormat += string.Format("{0:00" + txtDecimals + "}s", value - seconds * 60);
+            days, hours % 24, minutes % 60);
+          strFormat += string.Format("{0:00" + txtDecimals + "}s", value - minutes * 60);
           break;
       }
 

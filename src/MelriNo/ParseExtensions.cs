@@ -47,7 +47,7 @@ namespace MelriNo
         /// </summary>
         /// <param name="s">string</param>
         /// <returns>numberstyle</returns>
-        private static NumberStyles FixHexTrailer(ref string s)
+        private static NumberStyles FixHexPrefix(ref string s)
         {
             NumberStyles result = NumberStyles.Integer;
             if (s != null)
@@ -307,7 +307,7 @@ namespace MelriNo
         public static sbyte ParseSByte(this string s, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -338,7 +338,7 @@ namespace MelriNo
         public static ResultClass TryParseSByte(this string s, out sbyte value, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -371,7 +371,7 @@ namespace MelriNo
         public static byte ParseByte(this string s, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -402,7 +402,7 @@ namespace MelriNo
         public static ResultClass TryParseByte(this string s, out byte value, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -435,7 +435,7 @@ namespace MelriNo
         public static short ParseInt16(this string s, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -466,7 +466,7 @@ namespace MelriNo
         public static ResultClass TryParseInt16(this string s, out short value, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -499,7 +499,7 @@ namespace MelriNo
         public static ushort ParseUInt16(this string s, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -530,7 +530,7 @@ namespace MelriNo
         public static ResultClass TryParseUInt16(this string s, out ushort value, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -563,7 +563,7 @@ namespace MelriNo
         public static int ParseInt32(this string s, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -594,7 +594,7 @@ namespace MelriNo
         public static ResultClass TryParseInt32(this string s, out int value, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -627,7 +627,7 @@ namespace MelriNo
         public static uint ParseUInt32(this string s, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -658,7 +658,7 @@ namespace MelriNo
         public static ResultClass TryParseUInt32(this string s, out uint value, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -691,7 +691,7 @@ namespace MelriNo
         public static long ParseInt64(this string s, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -722,7 +722,7 @@ namespace MelriNo
         public static ResultClass TryParseInt64(this string s, out long value, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -755,7 +755,7 @@ namespace MelriNo
         public static ulong ParseUInt64(this string s, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;
@@ -786,7 +786,7 @@ namespace MelriNo
         public static ResultClass TryParseUInt64(this string s, out ulong value, bool asHex)
         {
             // modify string and get number style
-            NumberStyles numberStyle = FixHexTrailer(ref s);
+            NumberStyles numberStyle = FixHexPrefix(ref s);
             if (asHex)
             {
                 numberStyle = NumberStyles.HexNumber;

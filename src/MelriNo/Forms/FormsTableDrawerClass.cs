@@ -118,7 +118,7 @@ namespace MelriNo.Forms
           {
           int canvasVisibleRowsNumber = (int)((canvas.Height - Padding - rowHeight) / rowHeight);
           bool showRestWidth = false;
-          int lastVisibleColumntIndexWidth = 1;
+          int visibleColumnCount = 1;
 
           #region calculate if rest of form is wide enough to show additional column (for empty space after last header cell)
           int rest = (int)canvas.Width - Padding;
@@ -130,15 +130,15 @@ namespace MelriNo.Forms
           showRestWidth = columnIndex == data.ColumnCount && rest > 10;
           rest -= 5;
           #endregion
-          lastVisibleColumntIndexWidth = Math.Max(lastVisibleColumntIndexWidth, columnIndex);
+          visibleColumnCount = Math.Max(visibleColumnCount, columnIndex);
           #region normalize horizontal scrollbar
-          hScrollBar.Enabled = data.ColumnCount > lastVisibleColumntIndexWidth;
+          hScrollBar.Enabled = data.ColumnCount > visibleColumnCount;
           #endregion
           #region normalize vertical scrollbar
           vScrollBar.LargeChange = (vScrollBar.LargeChange != canvasVisibleRowsNumber) ? canvasVisibleRowsNumber : vScrollBar.LargeChange;
           #endregion
           #region normalize advancing let
-          hScrollBar.LargeChange = (hScrollBar.LargeChange != lastVisibleColumntIndexWidth) ? lastVisibleColumntIndexWidth : hScrollBar.LargeChange;
+          hScrollBar.LargeChange = (hScrollBar.LargeChange != visibleColumnCount) ? visibleColumnCount : hScrollBar.LargeChange;
           #endregion
 
           string text;
@@ -147,7 +147,7 @@ namespace MelriNo.Forms
           int offsetX = Padding;
 
           bool alternate = false;
-          for (int columnCounter = 0; columnCounter <= lastVisibleColumntIndexWidth + 1 && columnCounter + hScrollBar.Value < data.ColumnCount; columnCounter++)
+          for (int columnCounter = 0; columnCounter <= visibleColumnCount + 1 && columnCounter + hScrollBar.Value < data.ColumnCount; columnCounter++)
             {
             canvas.ForeGroundColor = (uint)this.HeaderBackgroundColor.ToArgb();
             canvas.DrawFilledRectangle(offsetX, offsetY, columnWidths[columnCounter + hScrollBar.Value], rowHeight);

@@ -1911,8 +1911,8 @@ namespace MelriNo.Forms
                 box.TextChanged += OnTextChanged;
             } else if (lastControl is ComboBox combo) {
                 combo.TextChanged += OnTextChanged;
-            } else if (lastControl is NumericUpDown box2) {
-                box2.TextChanged += OnTextChanged;
+            } else if (lastControl is NumericUpDown upDown) {
+                upDown.TextChanged += OnTextChanged;
             } else {
                 throw new NotSupportedException("Control has no TextChanged Event");
             }

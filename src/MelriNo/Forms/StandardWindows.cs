@@ -122,7 +122,7 @@ namespace MelriNo.Forms
             if (text == null) throw new ArgumentNullException("text");
 
             lineCount = 0;
-            int num1 = 0;
+            int lineLength = 0;
             StringParserClass parser = new StringParserClass(text);
             string line = null;
             lineWidth = 0;
@@ -130,9 +130,9 @@ namespace MelriNo.Forms
             line = parser.GetNextLine();
             while (line != null)
             {
-                num1 = line.Length;
-                if (lineWidth < num1) lineWidth = num1;
-                lineCount += num1 / 80 + 1;
+                lineLength = line.Length;
+                if (lineWidth < lineLength) lineWidth = lineLength;
+                lineCount += lineLength / 80 + 1;
                 line = parser.GetNextLine();
             }
         }

@@ -155,9 +155,9 @@ namespace MelriNo.Io
 		public UInt64 ReadUInt64Swapped()
 		{
 			ReadInternalBuffer(sizeof(UInt64));
-			UInt32 st0 = (UInt32)(buffer[0] << 24 | buffer[1] << 16 | buffer[2] << 8 | buffer[3]);
-			UInt32 st1 = (UInt32)(buffer[4] << 24 | buffer[5] << 16 | buffer[6] << 8 | buffer[7]);
-			return ((UInt64)st0 << 32 | (UInt64)st1);
+			UInt32 msb = (UInt32)(buffer[0] << 24 | buffer[1] << 16 | buffer[2] << 8 | buffer[3]);
+			UInt32 lsb = (UInt32)(buffer[4] << 24 | buffer[5] << 16 | buffer[6] << 8 | buffer[7]);
+			return ((UInt64)msb << 32 | (UInt64)lsb);
 		}
 
 		public SByte ReadSByte()
@@ -279,15 +279,15 @@ namespace MelriNo.Io
 			if (stringStreaming == StringStreamingEnum.Fix16)
 			{
 				ushort c;
-				bool termFound = true;
+				bool beforeTerminator = true;
 				for (int i = 0; i < length; i++)
 				{
 					if (!TryReadUInt16(out c))
 						throw new EndOfStreamException("Error during read string");
 
 					if (c == 0)
-						termFound = false;
-					if (termFound)
+						beforeTerminator = false;
+					if (beforeTerminator)
 						stringBuilder.Append((char)c);
 				}
 				ReadUInt16(); // padding character
@@ -295,7 +295,7 @@ namespace MelriNo.Io
 			else
 			{
 				byte c;
-				bool termFound = true;
+				bool beforeTerminator = true;
 				for (int i = 0; i < length; i++)
 				{
 					if (!TryReadByte(out c))
@@ -303,11 +303,11 @@ namespace MelriNo.Io
 
 					if (c == 0)
 					{
-						termFound = false;
+						beforeTerminator = false;
 						if (!fix)
 							break;
 					}
-					if (termFound)
+					if (beforeTerminator)
 						stringBuilder.Append((char)c);					
 				}
 			}

@@ -850,15 +850,15 @@ namespace MelriNo.Io {
 		/// <returns>Result for exception</returns>
 		private static ResultClass GetSaveToStreamExceptionResult(Exception e) {
 			ResultClass r = (ResultClass) true;
-			string name;
+			string errorString;
 			if (e is ArgumentNullException) {
-				name = Texts.XmlTextSaveToStreamArgumentNullException;
+				errorString = Texts.XmlTextSaveToStreamArgumentNullException;
 			} else if (e is InvalidOperationException) {
-				name = Texts.XmlTextSaveToStreamInvalidOperationException;
+				errorString = Texts.XmlTextSaveToStreamInvalidOperationException;
 			} else {
-				name = Texts.XmlTextSaveToStreamNonSpecificError;
+				errorString = Texts.XmlTextSaveToStreamNonSpecificError;
 			}
-			r.AssignException(name, e);
+			r.AssignException(errorString, e);
 			return r;
 		}
 

@@ -118,14 +118,14 @@ namespace MelriNo.Plugin
                 }
                 availablePlugins.Remove(removed);
             }
-            foreach (PluginClass found1 in found)
+            foreach (PluginClass added in found)
             {
-                availablePlugins.Add(found1);
+                availablePlugins.Add(added);
                 if (autoSetupEnabled)
                 {
-                    found1.Install();
-                    installedPlugins.Add(found1);
-                    OnInstalled(found1);
+                    added.Install();
+                    installedPlugins.Add(added);
+                    OnInstalled(added);
                 }
             }
         }

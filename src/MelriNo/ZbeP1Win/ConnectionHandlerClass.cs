@@ -431,8 +431,8 @@ namespace MelriNo.ZbeP1Win
             device.Connection.Tracer.Trace("Read DRANEREL device informations for identify connected adapter");
 
             // Generate a special DRANEREL package to identify the connected device
-            var jobInitializeResult = new InitializeJobClass(device);
-            result = jobInitializeResult.Execute();
+            var jobInitialize = new InitializeJobClass(device);
+            result = jobInitialize.Execute();
             if (result)
             {
                 // HPG adapter found. Continue with next step.
@@ -598,15 +598,15 @@ namespace MelriNo.ZbeP1Win
 
             // Generate a special DRANEREL package to identify the connected device
             device.Connection.Tracer.Trace("Read DRANEREL device informations for identify connected sensor");
-            var jobInitializeResult = new InitializeJobClass(device);
-            result = jobInitializeResult.Execute();
+            var jobInitialize = new InitializeJobClass(device);
+            result = jobInitialize.Execute();
 
             // To avoid to fast generation of package problem: Some error in EDS 8k otherwise.
             if (!result)
             {
                 // Generate a second DRANEREL package to identify the connected device
-                jobInitializeResult = new InitializeJobClass(device);
-                result = jobInitializeResult.Execute();
+                jobInitialize = new InitializeJobClass(device);
+                result = jobInitialize.Execute();
                 if (!result)
                 {
                     return new ResultClass(Texts.ConnectionError + Texts.ChErrorZbeNoDevcieFound,
@@ -640,8 +640,8 @@ namespace MelriNo.ZbeP1Win
                 return result;
             }
 
-            var initHpgDialogResult = new InitializeHpgDialogJobClass(device);
-            result = initHpgDialogResult.Execute();
+            var jobInitializeHpgDialog = new InitializeHpgDialogJobClass(device);
+            result = jobInitializeHpgDialog.Execute();
             if (result)
             {
                 var deviceInformation = supportedDeviceManager.GetDeviceInformation(device.HpgManager.MaterialNumber,

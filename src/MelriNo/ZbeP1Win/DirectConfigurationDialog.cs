@@ -126,19 +126,19 @@ namespace MelriNo.ZbeP1Win
 
     private void MenuSelectComboListBoxChanged(PageClass sender, PageEventArgs e)
     {
-      IList<string>     twinEdits;
+      IList<string>     standardMenu;
       IList<string>     extendedMenu;
       int               code;
 
       code                                    = sender.GetSelectedIndex("MenuSelectComboListBox");
       if (code == 0)
       {
-        twinEdits                             = new List<string>();
+        standardMenu                          = new List<string>();
         for (int i = 0; i < this.device.HpgManager.Menu.StandardEntries.Count; i++)
         {
-          twinEdits.Add(this.device.HpgManager.Menu.StandardEntries[i].ToString());
+          standardMenu.Add(this.device.HpgManager.Menu.StandardEntries[i].ToString());
         }
-        sender.SetListItems("MenuListBox", twinEdits);
+        sender.SetListItems("MenuListBox", standardMenu);
       }
       else if (code == 1)
       {

@@ -219,9 +219,9 @@ namespace MelriNo.ZbeP1Win
             get { return internalCalibrationData.RangePoint; }
         }
 
-        private string Customize(ushort tmp)
+        private string Customize(ushort normalizedValue)
         {
-            float result = tmp * (UpperValue - LowerValue);
+            float result = normalizedValue * (UpperValue - LowerValue);
             result /= 2000;
             result += LowerValue;
             return result.Format(internalCalibrationData.RangePoint);

@@ -261,7 +261,7 @@ namespace MelriNo.ZbeP1Win
             CreateSpSettingsPanel(page);
             if (hpgDeviceInfo.DeviceFamily == HpgConfigurableDeviceFamilyEnum.EDS824)
             {                
-                CreateEds820ExtendedSettingsPanel(page);
+                CreateEds824ExtendedSettingsPanel(page);
             }
             else if (hpgDeviceInfo.DeviceFamily != default(HpgConfigurableDeviceFamilyEnum))
             {
@@ -270,7 +270,7 @@ namespace MelriNo.ZbeP1Win
             return page;
         }
 
-        private void CreateEds820ExtendedSettingsPanel(PageClass page)
+        private void CreateEds824ExtendedSettingsPanel(PageClass page)
         {
             page.BeginSubpanel(extMenuPanelName, 1, 1);
             page.BeginSubpanel(defaultExtPanelName, 1, 2);
@@ -1639,14 +1639,14 @@ namespace MelriNo.ZbeP1Win
                 limit = 99f;
             }
 
-            string ds1TextBox = String.Format("{0}Ds{1}TextBox", prefix, sp);
-            string dr1TextBox = String.Format("{0}Dr{1}TextBox", prefix, sp);
+            string dsTextBox = String.Format("{0}Ds{1}TextBox", prefix, sp);
+            string drTextBox = String.Format("{0}Dr{1}TextBox", prefix, sp);
 
-            res = Validator.ValidateFloatInput(page.GetText(ds1TextBox), 0, limit);
-            page.SetError(ds1TextBox, "", res.ErrorMessage);
+            res = Validator.ValidateFloatInput(page.GetText(dsTextBox), 0, limit);
+            page.SetError(dsTextBox, "", res.ErrorMessage);
 
-            res = Validator.ValidateFloatInput(page.GetText(dr1TextBox), 0, limit);
-            page.SetError(dr1TextBox, "", res.ErrorMessage);
+            res = Validator.ValidateFloatInput(page.GetText(drTextBox), 0, limit);
+            page.SetError(drTextBox, "", res.ErrorMessage);
         }
 
         #endregion

@@ -287,16 +287,16 @@ namespace MelriNo.ZbeP1Win
             uint crcValue;
             string bodyBegin = "<body>";
             string bodyEnd = "</body>";
-            int crcStartIndex = content.IndexOf(bodyBegin, StringComparison.OrdinalIgnoreCase) + bodyBegin.Length;
-            int crcEndIndex = content.IndexOf(bodyEnd, StringComparison.OrdinalIgnoreCase);
-            if (crcStartIndex < 0 || crcEndIndex < crcStartIndex)
+            int bodyStartIndex = content.IndexOf(bodyBegin, StringComparison.OrdinalIgnoreCase) + bodyBegin.Length;
+            int bodyEndIndex = content.IndexOf(bodyEnd, StringComparison.OrdinalIgnoreCase);
+            if (bodyStartIndex < 0 || bodyEndIndex < bodyStartIndex)
             {
                 throw new FormatException("No body for crc");
             }
-            bodyContent = content.Substring(crcStartIndex, crcEndIndex - crcStartIndex);
+            bodyContent = content.Substring(bodyStartIndex, bodyEndIndex - bodyStartIndex);
 
             Crc32Class crc = new Crc32Class();
-            for (int i = crcStartIndex; i < crcEndIndex; i++)
+            for (int i = bodyStartIndex; i < bodyEndIndex; i++)
             {
                 byte bodyByte = byteContent[i];
                 if (bodyByte != '\x000D' && bodyByte != '\x000A')
@@ -333,15 +333,15 @@ namespace MelriNo.ZbeP1Win
         {
             SectionDataList.Clear();
             // Find: <HpgConfigData>
-            string searchArea1 = "<HpgConfigData>\r\n";
-            string searchArea2 = "</HpgConfigData>\r\n";
-            int searchIndex1 = content.IndexOf(searchArea1, StringComparison.OrdinalIgnoreCase) + searchArea1.Length;
-            int searchIndex2 = content.IndexOf(searchArea2, StringComparison.OrdinalIgnoreCase);
-            if (searchIndex1 < 0 || searchIndex2 < searchIndex1)
+            string dataStart = "<HpgConfigData>\r\n";
+            string dataEnd = "</HpgConfigData>\r\n";
+            int dataStartIndex = content.IndexOf(dataStart, StringComparison.OrdinalIgnoreCase) + dataStart.Length;
+            int dataEndIndex = content.IndexOf(dataEnd, StringComparison.OrdinalIgnoreCase);
+            if (dataStartIndex < 0 || dataEndIndex < dataStartIndex)
             {
                 throw new FormatException("Data missing");
             }
-            string hpgConfigData = content.Substring(searchIndex1, searchIndex2 - searchIndex1);
+            string hpgConfigData = content.Substring(dataStartIndex, dataEndIndex - dataStartIndex);
             StringParserClass stringParser = new StringParserClass(hpgConfigData);
             // Erste Zeile: GroupId:SectionCount:MaterialNumber:CheckSum
             ParseCommonData(stringParser.GetNextLineContent());
