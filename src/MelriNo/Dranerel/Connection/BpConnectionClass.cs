@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using MelriNo.Collections;
 using MelriNo.Dranerel;
 using MelriNo.Dranerel.Device;
 using MelriNo.Io;
@@ -121,7 +122,7 @@ public sealed class BpConnectionClass : ConnectionClass
 		byte checkSum=0;
 
 
-		buffer[0]=2;
+		buffer[0]=(byte)StandardCharEnum.Stx;
 		buffer[1]=(byte)(dataSize+2);
 		checkSum+=buffer[1];
 
@@ -144,7 +145,7 @@ public sealed class BpConnectionClass : ConnectionClass
 		}
 
 		buffer[dataIdx]=(byte)~checkSum;
-		buffer[dataIdx+1]=3;
+		buffer[dataIdx+1]=(byte)StandardCharEnum.Etx;
 
 		this.transmittedSize=dataSize+6;
 
@@ -235,7 +236,7 @@ public sealed class BpConnectionClass : ConnectionClass
 					{
 						this.serialPort.ReceiveData(buffer, 0, 1); stxCount++;
 
-						if(buffer[0]==0x02)
+						if(buffer[0]==(byte)StandardCharEnum.Stx)
 						{
 							break;
 						}
@@ -362,7 +363,7 @@ public sealed class BpConnectionClass : ConnectionClass
 			}
 
 
-			if(buffer[totalCount-1]!=3)
+			if(buffer[totalCount-1]!=(byte)StandardCharEnum.Etx)
 			{
 				receiveError=ErrorEnum.EtxError;
 
@@ -450,7 +451,7 @@ public sealed class BpConnectionClass : ConnectionClass
 			{
 				this.serialPort.ReceiveData(this.buffer, 0, 1); stxCount++;
 
-				if(buffer[0]==0x02)
+				if(buffer[0]==(byte)StandardCharEnum.Stx)
 				{
 					break;
 				}
@@ -567,7 +568,7 @@ public sealed class BpConnectionClass : ConnectionClass
 			}
 
 
-			if(buffer[readSize-1]!=3)
+			if(buffer[readSize-1]!=(byte)StandardCharEnum.Etx)
 			{
 				this.receiveError=ErrorEnum.EtxError;
 

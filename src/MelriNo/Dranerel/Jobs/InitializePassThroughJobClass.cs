@@ -33,7 +33,7 @@ namespace MelriNo.Dranerel.Jobs
             this.embeddedJob.ExecuteEmbeddedBp(connection);
 
             // if it is a ble device with passthrough mode, receive passthrough port count, otherwise set to zero
-            if (device.ClassNumber == 2 && ((int) device.Features & 256) > 0)   // Bit 8 Passthrough
+            if (device.ClassNumber == 2 && (device.Features & FeaturesEnum.PassThroughMode) != 0)
             {
                this.embeddedJob = new ReceivePassThroughModePortCountJobClass (device);
                this.embeddedJob.ExecuteEmbeddedBp (connection);

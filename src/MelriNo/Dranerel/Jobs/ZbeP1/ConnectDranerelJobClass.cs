@@ -23,7 +23,7 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
             progressText = Texts.ChjStartProgress;           
 
             // Trigger for a new ConnectDranerel
-            connection.Prepare(device, MessageNumberEnum.Hmg3RemoteLoadSetup);
+            connection.Prepare(device, MessageNumberEnum.ConnectDranerel);
 
             // send 
             connection.Transfer(0);
@@ -47,7 +47,7 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
                 Thread.Sleep(pollingDelay);
 
                 // request the state again
-                connection.Prepare(device, MessageNumberEnum.Hmg3RemoteLoadSetup);
+                connection.Prepare(device, MessageNumberEnum.ConnectDranerel);
 
                 // send 
                 connection.Transfer(0);

@@ -34,7 +34,7 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
             embeddedJob.ExecuteEmbeddedBp(connection);
 
             // connect to device over ZbeP1
-            if (device.ClassNumber == 0x04)// HPG Configurable Device
+            if (device.ClassNumber == (int)DeviceClassEnum.HpgAdapter)
             {
                 try
                 {

@@ -23,7 +23,7 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
             progressText = Texts.CilStartProgress;           
 
             // Trigger connection to IO-Link SensorNode
-            connection.Prepare(device, MessageNumberEnum.Hmg3kReceiveRecording);
+            connection.Prepare(device, MessageNumberEnum.ConnectIoLink);
 
             // send 
             connection.Transfer(0);
@@ -46,7 +46,7 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
                 Thread.Sleep(pollingDelay);
 
                 // request the state again
-                connection.Prepare(device, MessageNumberEnum.Hmg3kReceiveRecording);
+                connection.Prepare(device, MessageNumberEnum.ConnectIoLink);
 
                 // send 
                 connection.Transfer(0);

@@ -22,7 +22,7 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
             progressText = Texts.RcsjStartProgress;
             
             // trigger for a new Connection State Information at the zbeP1/HPG
-            connection.Prepare(device, MessageNumberEnum.Hmg3RemoteSaveSetup);
+            connection.Prepare(device, MessageNumberEnum.ConnectionStateToMaster);
             // send 
             connection.Transfer(1);
             State = new ConnectionStateClass(connection.Reader.ReadByte());

@@ -28,7 +28,7 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
             progressText = Texts.RcsjStartProgress;
                         
             // trigger for a new Event reception at the zbeP1/HPG
-            connection.Prepare(device, MessageNumberEnum.Hmg3kRecordingSetupToSlave);
+            connection.Prepare(device, MessageNumberEnum.TransferIoLinkEventsCommand);
 
             // send 
             connection.Transfer(1);

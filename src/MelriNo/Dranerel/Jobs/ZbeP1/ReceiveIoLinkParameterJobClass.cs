@@ -39,7 +39,7 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
 
             // trigger for a new IoLink ReceiveParameter at the zbeP1/HPG
             // This trigger is executed two times because the zbeP1/HPG swithc between master_1 and master_2
-            connection.Prepare(device, MessageNumberEnum.Hmg3kTriggerSetupToSlave);
+            connection.Prepare(device, MessageNumberEnum.TransferIoLinkParameter);
             connection.Writer.WriteUInt16(Index);
             connection.Writer.WriteByte(SubIndex);
             if (TransmitData != null)
@@ -70,7 +70,7 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
                 Thread.Sleep(pollingDelay);
 
                 // send a second ReceiveParameter request at the zbeP1/HPG
-                connection.Prepare(device, MessageNumberEnum.Hmg3kTriggerSetupToSlave);
+                connection.Prepare(device, MessageNumberEnum.TransferIoLinkParameter);
                 
                 // send 
                 connection.Transfer(0);
