@@ -32,8 +32,7 @@ namespace MelriNo.Dranerel.Jobs
                 progressText = Texts.DeactivatePassThroughMode;
             }
             connection.Prepare(device, MessageNumberEnum.PassThrough);
-            byte pedWriteByte = BitCoding.Set(portNumber, 7, permanent);
-            connection.Writer.WriteByte(pedWriteByte);
+            connection.Writer.WriteByte(BitCoding.Set(portNumber, 7, permanent));
             connection.Transfer(1);
             progressValue = 1;
             if (portNumber > 0)

@@ -97,9 +97,7 @@ namespace MelriNo.Dranerel.Device.Forms
 
 		private void DisplayKindComboBoxIndexChanged(PageClass sender, PageEventArgs e)
 		{
-            int ret = page.GetSelectedIndex(e.Name);
-
-			currentDisplayKind = ret;
+			currentDisplayKind = page.GetSelectedIndex(e.Name);
 			if (currentDisplayKind == 0)
 			{
 				sender.SetVisibility("PreviousLinkLabel",false);
@@ -203,8 +201,8 @@ namespace MelriNo.Dranerel.Device.Forms
 				int centerX = (int)(canvas.Width / 2);
 				int centerY = (int)(canvas.Height / 2);
 
-				int pWidth = centerX - (int)spaceBetweenPanels;
-				int pHeight = centerY - (int)spaceBetweenPanels;
+				int pWidth = centerX - spaceBetweenPanels;
+				int pHeight = centerY - spaceBetweenPanels;
 
 				RectangleStruct topLeftRect = new RectangleStruct(0, 0, pWidth, pHeight);
 				RectangleStruct topRightRect = new RectangleStruct(centerX + spaceBetweenPanels, 0, pWidth, pHeight);
@@ -228,15 +226,15 @@ namespace MelriNo.Dranerel.Device.Forms
 				int centerX = (int)(canvas.Width / 2);
 				int thirdY = (int)(canvas.Height / 3);
 
-				int pWidth = centerX - (int)spaceBetweenPanels;
-				int pHeight = thirdY - (int)spaceBetweenPanels;
+				int pWidth = centerX - spaceBetweenPanels;
+				int pHeight = thirdY - spaceBetweenPanels;
 
 				RectangleStruct topLeftRect = new RectangleStruct(0, 0, pWidth, pHeight);
-				RectangleStruct topRightRect = new RectangleStruct(centerX + (int)spaceBetweenPanels, 0, pWidth, pHeight);
-				RectangleStruct middleLeftRect = new RectangleStruct(0, thirdY + (int)spaceBetweenPanels, pWidth, pHeight);
-				RectangleStruct middleRightRect = new RectangleStruct(centerX + (int)spaceBetweenPanels, thirdY + (int)spaceBetweenPanels, pWidth, pHeight);
-				RectangleStruct bottomLeftRect = new RectangleStruct(0, (thirdY * 2) + (int)spaceBetweenPanels, pWidth, pHeight);
-				RectangleStruct bottomRightRect = new RectangleStruct(centerX + (int)spaceBetweenPanels, (thirdY * 2) + (int)spaceBetweenPanels, pWidth, pHeight);
+				RectangleStruct topRightRect = new RectangleStruct(centerX + spaceBetweenPanels, 0, pWidth, pHeight);
+				RectangleStruct middleLeftRect = new RectangleStruct(0, thirdY + spaceBetweenPanels, pWidth, pHeight);
+				RectangleStruct middleRightRect = new RectangleStruct(centerX + spaceBetweenPanels, thirdY + spaceBetweenPanels, pWidth, pHeight);
+				RectangleStruct bottomLeftRect = new RectangleStruct(0, (thirdY * 2) + spaceBetweenPanels, pWidth, pHeight);
+				RectangleStruct bottomRightRect = new RectangleStruct(centerX + spaceBetweenPanels, (thirdY * 2) + spaceBetweenPanels, pWidth, pHeight);
 
 				if (elementCount > panelToDraw)
 					DrawPanel(canvas, panelToDraw, topLeftRect);
@@ -261,18 +259,18 @@ namespace MelriNo.Dranerel.Device.Forms
 				int thirdX = (int)(canvas.Width / 3);
 				int thirdY = (int)(canvas.Height / 3);
 
-				int pWidth = thirdX - (int)spaceBetweenPanels;
-				int pHeight = thirdY - (int)spaceBetweenPanels;
+				int pWidth = thirdX - spaceBetweenPanels;
+				int pHeight = thirdY - spaceBetweenPanels;
 
 				RectangleStruct p0 = new RectangleStruct(0, 0, pWidth, pHeight);
-				RectangleStruct p1 = new RectangleStruct(thirdX + (int)spaceBetweenPanels, 0, pWidth, pHeight);
-				RectangleStruct p2 = new RectangleStruct((thirdX * 2) + (int)spaceBetweenPanels, 0, pWidth, pHeight);
-				RectangleStruct p3 = new RectangleStruct(0, thirdY + (int)spaceBetweenPanels, pWidth, pHeight);
-				RectangleStruct p4 = new RectangleStruct(thirdX + (int)spaceBetweenPanels, thirdY + (int)spaceBetweenPanels, pWidth, pHeight);
-				RectangleStruct p5 = new RectangleStruct((thirdX * 2) + (int)spaceBetweenPanels, thirdY + (int)spaceBetweenPanels, pWidth, pHeight);
-				RectangleStruct p6 = new RectangleStruct(0, (thirdY * 2) + (int)spaceBetweenPanels, pWidth, pHeight);
-				RectangleStruct p7 = new RectangleStruct(thirdX + (int)spaceBetweenPanels, (thirdY * 2) + (int)spaceBetweenPanels, pWidth, pHeight);
-				RectangleStruct p8 = new RectangleStruct((thirdX * 2) + (int)spaceBetweenPanels, (thirdY * 2) + (int)spaceBetweenPanels, pWidth, pHeight);
+				RectangleStruct p1 = new RectangleStruct(thirdX + spaceBetweenPanels, 0, pWidth, pHeight);
+				RectangleStruct p2 = new RectangleStruct((thirdX * 2) + spaceBetweenPanels, 0, pWidth, pHeight);
+				RectangleStruct p3 = new RectangleStruct(0, thirdY + spaceBetweenPanels, pWidth, pHeight);
+				RectangleStruct p4 = new RectangleStruct(thirdX + spaceBetweenPanels, thirdY + spaceBetweenPanels, pWidth, pHeight);
+				RectangleStruct p5 = new RectangleStruct((thirdX * 2) + spaceBetweenPanels, thirdY + spaceBetweenPanels, pWidth, pHeight);
+				RectangleStruct p6 = new RectangleStruct(0, (thirdY * 2) + spaceBetweenPanels, pWidth, pHeight);
+				RectangleStruct p7 = new RectangleStruct(thirdX + spaceBetweenPanels, (thirdY * 2) + spaceBetweenPanels, pWidth, pHeight);
+				RectangleStruct p8 = new RectangleStruct((thirdX * 2) + spaceBetweenPanels, (thirdY * 2) + spaceBetweenPanels, pWidth, pHeight);
 
 				if (elementCount > panelToDraw)
 					DrawPanel(canvas, panelToDraw, p0);

@@ -54,7 +54,7 @@ namespace MelriNo.Dranerel.Device.Sections
                 throw new ArgumentNullException("value");
             }
             DateTime newValue = value.ParseTime();
-            this.data = ValueUtilities.ExtractTime((uint) newValue.ToUInt32());
+            this.data = ValueUtilities.ExtractTime(newValue.ToUInt32());
         }
     }
 }

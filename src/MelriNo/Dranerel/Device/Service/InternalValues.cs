@@ -36,7 +36,7 @@ namespace MelriNo.Dranerel.Device.Service
         {
             for (int i = 0; i < WriteValuesCount; i++)
             {
-                int dataSize = (int)((DialogElementEnum)WriteValuesList[i].DataType).GetDataSize();
+                int dataSize = ((DialogElementEnum)WriteValuesList[i].DataType).GetDataSize();
 
                 // falls es einen Wert weniger gibt
                 // ist im Dranerel Server noch ein Fehler Out of Index vorhanden
@@ -51,7 +51,7 @@ namespace MelriNo.Dranerel.Device.Service
             
             for (int i = 0; i < ReadValuesCount; i++)
             {
-                int dataSize = (int)((DialogElementEnum)ReadValuesList[i].DataType).GetDataSize();
+                int dataSize = ((DialogElementEnum)ReadValuesList[i].DataType).GetDataSize();
                 
                 // falls es einen Wert weniger gibt
                 // ist im Dranerel Server noch ein Fehler Out of Index vorhanden
@@ -65,7 +65,7 @@ namespace MelriNo.Dranerel.Device.Service
 
             for (int i = 0; i < ReadValuesCount; i++)
             {
-                size += (int)((DialogElementEnum)ReadValuesList[i].DataType).GetDataSize();
+                size += ((DialogElementEnum)ReadValuesList[i].DataType).GetDataSize();
             }
             return size;
         }

@@ -170,7 +170,7 @@ namespace MelriNo.Dranerel.Device.Service
 
             CurrentSelectedTableIndex = tableIndex;
 
-            ColCount = (int)(reader.UnreadBytes / 16);
+            ColCount = reader.UnreadBytes / 16;
             values = new double[ColCount][];
 
             captions.Clear();
@@ -292,7 +292,7 @@ namespace MelriNo.Dranerel.Device.Service
         {
             int rowDataSize = GetRowDataSize();
 
-            RowCount = (int)(reader.UnreadBytes / rowDataSize);
+            RowCount = reader.UnreadBytes / rowDataSize;
 
             for (int i = 0; i < ColCount; i++)
             {
