@@ -141,11 +141,11 @@ public class TracerClass
 		}
 
 
-		TraceItem mail=new TraceItem(refTime, caption, data, count);
+		TraceItem item=new TraceItem(refTime, caption, data, count);
 
 		lock(items)
 		{
-			items.Add(mail);
+			items.Add(item);
 		}
 
 		return;

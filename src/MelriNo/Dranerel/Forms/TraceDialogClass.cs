@@ -19,7 +19,7 @@ namespace MelriNo.Dranerel.Forms
         ConnectionClass connection;
         PageClass page;
         int count;
-        ListBoxClass logLb;
+        ListBoxClass traceListBox;
 
         public DeviceClass Device
         {
@@ -55,8 +55,8 @@ namespace MelriNo.Dranerel.Forms
             BaseDialog.Form.Text = "Trace";
 
             page = new PageClass("TraceDialog", "", 2);
-            logLb = page.InsertListBox<TraceItem>("TraceListBox", 65, 30);
-            logLb.Font = new Font("Courier New", 8f, System.Drawing.FontStyle.Regular, GraphicsUnit.Point, 0);
+            traceListBox = page.InsertListBox<TraceItem>("TraceListBox", 65, 30);
+            traceListBox.Font = new Font("Courier New", 8f, System.Drawing.FontStyle.Regular, GraphicsUnit.Point, 0);
             page.AddSelectionChangedEvent(DrawDecodeListBox);
             page.AddSelectionChangedEvent(ResetDetailListBox);
 
@@ -117,13 +117,13 @@ namespace MelriNo.Dranerel.Forms
             {
                 if (count < connection.Tracer.Count)
                 {
-                    logLb.BeginUpdate();
+                    traceListBox.BeginUpdate();
                     while (count < connection.Tracer.Count)
                     {
                         page.AddListItem("TraceListBox", connection.Tracer[count]);
                         count++;
                     }
-                    logLb.EndUpdate();
+                    traceListBox.EndUpdate();
                 }
             }
             else
@@ -151,24 +151,24 @@ namespace MelriNo.Dranerel.Forms
             BufferReaderClass reader = new BufferReaderClass(memoryStream);
             BufferWriterClass writer = new BufferWriterClass(memoryStream);
 
-            int l = item.Data.Length - 2 - detailIndex;
+            int byteCount = item.Data.Length - 2 - detailIndex;
 
-            if (l > 8)
+            if (byteCount > 8)
             {
-                l = 8;
+                byteCount = 8;
             }
 
-            bool h2 = l > 1;
-            bool h4 = l > 3;
-            bool h8 = l > 7;
+            bool hasTwoBytes = byteCount > 1;
+            bool hasFourBytes = byteCount > 3;
+            bool hasEightBytes = byteCount > 7;
 
-            writer.WriteData(item.Data, detailIndex, l);
+            writer.WriteData(item.Data, detailIndex, byteCount);
             memoryStream.Position = 0;
             page.AddListItem("DetailListBox", "i8:  " + reader.ReadSByte());
             memoryStream.Position = 0;
             page.AddListItem("DetailListBox", "u8:  " + reader.ReadByte());
 
-            if (h2)
+            if (hasTwoBytes)
             {
                 if (swapped)
                 {
@@ -186,7 +186,7 @@ namespace MelriNo.Dranerel.Forms
                 }
             }
 
-            if (h4)
+            if (hasFourBytes)
             {
                 if (swapped)
                 {
@@ -207,7 +207,7 @@ namespace MelriNo.Dranerel.Forms
                 page.AddListItem("DetailListBox", "f32: " + reader.ReadSingle());
             }
 
-            if (h8)
+            if (hasEightBytes)
             {
                 memoryStream.Position = 0;
                 page.AddListItem("DetailListBox", "f64: " + reader.ReadDouble());
@@ -362,9 +362,9 @@ namespace MelriNo.Dranerel.Forms
         public string GetLogAsText()
         {
             StringBuilder stringBuilder = new StringBuilder();
-            for (int i = 0; i < logLb.Items.Count; i++)
+            for (int i = 0; i < traceListBox.Items.Count; i++)
             {
-                stringBuilder.Append(logLb.Items[i].ToString());
+                stringBuilder.Append(traceListBox.Items[i].ToString());
                 stringBuilder.Append("\r\n");
             }
             return stringBuilder.ToString();

@@ -34,13 +34,13 @@ namespace MelriNo.Dranerel.Jobs
             device.HpgManager.MaterialNumber = connection.Reader.ReadUInt32();
             device.HpgManager.GroupId = connection.Reader.ReadUInt16();
 
-            IList<int> addresses = new List<int>();
-            addresses.Clear();
+            IList<int> sectionIds = new List<int>();
+            sectionIds.Clear();
             while (connection.Reader.UnreadBytes > 0)
             {
-                addresses.Add((int)connection.Reader.ReadByte());
+                sectionIds.Add((int)connection.Reader.ReadByte());
             }
-            device.HpgManager.SectionIds = addresses;
+            device.HpgManager.SectionIds = sectionIds;
 
             progressValue = 1f;
             progressText = Texts.FinishedReadingIds;

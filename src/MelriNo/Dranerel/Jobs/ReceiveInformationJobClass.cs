@@ -117,17 +117,17 @@ namespace MelriNo.Dranerel.Jobs
             progressText = Texts.FinishedReadingAdditionalDeviceInfos;
         }
 
-        private void ParseExtendedFeatures(string ef)
+        private void ParseExtendedFeatures(string extendedFeatures)
         {
-            ef = ef.ToLower();
+            extendedFeatures = extendedFeatures.ToLower();
 
             // remove device type from string, if present
-            int cd = ef.IndexOf(':');
-            if (cd > 0)
+            int colonIndex = extendedFeatures.IndexOf(':');
+            if (colonIndex > 0)
             {
-                if (ef.Substring(0, cd).Trim() == "he")
+                if (extendedFeatures.Substring(0, colonIndex).Trim() == "he")
                 {
-                    ef = ef.Remove(0, cd + 1);
+                    extendedFeatures = extendedFeatures.Remove(0, colonIndex + 1);
                 }
                 else
                 {
@@ -137,33 +137,33 @@ namespace MelriNo.Dranerel.Jobs
 
             // Parse extended features and set appropriate device features
             char[] separator = { ',', ';' };
-            string[] lst_ef = ef.Split(separator);
+            string[] features = extendedFeatures.Split(separator);
 
-            foreach (string ef1 in lst_ef)
+            foreach (string feature in features)
             {
-                if (ef1.Trim() == "fwu")
+                if (feature.Trim() == "fwu")
                 {
                     device.Features |= FeaturesEnum.FirmwareUpdate;
                 }
-                else if (ef1.Trim() == "cmp")
+                else if (feature.Trim() == "cmp")
                 {
                     device.Features |= FeaturesEnum.CmProgram;
                 }
-                else if (ef1.Trim() == "time")
+                else if (feature.Trim() == "time")
                 {
                     device.Features |= FeaturesEnum.Time;
                 }
-                else if (ef1.Trim() == "delall")
+                else if (feature.Trim() == "delall")
                 {
                     device.Features |= FeaturesEnum.DeleteAllFiles;
                 }
-                else if (ef1.Trim() == "progress")
+                else if (feature.Trim() == "progress")
                 {
                     device.Features |= FeaturesEnum.Progress;
                 }
-                else if (ef1.StartsWith("ctb="))
+                else if (feature.StartsWith("ctb="))
                 {
-                    if (ushort.TryParse(ef1.Substring(4), out var id))
+                    if (ushort.TryParse(feature.Substring(4), out var id))
                     {
                         device.Features |= FeaturesEnum.LongChannelNames;
                         channelTextId = id;

@@ -328,13 +328,13 @@ namespace MelriNo.Dranerel.Device.Firmware
                         if (platformSettings.GetWithCrcCheck(i))
                         {
                             crc[i] = binaryData.GetCrc(platformSettings.GetCrcAddress(i));
-                            ushort crc_ = binaryData.CalcCrc(platformSettings.GetCrcStartAddress(i), platformSettings.GetCrcEndAddress(i));
+                            ushort computedCrc = binaryData.CalcCrc(platformSettings.GetCrcStartAddress(i), platformSettings.GetCrcEndAddress(i));
 
                             // if the crc not fit for the data, the update can't generate
-                            if (crc[i] != crc_)
+                            if (crc[i] != computedCrc)
                             {
                                 result.ErrorMessage = Texts.FirmwareUpdateFileCrcError;
-                                result.Details = String.Format(Texts.FirmwareUpdateFileCrc + ": {0:X04}   " + Texts.FirmwareUpdateFileCrcError + ": {1:X04}", crc[i], crc_);
+                                result.Details = String.Format(Texts.FirmwareUpdateFileCrc + ": {0:X04}   " + Texts.FirmwareUpdateFileCrcError + ": {1:X04}", crc[i], computedCrc);
                                 return result;
                             }
                         }

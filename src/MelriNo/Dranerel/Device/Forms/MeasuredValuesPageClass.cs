@@ -529,17 +529,17 @@ namespace MelriNo.Dranerel.Device.Forms
 			double low = metaData.Range.LowerValue;
 			double high = metaData.Range.UpperValue;
 
-			double pow = high - low;
+			double span = high - low;
 
-			double hack = 0;
+			double offset = 0;
 			if (low != 0)
 			{
-				hack = low * -1;
+				offset = low * -1;
 			}
 
-			double val = ((measurement.GetValue(index) + hack) / (pow / 100.0)) / 100;
-			double min = ((measurement.GetMinimum(index) + hack) / (pow / 100.0)) / 100;
-			double max = ((measurement.GetMaximum(index) + hack) / (pow / 100.0)) / 100;
+			double val = ((measurement.GetValue(index) + offset) / (span / 100.0)) / 100;
+			double min = ((measurement.GetMinimum(index) + offset) / (span / 100.0)) / 100;
+			double max = ((measurement.GetMaximum(index) + offset) / (span / 100.0)) / 100;
 
 			if (metaData.HasMinimum && metaData.HasMaximum)
 			{

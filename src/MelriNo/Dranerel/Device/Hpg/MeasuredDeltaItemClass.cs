@@ -7,9 +7,9 @@ namespace MelriNo.Dranerel.Device.Hpg
         public override string GetText()
         {
             int offsettedValue = this.Value + this.Offset;
-            MeasurementRangeClass rnge = this.manager.MeasurementRanges[this.RangeId];
-            return ((((offsettedValue * (rnge.UpperValue - rnge.LowerValue) / 10000) + (rnge.Step / 2)) / rnge.Step
-                        * rnge.Step).ToDouble(3)).Format(rnge.Decimals) + " " + rnge.Unit;
+            MeasurementRangeClass measurementRange = this.manager.MeasurementRanges[this.RangeId];
+            return ((((offsettedValue * (measurementRange.UpperValue - measurementRange.LowerValue) / 10000) + (measurementRange.Step / 2)) / measurementRange.Step
+                        * measurementRange.Step).ToDouble(3)).Format(measurementRange.Decimals) + " " + measurementRange.Unit;
         }
     }
 }

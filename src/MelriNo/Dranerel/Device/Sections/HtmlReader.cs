@@ -147,11 +147,11 @@ namespace MelriNo.Dranerel.Device.Sections {
 		/// parse the actual data
 		/// </summary>
 		private void ParseData() {
-			string section = "<HeConfigData>\r\n";
-			string sectionEnd = "</HeConfigData>\r\n";
+			string dataStart = "<HeConfigData>\r\n";
+			string dataEnd = "</HeConfigData>\r\n";
 
-			int pos = content.IndexOf(section, StringComparison.OrdinalIgnoreCase) + section.Length;
-			int endPos = content.IndexOf(sectionEnd, StringComparison.OrdinalIgnoreCase);
+			int pos = content.IndexOf(dataStart, StringComparison.OrdinalIgnoreCase) + dataStart.Length;
+			int endPos = content.IndexOf(dataEnd, StringComparison.OrdinalIgnoreCase);
 			if (pos < 0 || endPos < pos) {
 				throw new FormatException("Data missing");
 			}

@@ -374,8 +374,8 @@ namespace MelriNo.Dranerel.Device.Sections
                 }
                 if (element == "Element")
                 {
-                    ElementClass section = ElementClass.CreateFromXml(reader);
-                    result.elementList.Add(section);
+                    ElementClass newElement = ElementClass.CreateFromXml(reader);
+                    result.elementList.Add(newElement);
                 }
             }
             result.BuildLists();

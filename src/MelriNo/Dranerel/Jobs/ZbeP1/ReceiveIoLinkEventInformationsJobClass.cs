@@ -27,17 +27,17 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
         {
             embeddedJob = new ReceiveConnectionStateJobClass(device);
             embeddedJob.ExecuteEmbeddedBp(connection);
-            ReceiveConnectionStateJobClass curEmbJob = embeddedJob as ReceiveConnectionStateJobClass;
-            EventsOccurs = curEmbJob.State.EventFlag;
+            ReceiveConnectionStateJobClass connectionStateJob = embeddedJob as ReceiveConnectionStateJobClass;
+            EventsOccurs = connectionStateJob.State.EventFlag;
 
             if (EventsOccurs)
             {
                 Console.WriteLine(Texts.EventOccurred);
                 embeddedJob = new ReceiveIoLinkEventJobClass(device);
                 embeddedJob.ExecuteEmbeddedBp(connection);
-                ReceiveIoLinkEventJobClass Job = embeddedJob as ReceiveIoLinkEventJobClass;
-                Events = Job.ReceivedEvents;
-                ErrorCode = Job.ErrorCode;
+                ReceiveIoLinkEventJobClass eventJob = embeddedJob as ReceiveIoLinkEventJobClass;
+                Events = eventJob.ReceivedEvents;
+                ErrorCode = eventJob.ErrorCode;
             }
         }
 

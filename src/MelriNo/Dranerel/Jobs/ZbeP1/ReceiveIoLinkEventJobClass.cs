@@ -41,8 +41,7 @@ namespace MelriNo.Dranerel.Jobs.ZbeP1
                 eventData[1] = connection.Reader.ReadByte();
                 eventData[2] = connection.Reader.ReadByte();
 
-                EventDataClass edClass = new EventDataClass(eventData);
-                ReceivedEvents.Add(edClass);
+                ReceivedEvents.Add(new EventDataClass(eventData));
 
             }
             progressValue = 1.0F;

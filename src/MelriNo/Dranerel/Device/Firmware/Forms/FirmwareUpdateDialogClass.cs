@@ -198,16 +198,16 @@ namespace MelriNo.Dranerel.Device.Firmware.Forms
 
 		void UpdateControls()
 		{
-			bool visible = device.FirmwareUpdateManager.FirmwareUpdateFile.DeviceId != "";
-			page.SetEnabled("IdentifyButton", visible);
-			page.SetEnabled("EnableButton", visible);
-			page.SetEnabled("0x55SequenceButton", visible);
-			page.SetEnabled("SelectForTransmitButton", visible);
-			page.SetEnabled("TransmitButton", visible);
-			page.SetEnabled("SelectForVerifyButton", visible);
-			page.SetEnabled("VerifyButton", visible);
-			page.SetEnabled("ActivateButton", visible);
-			page.SetEnabled("CompleteFirmwareUpdateButton", visible);
+			bool fileLoaded = device.FirmwareUpdateManager.FirmwareUpdateFile.DeviceId != "";
+			page.SetEnabled("IdentifyButton", fileLoaded);
+			page.SetEnabled("EnableButton", fileLoaded);
+			page.SetEnabled("0x55SequenceButton", fileLoaded);
+			page.SetEnabled("SelectForTransmitButton", fileLoaded);
+			page.SetEnabled("TransmitButton", fileLoaded);
+			page.SetEnabled("SelectForVerifyButton", fileLoaded);
+			page.SetEnabled("VerifyButton", fileLoaded);
+			page.SetEnabled("ActivateButton", fileLoaded);
+			page.SetEnabled("CompleteFirmwareUpdateButton", fileLoaded);
 		}
 
 		void IdentifyButtonClick(PageClass sender, PageEventArgs e)

@@ -137,13 +137,13 @@ namespace MelriNo.Dranerel.Device.Sections.Forms
 
     private void StartConvert()
     {
-      DeviceClass device1 = new DeviceClass()
-                , device2 = new DeviceClass();
-      SectionManagerClass manager1 = device1.SectionManager
-                        , manager2 = device2.SectionManager;
+      DeviceClass newConfigDevice = new DeviceClass()
+                , oldConfigDevice = new DeviceClass();
+      SectionManagerClass newConfigManager = newConfigDevice.SectionManager
+                        , oldConfigManager = oldConfigDevice.SectionManager;
       CommonXmlReaderClass reader = new CommonXmlReaderClass();
-      reader.LoadFromFile(newConfig, manager1.ReadFromXml);
-      reader.LoadFromFile(oldConfig, manager2.ReadFromXml);
+      reader.LoadFromFile(newConfig, newConfigManager.ReadFromXml);
+      reader.LoadFromFile(oldConfig, oldConfigManager.ReadFromXml);
 
       ISectionConvert convertPlugin;
       StringBuilder builder = new StringBuilder();
@@ -172,7 +172,7 @@ namespace MelriNo.Dranerel.Device.Sections.Forms
           }
         }
 
-        if (!exists && HtmlReader.LoadFromFile(path, manager2, manager2.GetGroupById(convertion.From)))
+        if (!exists && HtmlReader.LoadFromFile(path, oldConfigManager, oldConfigManager.GetGroupById(convertion.From)))
         {
           foreach (PluginClass plugin in pluginManager.InstalledPlugins)
           {
@@ -182,9 +182,9 @@ namespace MelriNo.Dranerel.Device.Sections.Forms
 
               if (convertPlugin.GetAvailableConvertions().Contains(convertion))
               {
-                convertPlugin.Convert(manager2, manager1, convertion);
+                convertPlugin.Convert(oldConfigManager, newConfigManager, convertion);
 
-                HtmlWriter.SaveToFile(builder.ToString(), manager1, manager1.GetGroupById(convertion.To), Texts.CdDranerelConfig);
+                HtmlWriter.SaveToFile(builder.ToString(), newConfigManager, newConfigManager.GetGroupById(convertion.To), Texts.CdDranerelConfig);
               }
             }
           }

@@ -118,10 +118,10 @@ namespace MelriNo.Dranerel.Device.Sections.Forms {
             _autoReload = false;
 
             for (int i = 0; i < n; i++) {
-                TimerElementClass automatic = currentSection.GetElement(i) as TimerElementClass;
-                if (automatic != null) {
+                TimerElementClass timerElement = currentSection.GetElement(i) as TimerElementClass;
+                if (timerElement != null) {
                     _autoReload = true;
-                    SetRefreshInterval(automatic.Milliseconds);
+                    SetRefreshInterval(timerElement.Milliseconds);
                     break;
                 }
             }

@@ -207,10 +207,10 @@ namespace MelriNo.Dranerel.Device.TestBench.Forms
 
                                 if (i == 2) //we want a bar chart for the amount 
                                 {
-                                    RectangleStruct barBarArea = new RectangleStruct(r.Left, r.Top, e.Canvas.Width - r.Left - 21, rowHeight);
+                                    RectangleStruct barArea = new RectangleStruct(r.Left, r.Top, e.Canvas.Width - r.Left - 21, rowHeight);
 
                                     float fraction = ((float)statistic.ChannelDictionaryList[selectedRowIndex][list[rowIndex]] / (float)statistic.EntryCount);
-                                    e.Canvas.DrawValueBar(barBarArea, fraction);
+                                    e.Canvas.DrawValueBar(barArea, fraction);
                                 }
                                 r.Left += columnWidth;
                             }
@@ -266,7 +266,7 @@ namespace MelriNo.Dranerel.Device.TestBench.Forms
 
                     if ((statistic.EntryCount != 0) || (col == 0) || (row == 0) )
                     {
-                        text = SetTextToDraw(col, row);
+                        text = GetTextToDraw(col, row);
 
                         int x = (int)(r.Left + r.Width - (e.Canvas.GetTextWidth(text) + rowSpace));
                         int y = (int)((r.Top + statisticRowHeight / 2) - ((int)e.Canvas.GetTextHeight() / 2));
@@ -327,7 +327,7 @@ namespace MelriNo.Dranerel.Device.TestBench.Forms
             }
         }
 
-        private string SetTextToDraw(int col, int row)
+        private string GetTextToDraw(int col, int row)
         {
             string outText = "";
 

@@ -403,7 +403,7 @@ namespace MelriNo.Dranerel.Device.TestBench.Forms
         private void InsertInputPanelControlsToDialog(PageClass page)
         {
             IList<InputValueClass> keyValues = this.testBenchManager.GetKeys();
-            IList<BinaryInputByteClass> keys = this.testBenchManager.GetButtons();
+            IList<BinaryInputByteClass> keyBytes = this.testBenchManager.GetButtons();
 
             if (keyValues.Count > 0)
             {
@@ -418,13 +418,13 @@ namespace MelriNo.Dranerel.Device.TestBench.Forms
                 page.SetTooltip(channel.Id, channel.Hint);
             }
 
-            foreach (BinaryInputByteClass inputKey in keys)
+            foreach (BinaryInputByteClass keyByte in keyBytes)
             {
-                page.InsertHeadLabel(inputKey.Id + "_caption", inputKey.Caption);
-                page.SetTooltip(inputKey.Id + "_caption", inputKey.Hint);
+                page.InsertHeadLabel(keyByte.Id + "_caption", keyByte.Caption);
+                page.SetTooltip(keyByte.Id + "_caption", keyByte.Hint);
                 page.Span(2);
 
-                foreach (BinaryInputBitClass inputBit in inputKey.GetBitList())
+                foreach (BinaryInputBitClass inputBit in keyByte.GetBitList())
                 {
                     page.InsertLabel(inputBit.Id + "_caption", inputBit.Caption);
                     page.InsertLed(inputBit.Id, false, LedColorEnum.White);
@@ -494,7 +494,7 @@ namespace MelriNo.Dranerel.Device.TestBench.Forms
         {
             IList<BinaryOutputByteClass> flags = this.testBenchManager.GetFlagBytes();
             IList<SelectionClass> selections = this.testBenchManager.GetSelections();
-            IList<OutputValueClass> params_ = this.testBenchManager.GetParameters();
+            IList<OutputValueClass> parameters = this.testBenchManager.GetParameters();
 
             if (selections.Count > 0)
             {
@@ -510,7 +510,7 @@ namespace MelriNo.Dranerel.Device.TestBench.Forms
                 page.SetTooltip(selection.Id, selection.Hint);
             }
 
-            foreach (OutputValueClass param in params_)
+            foreach (OutputValueClass param in parameters)
             {
                 page.InsertLabel(param.Id + "_caption", param.Caption);
                 page.InsertTextBox(param.Id, param.DefaultValue.ToString(), 15);
