@@ -166,7 +166,7 @@ class HpgSensor:
             out += bytes([2, self.range_index(ci)]) + le('iiB', raw, ofs, self.state(raw + ofs))
         return out
 
-    # -- menu items (4.1)
+    # -- menu items
     def bounds(self, name, n):
         return (self.p['rP%d' % n], 10000) if name.startswith('SP') else (0, self.p['SP%d' % n])
 
@@ -221,11 +221,10 @@ class HpgSensor:
             return err
         return 0
 
-    # -- config sections (13 read / 14 write); layouts of 005 SwitchPointSectionClass and the misc sections
+    # -- config sections (13 read / 14 write); layouts of Sections/HpgConfigurableDevice/SwitchPointSectionClass and the misc sections
     def section(self, sid):
-        n = sid
-        if n <= len(self.sp):
-            g = lambda k: self.p['%s%d' % (k, n)]
+        if sid <= len(self.sp):
+            g = lambda k: self.p['%s%d' % (k, sid)]
             return le('IIhhBB', g('dS'), g('dr'), g('rP'), g('SP'), g('ou') >> 1, g('ou') & 1)
         return bytes(self.p[k] for k in (MISC3000 if self.misc == 'eds3000' else ['Src1', 'Src2']))
 
@@ -282,7 +281,7 @@ class HpgSensor:
         if msg == 91:
             return Multipacket.read(self.texts_blob, p)
         if msg == 92:                                  # also [inferred] ReceiveHpgMeasuredValues: no payload ->
-            return self.measured_values()             # the 4.2 record MeasurementDataClass.ReadFromBuffer reads
+            return self.measured_values()             # the record MeasurementDataClass.ReadFromBuffer reads
         if msg == 93:                                  # (entry id, text id) pairs, 0 standard, 1 extended
             part = range(self.std_count) if p[0] == 0 else range(self.std_count, len(self.entries))
             return bytes(b for i in part for b in (i + 1, self.texts.index(self.entries[i][0])))
@@ -404,7 +403,7 @@ class LorsaRoAsic:
         self.ee, self.ram, self.pointer = ee, ee[:24], None
 
     def transfer(self, tx, rx_count):
-        """Runs the I2C commands of 005 LorsaRoJobs/Commands.cs; -> (status, rx bytes); status 2 = NAK."""
+        """Runs the I2C commands of src/MelriNo/ZbeP1Win/Jobs/LorsaRo/Commands.cs; -> (status, rx bytes); status 2 = NAK."""
         i = 0
         while i < len(tx):
             c = tx[i]

@@ -105,12 +105,12 @@ namespace ZbeP1Win.Tests.Library
 			Assert.True(HtmlWriter.SaveToFile(new PathClass(folder + "SP-3.html"), old, old.GetGroupById(3), "EDS810"));
 			Directory.CreateDirectory(folder + "out");
 			string message = null;
-			string idOfAWordAfterIt = null;
+			string idFollowedByAWord = null;
 
 			ShownForm.Then(form =>
 			{
 				ShownForm.Find<TextBox>(form, t => t.Name == "OldConfigDataTextBox").Text = folder + "Old-3-new.xml";
-				idOfAWordAfterIt = ShownForm.Find<ComboBox>(form, c => c.Name == "OldConfigIds").Text;
+				idFollowedByAWord = ShownForm.Find<ComboBox>(form, c => c.Name == "OldConfigIds").Text;
 				ShownForm.Find<TextBox>(form, t => t.Name == "OldConfigDataTextBox").Text = folder + "Old-3.xml";
 				ShownForm.Find<TextBox>(form, t => t.Name == "NewConfigDataTextBox").Text = folder + "New-4.xml";
 				ShownForm.Click(form, "Next");
@@ -127,7 +127,7 @@ namespace ZbeP1Win.Tests.Library
 			});
 			ConverterDialog.Execute(manager);
 
-			Assert.Equal("3", idOfAWordAfterIt);
+			Assert.Equal("3", idFollowedByAWord);
 			Assert.NotNull(message);
 			SectionManagerClass converted = LoadConfiguration(folder + "New-4.xml", File.ReadAllText(folder + "New-4.xml"));
 			Assert.True(HtmlReader.LoadFromFile(new PathClass(folder + "out/SP-4.html"), converted));
