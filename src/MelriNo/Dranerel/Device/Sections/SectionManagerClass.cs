@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using MelriNo.Io;
 
 namespace MelriNo.Dranerel.Device.Sections
@@ -91,7 +92,7 @@ namespace MelriNo.Dranerel.Device.Sections
             {
                 for (int i = 0; i != filePaths.Length; ++i)
                 {
-                    if (ContainsNumber(filePaths[i].FileName, id.Format()))
+                    if (Regex.IsMatch(filePaths[i].FileName, @"(?<!\d)" + id.Format() + @"(?!\d)"))
                     {
                         path = filePaths[i];
                         break;
@@ -99,26 +100,6 @@ namespace MelriNo.Dranerel.Device.Sections
                 }
             }
             return path;
-        }
-
-        /// <summary>
-        /// Checks whether the file name contains the number as a whole,
-        /// not as part of a longer run of digits
-        /// </summary>
-        private static bool ContainsNumber(string fileName, string number)
-        {
-            int index = fileName.IndexOf(number, StringComparison.Ordinal);
-            while (index >= 0)
-            {
-                int end = index + number.Length;
-                if ((index == 0 || !Char.IsDigit(fileName[index - 1])) &&
-                    (end == fileName.Length || !Char.IsDigit(fileName[end])))
-                {
-                    return true;
-                }
-                index = fileName.IndexOf(number, index + 1, StringComparison.Ordinal);
-            }
-            return false;
         }
 
         #endregion // Resources

@@ -237,7 +237,7 @@ namespace MelriNo.Dranerel.Device.TestBench.Forms
             int columnWidth = Math.Max(50, (int)((e.Canvas.Width - 1) / 12));
             statisticRowHeight = (int)((e.Canvas.Height - 1) / (statistic.ChannelDictionaryList.Count + 1));
 
-            int rowSpace =statisticRowHeight / 10;
+            int rowSpace = statisticRowHeight / 10;
 
             RectangleStruct r = new RectangleStruct(0, 0, columnWidth, statisticRowHeight);
 
