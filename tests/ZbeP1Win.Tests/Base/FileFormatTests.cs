@@ -91,6 +91,10 @@ namespace ZbeP1Win.Tests.Base
 			Assert.True(loaded.SelectSection("UsedPorts"));
 			Assert.Equal("/dev/ttyS0", loaded.ReadString("P01PortName", ""));
 			Assert.Equal(2.5, loaded.ReadDouble("Factor", 0));
+
+			loaded.DeleteSection("UsedPorts");
+			Assert.True(loaded.WriteString("P01PortName", "/dev/ttyS1"));
+			Assert.Equal("/dev/ttyS1", loaded.ReadString("P01PortName", ""));
 		}
 
 		[Fact]
