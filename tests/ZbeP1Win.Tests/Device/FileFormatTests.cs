@@ -110,6 +110,7 @@ namespace ZbeP1Win.Tests.Device
 			Assert.Equal(7, loaded.PlatformId);
 			Assert.Equal(1, loaded.GetBinaryDataCount());
 			Assert.Equal(3, loaded.GetBinarayDataList()[0][2]);
+			Assert.False(loaded.GetHasCrc(0));
 
 			File.WriteAllText(path, File.ReadAllText(path).Replace("Platform=\"7\"", "Platform=\"8\""));
 			Assert.False(new FirmwareUpdateFileClass().LoadFromFile(new PathClass(path)));

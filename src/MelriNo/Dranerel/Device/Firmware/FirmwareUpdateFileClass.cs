@@ -161,7 +161,7 @@ namespace MelriNo.Dranerel.Device.Firmware
         {
             if ((index >= 0) && (index < binaryDataList.Count))
             {
-                return platformSettings.GetWithCrcCheck(index);
+                return (platformSettings != null) && platformSettings.GetWithCrcCheck(index);
             }
             else throw new IndexOutOfRangeException(String.Format("The index {0} is out of range.", index));
         }
