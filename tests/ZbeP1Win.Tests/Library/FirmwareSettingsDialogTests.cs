@@ -40,6 +40,7 @@ namespace ZbeP1Win.Tests.Library
 			try
 			{
 				FirmwareSettingsClass settings = FirmwareSettingsClass.GetInstance();
+				string title = settings.MessageTitle;
 				ShownForm.Then(form =>
 				{
 					SetText(form, "PlatformIdTextBox", "7");
@@ -57,9 +58,14 @@ namespace ZbeP1Win.Tests.Library
 						shownProcedureId = ShownForm.Find<TextBox>(platform, t => t.Name == "ProcedureIdTextBox").Text;
 						ShownForm.Click(platform, "Cancel");
 					});
+					SetText(form, "VersionTextBox", "x");
+					SetText(form, "MessageTitleTextBox", title + " changed");
+					ShownForm.Then(message => ShownForm.Click(message, "Ok"));
+					ShownForm.Click(form, "Ok");
 					ShownForm.Click(form, "Cancel");
 				});
 				new FirmwareSettingsDialogClass(settings).ShowModal();
+				Assert.Equal(title, settings.MessageTitle);
 
 				PlatformSettingsClass loaded = PlatformSettingsClass.GetInstance();
 				loaded.Clear();

@@ -251,26 +251,6 @@ namespace MelriNo.Dranerel.Device.Firmware.Forms
 							Texts.FsdInvalidAddOn, result.ErrorMessage);
 					}
 				}
-				else if (currentPage.Name == "MessagePage")
-				{
-					firmwareSettings.MessageKind = (MessageKindEnum)
-						currentPage.GetSelectedIndex(MessageKindLabelComboBox);
-					firmwareSettings.MessageTitle = currentPage.GetText(MessageTitleTextBox);
-					firmwareSettings.MessageText = currentPage.GetText(MessageTextTextBox);
-				}
-				else if (currentPage.Name == "HexFilePage")
-				{
-					firmwareSettings.HexFileCount = Convert.ToInt32(currentPage.GetText(HexFileCountComboBox));
-
-					for (int i = 1; i <= firmwareSettings.HexFileCount; i++)
-					{
-						firmwareSettings.SetHexFile(i - 1, currentPage.GetText($"{HexFileNameTextBox}{i:d}"));
-					}
-				}
-				else if (currentPage.Name == "OutputPage")
-				{
-					firmwareSettings.OutputPath = currentPage.GetText(FwfOutputFolderTextBox);
-				}
 			}
 		}
 
