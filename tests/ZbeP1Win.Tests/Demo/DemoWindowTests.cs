@@ -24,7 +24,7 @@ namespace ZbeP1Win.Tests.Demo
 
 		/// <summary>
 		/// Starts the service window against the stand-in's DRANEREL device with the ParaBase folder of the settings,
-		/// connects, hands its service page to the use and closes it.
+		/// connects, hands its service page to the use and closes it, the test bench first.
 		/// </summary>
 		private static void Serve(Action<DemoDialogClass, Form> use)
 		{
@@ -48,6 +48,14 @@ namespace ZbeP1Win.Tests.Demo
 					ListBox pages = ShownForm.Find<ListBox>(form, l => true);
 					pages.SelectedIndex = pages.Items.Count - 1; // the service page, added on connect
 					use(demo, form);
+					// the test bench resets the test state as it closes: that job ends before the demo window closes the port
+					ManagedDialogClass bench = DialogManager.Get(demo.Name + ".Device.TestBenchManager");
+					if (bench != null)
+					{
+						MessageHeaderClass progress = Library.DeviceDialogsTests.Progress(bench);
+						bench.Close();
+						MainFormDriver.Pump(() => DialogManager.Get(bench.Name) == null && !progress.Active);
+					}
 					demo.Close();
 				}
 				finally
