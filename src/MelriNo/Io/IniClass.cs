@@ -421,7 +421,7 @@ namespace MelriNo.Io {
             ResultClass res = ValidateEntryName(name);
             if (res == true) {
                 if (!EntryExists(name)) {
-                    // the selected section may have been deleted, or dropped by a save while empty
+                    // The selected section may have been deleted, or dropped by a save while empty
                     SelectSection(this.selectedSection);
                     this.sections[this.selectedSection].Add(name, "");
                 }
